@@ -1,0 +1,210 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.WebSockets;
+using System.Threading.Tasks;
+using System.Threading;
+using UnityEngine;
+
+namespace Assets.WebServices
+{
+    /// <summary>
+    /// T is the message type that incoming JSON is parsed into before it reaches the subscribers.
+    /// </summary>
+    public class WebSocketService<T>
+    {
+        private bool isConnected = false;
+        public static string webSocketUrl = "ws://learning.example/ws";
+        private ClientWebSocket wsClient { get; set; }
+        private Thread receiver { get; set; }
+
+        private Action<string> onReceiveCallback;
+
+        private CancellationTokenSource cancellationTokenSource;
+        private CancellationToken cancellationToken;
+
+        protected List<(Func<T, bool> functionToValidate, Action<T> functionForCallback)> Subscribers;
+
+        public WebSocketService()
+        {
+            // This client is replaced on every Connect, so the one made here is only a
+            // placeholder.
+            wsClient = new ClientWebSocket();
+            isConnected = false;
+            Subscribers = new List<(Func<T, bool> functionToValidate, Action<T> functionForCallback)>();
+        }
+
+        /// <summary>
+        /// Sends message(String) over WebSocket to the open connection.
+        /// </summary>
+        /// <param name="message">message string</param>
+        public bool SendMessage(string message)
+        {
+            // SendAsync is not awaited, so the caller gets true before the message is sent, and a
+            // failed send is not reported.
+            if(isConnected == false)
+            {
+                return false;
+            }
+            byte[] bytes = System.Text.Encoding.UTF8.GetBytes(message);
+            ArraySegment<byte> arraySegment = new ArraySegment<byte>(bytes);
+            wsClient.SendAsync(arraySegment, WebSocketMessageType.Text, true, cancellationToken);
+            return true;
+        }
+
+        /// <summary>
+        /// Connects to the WebSocket server with the given URL.
+        /// </summary>
+        /// <param name="url">Connection URL (ws://website.com/api/OpenWebSocket)</param>
+        /// <param name="receiveMessageCallback">Callback that gets called when a message is received via the web socket (optional).</param>
+        public async Task<bool> Connect(string url, Action<string> receiveMessageCallback = null)
+        {
+            Debug.Log($"WebSocket: Trying to connect to: {url}. IsConnected: {this.isConnected}");
+
+            // A second Connect while connected is refused instead of opening another socket.
+            if (isConnected == true)
+            {
+                return false;
+            }
+
+            wsClient = new ClientWebSocket();
+            // The student name travels as a UserName handshake header, so a student must be loaded
+            // before connecting.
+            wsClient.Options.SetRequestHeader("UserName", GameController.storage.student.Name);
+
+            cancellationTokenSource = new CancellationTokenSource();
+            cancellationToken = cancellationTokenSource.Token;
+            try
+            {
+                //fails right away if server doesnt support websocket, takes a moment in the beginning
+                await wsClient.ConnectAsync(new Uri(url), cancellationToken);
+                // If the handshake ends without reaching Open, the token is cancelled and no
+                // receive thread is started.
+                if (wsClient.State != WebSocketState.Open)
+                {
+                    isConnected = false;
+
+                    cancellationTokenSource.Cancel();
+
+                    return false;
+                }
+
+                isConnected = true;
+                // Without a custom callback, messages are parsed as T and passed to the matching
+                // subscribers.
+                this.onReceiveCallback = receiveMessageCallback ?? HandleIncomingMessage;
+
+                //start new Thread with waiting on response from the connection
+                receiver = new Thread(ReceiveMessage);
+                // Receiving runs off the Unity main thread, so callbacks must not touch Unity
+                // objects directly.
+                receiver.Start();
+
+                return true; //successfully connected to the server
+            }
+            catch (Exception ex)
+            {
+                Debug.LogError(ex.Message);
+                return false; //Couldnt connect
+            }
+        }
+
+        /// <summary>
+        /// Closes the connection with the WebSocket server.
+        /// </summary>
+        public async Task Disconnect()
+        {
+            if(isConnected == false)
+            {
+                return;
+            }
+
+            // The flag is cleared first so the receive loop stops after its current message.
+            isConnected = false;
+            //Abort the receiving thread
+            this.receiver.Abort();
+            //sent the closing message
+            await this.wsClient.CloseAsync(WebSocketCloseStatus.NormalClosure, "Ois guade", this.cancellationToken);
+            //dispose
+            this.cancellationTokenSource.Cancel();
+            // The token is cancelled only after CloseAsync, because cancelling first would abort
+            // the close handshake.
+            this.cancellationTokenSource.Dispose();
+            this.wsClient.Dispose();
+        }
+
+        /// <summary>
+        /// Waits to receive a message from the server
+        /// </summary>
+        private async void ReceiveMessage()
+        {
+            while(isConnected == true)
+            {
+                string finalMessage = "";
+                WebSocketReceiveResult result;
+
+                do
+                {
+                    // A message larger than 8192 bytes arrives in several frames that are appended
+                    // until EndOfMessage; decoding each frame on its own can split a multi-byte
+                    // UTF-8 character.
+                    byte[] temporaryBuffer = new byte[8192];
+                    ArraySegment<byte> arraySegment = new ArraySegment<byte>(temporaryBuffer);
+                    result = await wsClient.ReceiveAsync(arraySegment, this.cancellationToken);
+                    string resultingString = System.Text.Encoding.UTF8.GetString(temporaryBuffer, 0, result.Count);
+                    finalMessage += resultingString;
+                } while (result.EndOfMessage == false);
+
+                // The callback runs on the receive thread once per complete message.
+                onReceiveCallback(finalMessage);
+            }
+        }
+
+        /// <summary>
+        /// Subscribes a new callback to the received messages of this websocket.
+        /// </summary>
+        /// <param name="functionToValidate">Function that checks if the callback should be called</param>
+        /// <param name="functionForCallback">Callback that should be called if the <paramref name="functionToValidate"/> is true</param>
+        /// <return></return>
+        public (Func<T, bool> functionToValidate, Action<T> functionForCallback) Subscribe(Func<T, bool> functionToValidate, Action<T> functionForCallback)
+        {
+            var newItem = (functionToValidate, functionForCallback);
+            // Duplicates are allowed; the returned tuple is the handle to pass to Unsubscribe.
+            Subscribers.Add(newItem);
+            return newItem;
+        }
+
+        /// <summary>
+        /// Unsubscribes a callback from this websocket.
+        /// </summary>
+        /// <param name="tuple"></param>
+        public void Unsubscribe((Func<T, bool> functionToValidate, Action<T> functionForCallback) tuple)
+        {
+            // Removal matches by tuple equality, so the same delegates added twice need two calls
+            // to remove.
+            Subscribers.Remove(tuple);
+        }
+
+        /// <summary>
+        /// Handles incoming messages from the server
+        /// </summary>
+        /// <param name="message"></param>
+        public void HandleIncomingMessage(string message)
+        {
+            var messageObj = JsonUtility.FromJson<T>(message);
+            // A snapshot is iterated so callbacks can subscribe or unsubscribe while a message is
+            // being dispatched.
+            foreach (var tuple in Subscribers.ToList())
+            {   
+                if (tuple.functionToValidate(messageObj)) {
+                    tuple.functionForCallback(messageObj);
+                }
+            }
+        }
+
+        public bool Connected()
+        {
+            return isConnected;
+        }
+    }
+}

@@ -1,0 +1,5 @@
+public enum ExplorationMode
+{
+    TopDown,
+    Platformer
+}

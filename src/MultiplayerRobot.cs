@@ -1,0 +1,62 @@
+using Assets.WebServices.Models.Request;
+using UnityEngine;
+
+/// <summary>
+/// Robot that reports collisions with other MultiplayerRobot objects into the practice response.
+/// </summary>
+public class MultiplayerRobot : Robot
+{
+	public TextMesh NamePlate;
+
+	private string playerName;
+
+	public Camera topDownCamera;
+
+	public string CodeLines;
+
+	public static MultiplayerRobot Instance;
+
+	public string PlayerName
+	{
+		get
+		{
+			return playerName;
+		}
+		set
+		{
+			playerName = value;
+			if (NamePlate != null)
+			{
+				NamePlate.text = playerName;
+			}
+		}
+	}
+
+	public void Awake()
+	{
+		CodeLines = null;
+		// The first robot to wake keeps Instance; later ones do not replace it.
+		if (Instance == null)
+		{
+			Instance = this;
+		}
+	}
+
+	public void OnTriggerEnter(Collider other)
+	{
+		// Only contact with another MultiplayerRobot counts; other colliders are ignored.
+		if (other.gameObject.GetComponent<MultiplayerRobot>() != null)
+		{
+			(other.gameObject.GetComponent<Robot>() ?? other.gameObject.GetComponent<MultiplayerRobot>()).Stop();
+			SoundEffects.Instance.ObstacleSound();
+			ShakeScreen.takeCameraPosition();
+			ShakeScreen.shakeTime = 1f;
+			// Each contact is logged with this robot's position and the UTC time as strings.
+			RobotCollision item = new RobotCollision();
+			item.Position = base.transform.position.ToString();
+			item.Obstacle = "MultiplayerRobot";
+			item.Time = System.DateTime.UtcNow.ToString();
+			PracticeManager.Instance.practiceResponse.RobotCollisions.Add(item);
+		}
+	}
+}

@@ -1,0 +1,98 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using Assets.WebServices.Models;
+
+
+/// <summary>
+/// Course screen; its static indices hold the current course, skill and task selection for the
+/// other screens.
+/// </summary>
+public class SkillsManager : MonoBehaviour
+{
+    public static int courseIndex;
+    public static int skillIndex;
+    public static int theoreticalTaskIndex;
+    public static int practicalTaskIndex;
+
+    public GameObject skillBtn;
+    public Text Title;
+
+    private Course course;
+
+    public void Start()
+    {
+        // Reads the cached tree before any refresh, so the title comes from the old data if an
+        // update is pending.
+        course = PlayerData.SkillTree.Courses[courseIndex];
+        Title.text = course.Title;
+
+        if (PlayerData.SkillTree.IsUpdateRequired())
+        {
+            GameController.Instance.InstantiatePopUp(PopUpType.ConnectingToServer.ToString());
+
+            StartCoroutine(GetSkillTree());
+        }
+        else
+            PopulateSkills();
+
+        QuestionnaireManager.Instance.CheckQuestionnaireDisplayTime();
+
+    }
+
+    public void PopulateSkills()
+    {
+
+        int buttons = course.Skills.Length;
+        GameObject curobj;
+
+
+        for (int i = 0; i < buttons; i++)
+        {
+            curobj = Instantiate(skillBtn, transform) as GameObject;
+            curobj.GetComponent<SkillsBtn>().skillIndex = i;
+            // Locked skills are still listed but cannot be clicked.
+            curobj.GetComponent<Button>().interactable = course.Skills[i].SkillUnlocked;
+            curobj.SetActive(true);
+
+
+        }
+
+    }
+
+    IEnumerator GetSkillTree()
+    {
+        StartCoroutine(PlayerData.Instance.MobileServices.GetSkillTree(GameController.storage.student.StudentId, OnRequestCompleted));
+
+        yield return new WaitForSeconds(2f);
+    }
+
+    private void OnRequestCompleted(Assets.WebServices.Response response)
+    {
+        Assets.WebServices.Models.SkillTree skillTree = response.TryParseJson<SkillTree>();
+
+        if (!response.IsError)
+        {
+            // Replaces the shared tree so later screens read the new data.
+            PlayerData.SkillTree = skillTree;
+
+            ConnectingToServer.Close();
+
+            PopulateSkills();
+        }
+        else
+            StartCoroutine(GetSkillTree());
+    }
+
+    public void Highscores()
+    {
+        PlayerData.Instance.LogOption("Highscores");
+        GameController.Instance.InstantiatePopUp(PopUpType.Highscores.ToString());
+    }
+    public void ShowQuestionnaireMenu()
+    {
+
+        GameController.Instance.InstantiatePopUp(PopUpType.MenuQuestionnaire.ToString());
+    }
+}
