@@ -1,4 +1,3 @@
-using Assets.WebServices.Managers;
 using System;
 using System.Linq;
 using UnityEngine;

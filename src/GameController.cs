@@ -3,7 +3,6 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using IronPython.Compiler;
-using Assets.WebServices.Storage;
 using Assets.WebServices.Models;
 
 /// <summary>

@@ -4,7 +4,6 @@ using Assets.WebServices;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using Assets.WebServices.Google;
 using Assets.WebServices.Models;
 
 /// <summary>

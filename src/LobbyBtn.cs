@@ -1,7 +1,6 @@
 using Assets.WebServices;
 using Assets.WebServices.Models;
 using Assets.WebServices.Models.WebSocket;
-using Assets.WebServices.WebSocket;
 using UnityEngine;
 using UnityEngine.UI;
 using static Assets.WebServices.Models.WebSocket.RobotMissionClientType;
@@ -54,7 +53,7 @@ public class LobbyBtn : MonoBehaviour
 
     public void JoinAsPlayer()
     {
-        JoinAs(Player);
+        JoinAs(RobotMissionClientType.Player);
     }
 
     public void JoinAsSpectator()

@@ -1,4 +1,4 @@
-using Assets.WebServices.Models.Student;
+using static Assets.WebServices.Models.Student;
 using UnityEngine;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Assets.WebServices.Models;
 using UnityEngine.UI;
-using Assets.WebServices.Models.Response;
 
 public class PlayerCustomization : MonoBehaviour
 {    

@@ -7,7 +7,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using static Assets.WebServices.LearningActivityWebSocketServiceHandler;
-using static Assets.WebServices.Models.WebSocket.LearningActivityWebSocketMessageTypes;
+using static Assets.WebServices.Models.WebSocket.LearningActivityWebSocketMessageType;
 
 public class PracticalTaskBtn : MonoBehaviour
 {

@@ -366,7 +366,7 @@ public class QuestionnaireManager : MonoBehaviour
         // An empty skill list counts as finished.
         bool courseFinished = true;
 
-        List<Skill> skills = PlayerData.SkillTree.Courses[SkillsManager.courseIndex].Skills;
+        Skill[] skills = PlayerData.SkillTree.Courses[SkillsManager.courseIndex].Skills;
         
         foreach (Skill skill in skills)
         {

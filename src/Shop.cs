@@ -40,11 +40,11 @@ public class Shop : MonoBehaviour {
         for (int i = 1; i <= 15; i++) {
             if (i == 15) {
                 // highest level item - also costs crystalls
-                hatItems.Add(new InventoryItem(0, 0, i, InventoryItem.ItemType.Hat, price: i, crystalls: 15));
+                hatItems.Add(new InventoryItem(0, 0, i, InventoryItem.ItemType.Hat, level: i, crystalls: 15));
 
             }
             else {
-                hatItems.Add(new InventoryItem(0, 0, i, InventoryItem.ItemType.Hat, price: i));
+                hatItems.Add(new InventoryItem(0, 0, i, InventoryItem.ItemType.Hat, level: i));
             }
 
         }
@@ -56,11 +56,11 @@ public class Shop : MonoBehaviour {
         for (int i = 1; i <= 15; i++) {
             if (i == 15) {
                 // highest level item - also costs crystalls
-                clothItems.Add(new InventoryItem(0, i, 0, InventoryItem.ItemType.Cloth, price: i, crystalls: 20));
+                clothItems.Add(new InventoryItem(0, i, 0, InventoryItem.ItemType.Cloth, level: i, crystalls: 20));
 
             }
             else {
-                clothItems.Add(new InventoryItem(0, i, 0, InventoryItem.ItemType.Cloth, price: i));
+                clothItems.Add(new InventoryItem(0, i, 0, InventoryItem.ItemType.Cloth, level: i));
             }
 
         }
@@ -72,11 +72,11 @@ public class Shop : MonoBehaviour {
         for (int i = 1; i <= 15; i++) {
             if (i == 15) {
                 // highest level item - also costs crystalls
-                weaponItems.Add(new InventoryItem(0, i, 0, InventoryItem.ItemType.Weapon, price: i, crystalls: 25));
+                weaponItems.Add(new InventoryItem(0, i, 0, InventoryItem.ItemType.Weapon, level: i, crystalls: 25));
 
             }
             else {
-                weaponItems.Add(new InventoryItem(0, i, 0, InventoryItem.ItemType.Weapon, price: i));
+                weaponItems.Add(new InventoryItem(0, i, 0, InventoryItem.ItemType.Weapon, level: i));
             }
 
         }

@@ -37,7 +37,7 @@ public class SkillsManager : MonoBehaviour
         else
             PopulateSkills();
 
-        QuestionnaireManager.Instance.CheckQuestionnaireDisplayTime();
+        QuestionnaireManager.Instance.CheckQuestionnaireDisplayTime(0);
 
     }
 

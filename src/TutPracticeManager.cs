@@ -1,3 +1,4 @@
+using Assets.WebServices;
 using Assets.WebServices.Models;
 using Assets.WebServices.Models.Request;
 using System;

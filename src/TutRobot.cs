@@ -4,7 +4,6 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using TMPro;
 using Assets.WebServices.Models;
-using Assets.WebServices.Controllers;
 using System;
 
 

@@ -1,4 +1,3 @@
-using Assets.WebServices.Managers;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,0 +1,32 @@
+using UnityEngine;
+
+/// <summary>
+/// Keeps the chosen way of exploring theory maps across scenes. TopDown until the Options screen
+/// chooses Platformer.
+/// </summary>
+public class ExplorationModeManager : MonoBehaviour
+{
+    public static ExplorationModeManager Instance;
+
+    public ExplorationMode CurrentMode = ExplorationMode.TopDown;
+
+    private void Awake()
+    {
+        // A second copy (e.g. the DontDestroy scene loaded again) keeps the first one's choice.
+        if (Instance != null && Instance != this)
+        {
+            Destroy(this);
+            return;
+        }
+        Instance = this;
+        DontDestroyOnLoad(transform.root.gameObject);
+    }
+
+    /// <summary>
+    /// For the Options screen's mode selector: 0 is TopDown, 1 is Platformer.
+    /// </summary>
+    public void SetMode(int mode)
+    {
+        CurrentMode = (ExplorationMode)mode;
+    }
+}

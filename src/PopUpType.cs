@@ -1,0 +1,9 @@
+/// <summary>
+/// Names of the pop-ups opened through GameController.InstantiatePopUp(PopUpType.X.ToString()).
+/// </summary>
+public enum PopUpType
+{
+    ConnectingToServer,
+    Highscores,
+    MenuQuestionnaire
+}

@@ -1,0 +1,15 @@
+// Stand-in for the Unity project's build settings: the scenes in build order and the prefabs that
+// Resources.Load finds, each built in code.
+using UnityEngine;
+
+public static class BuildSettings
+{
+    public static void Register()
+    {
+        Headless.AddScene("Boot", CoreScenes.Boot);
+        Headless.AddScene("DontDestroy", CoreScenes.DontDestroy);
+        Headless.AddScene("MainMenu", CoreScenes.MainMenu);
+
+        Headless.AddPrefab("GameController", CoreScenes.GameControllerPrefab);
+    }
+}
