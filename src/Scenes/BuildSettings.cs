@@ -11,5 +11,22 @@ public static class BuildSettings
         Headless.AddScene("MainMenu", CoreScenes.MainMenu);
 
         Headless.AddPrefab("GameController", CoreScenes.GameControllerPrefab);
+        Headless.AddPrefab("ConnectingToServer", CoreScenes.ConnectingToServerPopUp);
+
+        // Register, options, courses, skills, highscores
+
+        // Theory map, levels, result pop-ups
+
+        // Platformer
+
+        // Practice map
+
+        // Practical tutorial
+
+        // Questionnaires
+
+        // Chat and multiplayer
+
+        // Avatar, inventory and shop
     }
 }

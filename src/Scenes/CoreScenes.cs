@@ -63,6 +63,14 @@ public static class CoreScenes
         Btn(chat.Footer.transform, "Send", chat.SendChatMessage);
     }
 
+    public static GameObject ConnectingToServerPopUp()
+    {
+        GameObject root = Obj("ConnectingToServer", null, typeof(RectTransform), typeof(Canvas));
+        root.AddComponent<ConnectingToServer>();
+        Label(root.transform, "Message", "Connecting to server...");
+        return root;
+    }
+
     public static void MainMenu()
     {
         Transform canvas = Obj("Canvas", null, typeof(RectTransform), typeof(Canvas)).transform;
