@@ -24,6 +24,14 @@ public static class BuildSettings
         // Practical tutorial
 
         // Questionnaires
+        Headless.AddPrefab("OpenQuestion", QuestionnaireScenes.OpenQuestion);
+        Headless.AddPrefab("LikertScale", QuestionnaireScenes.LikertScale);
+        Headless.AddPrefab("ChoiceQuestion", QuestionnaireScenes.ChoiceQuestion);
+        Headless.AddPrefab("OpenQuestionDescription", QuestionnaireScenes.OpenQuestionDescription);
+        Headless.AddPrefab("LikertScaleDescription", QuestionnaireScenes.LikertScaleDescription);
+        Headless.AddPrefab("ChoiceQuestionDescription", QuestionnaireScenes.ChoiceQuestionDescription);
+        Headless.AddPrefab("NoQuestionnaire", QuestionnaireScenes.NoQuestionnaire);
+        Headless.AddPrefab("MenuQuestionnaire", QuestionnaireScenes.MenuQuestionnaire);
 
         // Chat and multiplayer
 

@@ -1,0 +1,19 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// An answer of a Likert or choice question, the template that QuestionManager.PopulatChoiceQuestion
+/// clones: a tap puts the answer's index in the given answers, a second tap takes it out.
+/// </summary>
+public class AnswerOption : MonoBehaviour
+{
+    public QuestionManager questionManager;
+
+    public void Toggle()
+    {
+        List<int> answers = questionManager.givenAnswers.answers;
+        int index = transform.GetSiblingIndex();
+        if (!answers.Remove(index))
+            answers.Add(index);
+    }
+}
