@@ -8,7 +8,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
-static class Program
+public static class Program
 {
     const string Usage =
         "commands: show | click PATH | type PATH TEXT | select PATH OPTION | drag PATH TARGET | key KEY |\n" +
@@ -26,19 +26,14 @@ static class Program
             else if (args[i] == "--data" && i + 1 < args.Length) data = args[++i];
             else { Console.WriteLine("usage: Player [--server URL] [--data DIR]\n" + Usage); return 2; }
         }
-        if (server != null)
-        {
-            server = server.TrimEnd('/');
-            var uri = new Uri(server);
-            MobileServices.appUrl = server + "/admin";
-            WebSocketService<string>.webSocketUrl = "ws://" + uri.Host + ":" + uri.Port + "/ws";
-        }
+        if (server != null) Connect(server);
         data = Path.GetFullPath(data ?? "PlayerData");
         Directory.CreateDirectory(data);
 
         Headless.Log = line => Console.WriteLine("log: " + line);
         BuildSettings.Register();
         Headless.Start(data);
+        Headless.Wait(0.1f);
 
         string input;
         while (!Headless.QuitRequested && (input = Console.ReadLine()) != null)
@@ -49,6 +44,10 @@ static class Program
             {
                 if (!Run(input)) break;
             }
+            catch (ArgumentException e)
+            {
+                Console.WriteLine(e.Message);
+            }
             catch (Exception e)
             {
                 Console.WriteLine("error: " + e.GetType().Name + ": " + e.Message);
@@ -57,8 +56,17 @@ static class Program
         return 0;
     }
 
+    // Points the game's REST client and WebSocket at the server.
+    public static void Connect(string server)
+    {
+        server = server.TrimEnd('/');
+        var uri = new Uri(server);
+        MobileServices.appUrl = server + "/admin";
+        WebSocketService<string>.webSocketUrl = "ws://" + uri.Host + ":" + uri.Port + "/ws";
+    }
+
     // Runs one command; false ends the session.
-    static bool Run(string line)
+    public static bool Run(string line)
     {
         var parts = line.Split(' ', 2);
         var cmd = parts[0];

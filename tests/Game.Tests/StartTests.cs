@@ -1,0 +1,39 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+[Collection("game")]
+public class StartTests
+{
+    private readonly ServerFixture server;
+
+    public StartTests(ServerFixture server)
+    {
+        this.server = server;
+    }
+
+    [Fact]
+    public void BootReachesTheMainMenuWithItsButtons()
+    {
+        GameTestKit.Start(server);
+
+        Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+        string shown = GameTestKit.Play("show");
+        foreach (string button in new[] { "Courses", "PlayerCustomization", "Options", "Levels", "TestTheoryMap", "TestPracticeMap" })
+            Assert.Contains("Canvas/" + button, shown);
+        Assert.NotNull(GameObject.Find("GameController(Clone)"));
+    }
+
+    [Fact]
+    public void EscapeOnTheMainMenuSavesAndQuitsAndTheNextStartReadsTheDataBack()
+    {
+        string data = GameTestKit.Start(server);
+        GameController.storage.student.Name = "Ada";
+
+        GameTestKit.Play("key Escape");
+
+        Assert.True(Headless.QuitRequested);
+        GameTestKit.Start(server, data);
+        Assert.Equal("Ada", GameController.storage.student.Name);
+    }
+}
