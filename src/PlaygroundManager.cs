@@ -105,11 +105,11 @@ public class PlaygroundManager : MonoBehaviour
         // The short delay lets PracticeManager pick its task in Start; an adaptive task comes
         // later from the server.
         yield return new WaitForSeconds(0.1f);
-        while (PracticeManager.isAdaptive && PracticeManager.Instance.practiceTask == null)
+        while (PracticeManager.isAdaptive && CurrentTask() == null)
         {
             yield return null;
         }
-        PracticeTask task = PracticeManager.Instance != null ? PracticeManager.Instance.practiceTask : null;
+        PracticeTask task = CurrentTask();
         if (task == null)
         {
             TutorialBoard();
@@ -122,6 +122,18 @@ public class PlaygroundManager : MonoBehaviour
         {
             RandomBoard(task);
         }
+    }
+
+    /// <summary>
+    /// PracticeManager's task, or null where it has none: the test screen leaves its task empty.
+    /// </summary>
+    private PracticeTask CurrentTask()
+    {
+        if (PracticeManager.Instance == null || PracticeManager.Instance.practiceTask == null || string.IsNullOrEmpty(PracticeManager.Instance.practiceTask.PracticeTaskId))
+        {
+            return null;
+        }
+        return PracticeManager.Instance.practiceTask;
     }
 
     /// <summary>
@@ -365,7 +377,7 @@ public class PlaygroundManager : MonoBehaviour
     /// </summary>
     public void CheckStatus()
     {
-        PracticeTask task = PracticeManager.Instance.practiceTask;
+        PracticeTask task = CurrentTask();
         if (finishReached)
         {
             if (task != null && !string.IsNullOrEmpty(task.Solution) && !CompareStrings(task.Solution, PracticeManager.Instance.outputText.text))
@@ -451,7 +463,7 @@ public class PlaygroundManager : MonoBehaviour
     /// </summary>
     public bool isMultiplayer()
     {
-        PracticeTask task = PracticeManager.Instance != null ? PracticeManager.Instance.practiceTask : null;
+        PracticeTask task = CurrentTask();
         if (task == null || !task.CustomMap || string.IsNullOrEmpty(task.CustomMapJSON))
         {
             return false;
