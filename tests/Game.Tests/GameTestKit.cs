@@ -42,6 +42,14 @@ public static class GameTestKit
         return data;
     }
 
+    // Starts the engine on a scene of the test's own objects.
+    public static void Scene(Action build)
+    {
+        Headless.Reset();
+        Headless.AddScene("Test", build);
+        Headless.Start(Directory.CreateTempSubdirectory("game").FullName);
+    }
+
     // Runs player commands, one a line, and returns what they printed (log lines included).
     public static string Play(params string[] commands)
     {
