@@ -183,7 +183,7 @@ public class PlayerCustomization : MonoBehaviour
         foreach (InventoryItem item in GameController.storage.student.Inventory.Items)
         {            
             var slotObject = Instantiate(slotItem, slotItem.transform.parent);
-            InventorySlot slot = slotObject.transform.GetComponentInChildren<InventorySlot>();
+            InventorySlot slot = slotObject.transform.GetComponentInChildren<InventorySlot>(true);
             
             slot.item = item;
             // The index matches the item's position in Inventory.Items.

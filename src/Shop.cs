@@ -96,7 +96,7 @@ public class Shop : MonoBehaviour {
 
             GameObject hat = Instantiate(slotItem, slotItem.transform.parent);
 
-            InventorySlot slot = hat.transform.GetComponentInChildren<InventorySlot>();
+            InventorySlot slot = hat.transform.GetComponentInChildren<InventorySlot>(true);
             slot.item = item;
 
             // needed for sell functionality

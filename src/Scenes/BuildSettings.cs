@@ -28,5 +28,7 @@ public static class BuildSettings
         // Chat and multiplayer
 
         // Avatar, inventory and shop
+        Headless.AddScene("PlayerCustomization", CustomizationScenes.PlayerCustomization);
+        Headless.AddPrefab("Shop", CustomizationScenes.ShopPopUp);
     }
 }

@@ -351,9 +351,10 @@ namespace UnityEngine
                 else if (t.IsArray && t.GetArrayRank() == 1) v = Array.CreateInstance(t.GetElementType(), 0);
                 else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) v = Activator.CreateInstance(t);
                 else if (t.IsClass && !t.IsAbstract && t.IsSerializable && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t)
-                         && t.GetConstructor(Type.EmptyTypes) != null && !IsFramework(t))
+                         && !IsFramework(t))
                 {
-                    v = Activator.CreateInstance(t);
+                    // Unity builds a class without a parameterless constructor without running one.
+                    v = t.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(t) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
                     ApplyDefaults(v, depth + 1);
                 }
                 if (v != null) f.SetValue(obj, v);
