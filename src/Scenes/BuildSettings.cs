@@ -14,6 +14,13 @@ public static class BuildSettings
         Headless.AddPrefab("ConnectingToServer", CoreScenes.ConnectingToServerPopUp);
 
         // Register, options, courses, skills, highscores
+        Headless.AddPrefab("Register", CourseScenes.RegisterPopUp);
+        Headless.AddScene("Options", CourseScenes.Options);
+        Headless.AddScene("Courses", CourseScenes.Courses);
+        Headless.AddPrefab("JoinCourse", CourseScenes.JoinCoursePopUp);
+        Headless.AddScene("Skills", CourseScenes.Skills);
+        Headless.AddScene("Skill", CourseScenes.Skill);
+        Headless.AddPrefab("Highscores", CourseScenes.HighscoresPopUp);
 
         // Theory map, levels, result pop-ups
 

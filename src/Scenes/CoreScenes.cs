@@ -76,5 +76,6 @@ public static class CoreScenes
         Transform canvas = Obj("Canvas", null, typeof(RectTransform), typeof(Canvas)).transform;
         foreach (Screens screen in new[] { Screens.Courses, Screens.PlayerCustomization, Screens.Options, Screens.Levels, Screens.TestTheoryMap, Screens.TestPracticeMap })
             Btn(canvas, screen.ToString(), () => FadeScript.Instance.LevelLoader(screen));
+        canvas.gameObject.AddComponent<MainMenu>();
     }
 }

@@ -68,7 +68,7 @@ static class Program
             case "show": Show(); return true;
             case "quit": Application.Quit(); return false;
             case "click": Click(rest); break;
-            case "type": { var a = SplitPath(rest); TypeText(a[0], a[1]); break; }
+            case "type": { var a = rest.Split(' ', 2); TypeText(a[0], a.Length > 1 ? a[1].Trim() : ""); break; } // no TEXT clears the field
             case "select": { var a = SplitPath(rest); SelectOption(a[0], a[1]); break; }
             case "drag": { var a = SplitPath(rest); Drag(a[0], a[1]); return true; }
             case "key":
