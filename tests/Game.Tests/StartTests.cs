@@ -28,7 +28,7 @@ public class StartTests
     public void EscapeOnTheMainMenuSavesAndQuitsAndTheNextStartReadsTheDataBack()
     {
         string data = GameTestKit.Start(server);
-        GameController.storage.student.Name = "Ada";
+        GameTestKit.Play("type Register(Clone)/Name Ada", "click Submit", "wait 1"); // a new player registers first
 
         GameTestKit.Play("key Escape");
 

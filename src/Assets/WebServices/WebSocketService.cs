@@ -121,8 +121,6 @@ namespace Assets.WebServices
 
             // The flag is cleared first so the receive loop stops after its current message.
             isConnected = false;
-            //Abort the receiving thread
-            this.receiver.Abort();
             //sent the closing message
             await this.wsClient.CloseAsync(WebSocketCloseStatus.NormalClosure, "Ois guade", this.cancellationToken);
             //dispose
