@@ -1,0 +1,78 @@
+using Xunit;
+using static GameTestKit;
+
+// Questionnaires played from the start against the server stand-in: the course's start questions,
+// answers, skipping, the questionnaire menu, and the questionnaires after a task.
+[Collection("game")]
+public class QuestionnaireTests : IDisposable
+{
+    private readonly ServerFixture server;
+
+    public QuestionnaireTests(ServerFixture server)
+    {
+        this.server = server;
+    }
+
+    // Leaving a course closes its socket; one left open ends the test run when the server stops.
+    public void Dispose() => Assets.WebServices.LearningActivityWebSocketServiceHandler.Instance?.WsService.Disconnect().Wait();
+
+    // A new player registers, joins the Python course and enters it; returns what the entry showed.
+    private string EnterCourse(string name)
+    {
+        Start(server);
+        Play("type Register(Clone)/Name " + name, "click Submit", "wait 1", "click Courses", "wait 1",
+            "click JoinCourse", "wait 0.5", "type Token PY-START", "click Submit", "wait 1", "wait 1");
+        return Play("click CourseBtn(Clone)", "wait 2", "wait 1", "show");
+    }
+
+    // Taps, then Submit; the answer's reply brings the next question, which fills itself in.
+    private static string Submit(params string[] commands) => Play(commands.Append("click Submit").Append("wait 1").Append("wait 1").Append("show").ToArray());
+
+    private static string Sent(int questionId, string answer) =>
+        "{\"QuestionID\":" + questionId + ",\"StudentID\":" + GameController.storage.student.StudentId + ",\"Answer\":" + answer;
+
+    [Fact]
+    public void EnteringACourseShowsItsStartQuestionsOneAfterAnother()
+    {
+        Assert.Contains("OpenQuestion(Clone)/QuestionName: Text \"What do you want to learn in this course?\"", EnterCourse("Q-Start"));
+        Assert.Contains("LikertScale(Clone)/Answers/Answer(Clone)/Text#5: Text \"A lot\"", Submit("type Answers/Answer Loops"));
+        Assert.DoesNotContain("QuestionName", Submit("click Answer(Clone)#2"));
+    }
+
+    [Fact]
+    public void OpenLikertAndChoiceAnswersReachTheServerAndAddTheirRewards()
+    {
+        EnterCourse("Q-Answers");
+        Assert.Contains(Sent(11, "\"Loops\""), Submit("type Answers/Answer Loops"));
+        // A second tap takes an answer out again.
+        Assert.Contains(Sent(12, "\"{\\\"answers\\\":[1]}\""), Submit("click Answer(Clone)#3", "click Answer(Clone)#2", "click Answer(Clone)#3"));
+        Play("click Questionnaires", "wait 1", "click EndQuestionnaire", "wait 1");
+        Assert.Contains(Sent(21, "\"{\\\"answers\\\":[0,2]}\""), Submit("click Answer(Clone)#1", "click Answer(Clone)#3"));
+        Assert.Equal(20, GameController.storage.student.Crystalls);
+    }
+
+    [Fact]
+    public void ASkippedQuestionComesBackThroughTheMenu()
+    {
+        EnterCourse("Q-Skip");
+        Assert.Contains("LikertScale(Clone)/QuestionName", Play("click Skip", "click Cancel", "click Skip", "click ConfirmSkip/SkipQuestion", "wait 1", "show"));
+        Submit("click Answer(Clone)#1");
+        Play("click Questionnaires", "wait 1");
+        Assert.Contains("OpenQuestion(Clone)/QuestionName: Text \"What do you want to learn in this course?\"", Play("click SkippedQuestions", "wait 1", "show"));
+        Submit("type Answers/Answer Later");
+        Assert.Empty(GameController.storage.student.SkippedQuestionIDs);
+        Assert.Contains("NoQuestionnaire(Clone)/Message", Play("click SkippedQuestions", "wait 1", "show"));
+    }
+
+    [Fact]
+    public void TheEndOfCourseQuestionnaireComesFromTheMenuAndThenNoQuestionnaire()
+    {
+        EnterCourse("Q-End");
+        Submit("type Answers/Answer Loops");
+        Submit("click Answer(Clone)#1");
+        Play("click Questionnaires", "wait 1");
+        Assert.Contains("ChoiceQuestion(Clone)/QuestionName: Text \"Which part did you like best?\"", Play("click EndQuestionnaire", "wait 1", "show"));
+        Submit("click Answer(Clone)#2");
+        Assert.Contains("NoQuestionnaire(Clone)/Message", Play("click EndQuestionnaire", "wait 1", "show"));
+    }
+}
