@@ -99,8 +99,9 @@ public class CourseTests : IDisposable
         Assert.Contains("SkillsBtn(Clone)/Text#1: Text \"Output and variables\"", shown);
         Assert.Contains("SkillsBtn(Clone)/Percentage: Text \"0%\"", shown);
         Assert.Contains("SkillsBtn(Clone)#2: Button not interactable", shown);
-        Assert.Contains("popups: Highscores(Clone)", Play("click Canvas/Highscores", "wait 1", "show"));
-        Play("click Highscores(Clone)/Close", "wait 0.5", "click Canvas/Back", "wait 1");
+        Assert.Contains("Highscores(Clone)/Close", Play("click Canvas/Highscores", "wait 1", "show"));
+        // The first Back closes the course's start question, which opened on entering.
+        Play("click Highscores(Clone)/Close", "wait 0.5", "click Canvas/Back", "click Canvas/Back", "wait 1");
         Assert.Equal("Courses", Scene());
     }
 

@@ -13,8 +13,14 @@ public class QuestionnaireTests : IDisposable
         this.server = server;
     }
 
-    // Leaving a course closes its socket; one left open ends the test run when the server stops.
-    public void Dispose() => Assets.WebServices.LearningActivityWebSocketServiceHandler.Instance?.WsService.Disconnect().Wait();
+    // Leaving a course closes its socket (one left open ends the test run when the server stops);
+    // the static skill tree goes too, as the next test's new player starts without one.
+    public void Dispose()
+    {
+        Assets.WebServices.LearningActivityWebSocketServiceHandler.Instance?.WsService.Disconnect().Wait();
+        Assets.WebServices.Models.SkillTree.UpdatesCounter = 0;
+        PlayerData.SkillTree = new Assets.WebServices.Models.SkillTree();
+    }
 
     // A new player registers, joins the Python course and enters it; returns what the entry showed.
     private string EnterCourse(string name)
