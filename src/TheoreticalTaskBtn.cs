@@ -35,6 +35,7 @@ public class TheoreticalTaskBtn : MonoBehaviour
     public void Click()
     {
         SkillsManager.theoreticalTaskIndex = theoryTaskIndex;
+        QuestionnaireManager.Instance.playingTheoreticalTask = true;
 
         PlayerData.Instance.LogOption("Task - " + theoryTask.TheoryTaskId);
 

@@ -23,6 +23,8 @@ public class TheoryManager: MonoBehaviour
             // server data.
             if (GameController.currentScreen != Screens.TheoryMap)
             {
+                // The sample is no server task, so LevelManager sends no result for it.
+                isActive = false;
                 TheoryQuestion.theoryTask = new Assets.WebServices.Models.TheoryTask()
                 {
                     Title = "What is Python?",

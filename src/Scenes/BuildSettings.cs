@@ -16,6 +16,26 @@ public static class BuildSettings
         // Register, options, courses, skills, highscores
 
         // Theory map, levels, result pop-ups
+        Headless.AddScene("TheoryMap", TheoryScenes.TheoryMap);
+        Headless.AddScene("TestTheoryMap", TheoryScenes.TestTheoryMap);
+        Headless.AddScene("Levels", TheoryScenes.Levels);
+        for (int i = 0; i < TheoryScenes.LevelCount; i++) Headless.AddScene("Level" + i, TheoryScenes.Level(i));
+        Headless.AddPrefab("Ground", TheoryScenes.GroundPrefab);
+        Headless.AddPrefab("Wall", TheoryScenes.WallPrefab);
+        Headless.AddPrefab("Tree", TheoryScenes.TreePrefab);
+        Headless.AddPrefab("Disk", TheoryScenes.DiskPrefab);
+        Headless.AddPrefab("Energy", TheoryScenes.EnergyPrefab);
+        Headless.AddPrefab("Enemy", TheoryScenes.EnemyPrefab);
+        Headless.AddPrefab("CannonBall", TheoryScenes.CannonBallPrefab);
+        Headless.AddPrefab("Projectile", TheoryScenes.ProjectilePrefab);
+        Headless.AddPrefab("Explosion", TheoryScenes.ExplosionPrefab);
+        Headless.AddPrefab("TheoryQuestion", TheoryScenes.TheoryQuestionPopUp);
+        Headless.AddPrefab("Passed", TheoryScenes.PassedPopUp);
+        Headless.AddPrefab("Failed", TheoryScenes.FailedPopUp);
+        Headless.AddPrefab("TheoreticalTutorial", TheoryScenes.TheoreticalTutorialPopUp);
+        Headless.AddPrefab("DiskCategories", TheoryScenes.DiskCategoriesPopUp);
+        Headless.AddPrefab("Disks", TheoryScenes.DisksPopUp);
+        Headless.AddPrefab("Learning", TheoryScenes.LearningPopUp);
 
         // Platformer
 
