@@ -54,7 +54,7 @@ public class MainContent : MonoBehaviour
             // would be compiled as code.
             if (input.name!="Placeholder" && input.transform.parent.name != "CodeLineNumber")
             {
-                typedCode += GetIndent(input.textComponent) + input.text + "\n";
+                typedCode += GetIndent(input.textComponent) + input.textComponent.text + "\n";
             }
         }
 

@@ -39,7 +39,7 @@ public class PracticeManager : MonoBehaviour
 
     public string selectedButton;
 
-    [HideInInspector]
+    [NonSerialized]
     public Assets.WebServices.Models.PracticeTask practiceTask;
     [HideInInspector]
     public Assets.WebServices.Models.Request.AnswerPracticeTask practiceResponse;

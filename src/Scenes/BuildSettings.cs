@@ -20,6 +20,10 @@ public static class BuildSettings
         // Platformer
 
         // Practice map
+        Headless.AddScene("PracticeMap", PracticeScenes.PracticeMap);
+        Headless.AddScene("TestPracticeMap", PracticeScenes.PracticeMap);
+        Headless.AddPrefab("OutputMismatch", PracticeScenes.OutputMismatchPopUp);
+        Headless.AddPrefab("Confirm", PracticeScenes.ConfirmPopUp);
 
         // Practical tutorial
 
