@@ -167,7 +167,7 @@ public static class PracticeScenes
         tutorial.animator = box.AddComponent<Animator>();
         tutorial.color = box.GetComponent<Image>();
         tutorial.tutorialText = Label(box.transform, "Text");
-        Btn(box.transform, "Close", tutorial.CloseEvent);
+        Btn(box.transform, "TutorialClose", tutorial.CloseEvent);
     }
 
     // Letter and sign layouts; keys are named by their sign ("Slash" for /), shared keys below them.

@@ -1,0 +1,181 @@
+using System.Net.Http.Json;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+using static GameTestKit;
+
+// Robot missions played from the start: a registered player (whose name skips the practical
+// tutorial) opens a practice task of the Python course and codes, compiles and runs the robot.
+[Collection("game")]
+public class PracticeTests : IDisposable
+{
+    private const string W = "Canvas/Wrapper/", Line = W + "MainContent/CodeLine(Clone)#", Input = W + "MainContent/CodeLine(Clone)/Input#";
+    private readonly ServerFixture server;
+
+    public PracticeTests(ServerFixture server)
+    {
+        this.server = server;
+    }
+
+    public void Dispose() => Assets.WebServices.LearningActivityWebSocketServiceHandler.Instance?.WsService.Disconnect().Wait();
+
+    private static Assets.WebServices.Models.Request.AnswerPracticeTask Response => PracticeManager.Instance.practiceResponse;
+
+    // Opens the task-th practice task of the skill-th skill, shows it and goes to its Code tab; the
+    // second skill opens once the first one's tasks are solved.
+    private string Open(int skill, int task)
+    {
+        Start(server);
+        Play("type Register(Clone)/Name Robo-" + Guid.NewGuid().ToString("N")[..8] + "-iknowthisgame", "click Submit", "wait 1");
+        foreach (string id in skill == 1 ? new string[0] : new[] { "TheoryTaskId:111", "TheoryTaskId:112", "TheoryTaskId:113", "PracticeTaskId:1101", "PracticeTaskId:1102" })
+        {
+            var answer = new Dictionary<string, object> { ["StudentId"] = GameController.storage.student.StudentId, [id.Split(':')[0]] = id.Split(':')[1], ["Result"] = "1" };
+            new HttpClient().PostAsJsonAsync(server.Url + "/admin/api/Data/Answer" + id.Split(':')[0].Replace("Id", ""), answer).Result.EnsureSuccessStatusCode();
+        }
+        Play("click Courses", "wait 1", "click JoinCourse", "wait 0.5", "type Token PY-START", "click Submit", "wait 1", "wait 1", "click CourseBtn(Clone)", "wait 2", "wait 1",
+            "click SkillsBtn(Clone)#" + skill, "wait 1", "click Practice", "click PracticalTaskBtn(Clone)#" + task, "wait 2");
+        return Play("show", "click " + W + "Tabs/Code");
+    }
+
+    // Types the lines into the lines from firstLine on (the last one is the empty line), then
+    // compiles and plays.
+    private string Run(int firstLine, params string[] lines)
+    {
+        for (int i = 0; i < lines.Length; i++)
+            Play("type " + Line + (firstLine + i) + " " + lines[i]);
+        return Play("click " + W + "CodePanel/Compile", "click " + W + "Tabs/Output", "click " + W + "OutputPanel/Play", "wait " + (lines.Length == 0 ? 1 : 30), "show");
+    }
+
+    // The moves from the robot to the target shown: across, then up or down.
+    private static string PathTo(string shown, string target = "Board/Disk")
+    {
+        var at = (string name) => Regex.Match(shown, Regex.Escape(name) + @": at \((\S+), \S+, (\S+)\)").Groups;
+        int dx = (int.Parse(at(target)[1].Value) - int.Parse(at("Board/Robot")[1].Value)) / 2, dz = (int.Parse(at(target)[2].Value) - int.Parse(at("Board/Robot")[2].Value)) / 2;
+        return $"robot.Right({dx}); robot.Left({-dx}); robot.Up({dz}); robot.Down({-dz})";
+    }
+
+    [Fact]
+    public void BlocksAreAddedByTappingOneAndAddAndByDraggingOneIntoTheCode()
+    {
+        Assert.Contains("Objective: Text \"Make the robot say Hello robot with a print block.\"", Open(1, 1));
+
+        string shown = Play("click " + W + "CodePanel/HandHolder/Print", "click AddBtn", "drag " + W + "CodePanel/HandHolder/Print " + W + "MainContent", "show");
+        Assert.Contains(Input + "2: InputField \"print(\\\"Hello World!\\\")\"", shown);
+        Assert.Contains(Input + "3: InputField \"\"", shown);
+        Assert.DoesNotContain("HandHolder/Up", shown);
+        Assert.Equal(new[] { "Print", "Print" }, Response.DraggedOptions.Select(o => o.Command));
+    }
+
+    [Fact]
+    public void TheKeyboardTypesALineThatCompiles()
+    {
+        Open(1, 1);
+        const string K = "click " + W + "Keyboard/";
+        string shown = Play("click " + Line + "1", K + "Letters/p", K + "Letters/r", K + "Letters/i", K + "Letters/n", K + "Letters/t", K + "Letters/123",
+            K + "Signs/Rows/(", K + "Signs/Rows/7", K + "Signs/Rows/7", K + "Backspace", K + "Signs/Rows/)", "click " + W + "CodePanel/Compile", "click " + W + "Tabs/Output", "show");
+        Assert.Contains("Output: Text \"7\\n\"", shown);
+    }
+
+    [Fact]
+    public void CompileShowsThePythonErrorAndNoPlayButton()
+    {
+        Open(1, 1);
+        string shown = Play("type " + Line + "1 print(", "click " + W + "CodePanel/Compile", "click " + W + "Tabs/Output", "show");
+        Assert.Matches("Error: Text \"Line \\d: SyntaxError", shown);
+        Assert.DoesNotContain("OutputPanel/Play", shown);
+    }
+
+    [Fact]
+    public void ALineDraggedToTheBinIsDeletedAndRecorded()
+    {
+        Open(1, 1);
+        string shown = Play("click " + W + "CodePanel/HandHolder/Print", "click AddBtn", "drag " + Line + "1 " + W + "Bin", "show");
+        Assert.DoesNotContain("Hello World", shown);
+        Assert.Contains("print(\"Hello World!\")", Response.DeletedCodes.Single().Code);
+    }
+
+    [Fact]
+    public void TheTabsShowOnePanelEachAndTheKeyboardOnlyWithTheCode()
+    {
+        Open(1, 1);
+        string shown = Play("click " + W + "Tabs/Output", "show");
+        Assert.Contains("OutputPanel/Output", shown);
+        Assert.DoesNotContain("CodePanel", shown);
+        Assert.DoesNotContain("Keyboard", shown);
+        Assert.Contains("Objective", Play("click " + W + "Tabs/Description", "show"));
+        Assert.Equal(new[] { "Code", "Output", "Description" }, Response.Tabs.Select(t => t.Name));
+    }
+
+    [Fact]
+    public void ThePlayedRobotStopsAtBoxesAndClosedDoorsAndATriggerOpensItsDoor()
+    {
+        Open(2, 2); // start [1, 13], door [7, 7] opened by the trigger at [3, 10], box [5, 5], coin [7, 3], disk [13, 1]
+        Assert.Contains("Board/Robot: at (-4, 0, 3", Run(1, "robot.Right(4); robot.Up(8)"));
+        Assert.Contains("Board/Robot: at (0, 0, -0.97)", Play("click Canvas/ToggleMenu", "click " + W + "Tabs/Code") + Run(1, "robot.Right(6); robot.Up(6)"));
+        Assert.Equal(new[] { "Box", "Door" }, Response.RobotCollisions.Select(c => c.Obstacle));
+
+        string shown = Play("click Canvas/ToggleMenu", "click " + W + "Tabs/Code") + Run(1, "robot.Right(2); robot.Up(3); robot.Right(4); robot.Up(7); robot.Up(2); robot.Right(6)");
+        Assert.Contains("popups: Passed(Clone)", shown);
+        Assert.Equal(1, PlaygroundManager.Instance.coinsCollected);
+        Assert.Contains("Coin", Response.RobotCollisions.Select(c => c.Obstacle));
+    }
+
+    [Fact]
+    public void APortalMovesTheRobotToItsPartner()
+    {
+        Open(2, 2); // portals [1, 1] and [13, 13]
+        Assert.Contains("popups: Passed(Clone)", Run(1, "robot.Up(12); robot.Up(12)"));
+    }
+
+    [Fact]
+    public void AHiddenFieldHalvesTheCoins()
+    {
+        string shown = Open(1, 2);
+        GameController.storage.student.Coins = 40;
+        shown = Run(1, PathTo(shown, "HiddenField(Clone)"));
+        Assert.Contains("A hidden field was passed", shown);
+        Assert.Equal(20, GameController.storage.student.Coins);
+    }
+
+    [Fact]
+    public void ReachingTheDiskWithTheRightOutputPassesAndRaisesThePracticePercentage()
+    {
+        string shown = Open(1, 1);
+        shown = Run(1, "print(\"Hello robot\")", PathTo(shown));
+        Assert.Contains("popups: Passed(Clone)", shown);
+        Assert.Equal("Hello robot\n", Response.Answer);
+        Assert.Contains("PracticePercentage: Text \"50%\"", Play("wait 1", "click Passed(Clone)/Close", "wait 2", "show"));
+    }
+
+    [Fact]
+    public void APrintMissionWithTheWrongOutputShowsOutputMismatch()
+    {
+        string shown = Open(1, 1);
+        shown = Play("click " + W + "CodePanel/HandHolder/Print", "click AddBtn") + Run(2, PathTo(shown));
+        Assert.Contains("popups: OutputMismatch(Clone)", shown);
+        Assert.Contains("ExpectedOutput: Text \"Hello robot\"", shown);
+        Assert.Contains("YourOutput: Text \"Hello World!\\n\"", shown);
+    }
+
+    [Fact]
+    public void RunningOutOfAttemptsShowsFailed()
+    {
+        Open(1, 1);
+        string shown = "";
+        for (int i = 0; i < 10 && !shown.Contains("Failed(Clone)"); i++)
+            shown = Run(1) + Play("click Canvas/ToggleMenu", "click " + W + "Tabs/Code");
+        Assert.Contains("popups: Failed(Clone)", shown);
+        Assert.Contains("Attempts: Text \"0\"", shown);
+    }
+
+    [Fact]
+    public void TheTestMapFromTheMainMenuHasTheTutorialBoardAndTheGenericObjective()
+    {
+        Start(server);
+        string shown = Play("type Register(Clone)/Name Robo-" + Guid.NewGuid().ToString("N")[..8], "click Submit", "wait 1", "click TestPracticeMap", "wait 1", "show");
+        Assert.Matches("Objective: Text \"Reach the finish line in [6-9] attempts.\"", shown);
+        Assert.Contains("Board/Disk: at (0, 0, 0)", shown);
+        Assert.Contains("Box(Clone): at (0, 0, -6)", shown);
+        Assert.Contains("popups: Passed(Clone)", Play("click " + W + "Tabs/Code") + Run(1, "robot.Left(); robot.Up(6); robot.Right()"));
+    }
+}
