@@ -17,7 +17,13 @@ public class PracticeTests : IDisposable
         this.server = server;
     }
 
-    public void Dispose() => Assets.WebServices.LearningActivityWebSocketServiceHandler.Instance?.WsService.Disconnect().Wait();
+    // Also leaves the screen a new player process starts on (a test ending on a map would have the
+    // next one's Register pop-up leave the main menu).
+    public void Dispose()
+    {
+        Assets.WebServices.LearningActivityWebSocketServiceHandler.Instance?.WsService.Disconnect().Wait();
+        GameController.currentScreen = Screens.MainMenu;
+    }
 
     private static Assets.WebServices.Models.Request.AnswerPracticeTask Response => PracticeManager.Instance.practiceResponse;
 
@@ -144,7 +150,7 @@ public class PracticeTests : IDisposable
         shown = Run(1, "print(\"Hello robot\")", PathTo(shown));
         Assert.Contains("popups: Passed(Clone)", shown);
         Assert.Equal("Hello robot\n", Response.Answer);
-        Assert.Contains("PracticePercentage: Text \"50%\"", Play("wait 1", "click Passed(Clone)/Close", "wait 2", "show"));
+        Assert.Contains("PracticePercentage: Text \"50%\"", Play("key Escape", "wait 2", "show"));
     }
 
     [Fact]
