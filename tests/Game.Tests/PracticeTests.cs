@@ -17,12 +17,13 @@ public class PracticeTests : IDisposable
         this.server = server;
     }
 
-    // Also leaves the screen a new player process starts on (a test ending on a map would have the
-    // next one's Register pop-up leave the main menu).
+    // Also gives back the statics a new player process starts with (a test ending on a map would
+    // have the next one's Register pop-up leave the main menu, and the Skill screen open on Practice).
     public void Dispose()
     {
         Assets.WebServices.LearningActivityWebSocketServiceHandler.Instance?.WsService.Disconnect().Wait();
         GameController.currentScreen = Screens.MainMenu;
+        SkillManager.isMissionRobot = false;
     }
 
     private static Assets.WebServices.Models.Request.AnswerPracticeTask Response => PracticeManager.Instance.practiceResponse;
