@@ -1,6 +1,5 @@
 using System.Net.Http.Json;
 using System.Text.RegularExpressions;
-using UnityEngine;
 using Xunit;
 using static GameTestKit;
 
@@ -9,7 +8,6 @@ using static GameTestKit;
 [Collection("game")]
 public class PracticeTests : IDisposable
 {
-    private const string W = "Canvas/Wrapper/", Line = W + "MainContent/CodeLine(Clone)#", Input = W + "MainContent/CodeLine(Clone)/Input#";
     private readonly ServerFixture server;
 
     public PracticeTests(ServerFixture server)
@@ -34,24 +32,27 @@ public class PracticeTests : IDisposable
     {
         Start(server);
         Play("type Register(Clone)/Name Robo-" + Guid.NewGuid().ToString("N")[..8] + "-iknowthisgame", "click Submit", "wait 1");
-        foreach (string id in skill == 1 ? new string[0] : new[] { "TheoryTaskId:111", "TheoryTaskId:112", "TheoryTaskId:113", "PracticeTaskId:1101", "PracticeTaskId:1102" })
+        foreach (string id in skill == 1 ? new string[0] : new[] { "Theory:111", "Theory:112", "Theory:113", "Practice:1101", "Practice:1102" })
         {
-            var answer = new Dictionary<string, object> { ["StudentId"] = GameController.storage.student.StudentId, [id.Split(':')[0]] = id.Split(':')[1], ["Result"] = "1" };
-            new HttpClient().PostAsJsonAsync(server.Url + "/admin/api/Data/Answer" + id.Split(':')[0].Replace("Id", ""), answer).Result.EnsureSuccessStatusCode();
+            string[] kind = id.Split(':');
+            var answer = new Dictionary<string, object> { ["StudentId"] = GameController.storage.student.StudentId, [kind[0] + "TaskId"] = kind[1], ["Result"] = "1" };
+            new HttpClient().PostAsJsonAsync(server.Url + "/admin/api/Data/Answer" + kind[0] + "Task", answer).Result.EnsureSuccessStatusCode();
         }
         Play("click Courses", "wait 1", "click JoinCourse", "wait 0.5", "type Token PY-START", "click Submit", "wait 1", "wait 1", "click CourseBtn(Clone)", "wait 2", "wait 1",
             "click SkillsBtn(Clone)#" + skill, "wait 1", "click Practice", "click PracticalTaskBtn(Clone)#" + task, "wait 2");
-        return Play("show", "click " + W + "Tabs/Code");
+        return Play("show", "click Tabs/Code");
     }
 
-    // Types the lines into the lines from firstLine on (the last one is the empty line), then
+    // Types the lines into the code lines from the first on (the last line is the empty one), then
     // compiles and plays.
-    private string Run(int firstLine, params string[] lines)
+    private static string Run(int first, params string[] lines)
     {
         for (int i = 0; i < lines.Length; i++)
-            Play("type " + Line + (firstLine + i) + " " + lines[i]);
-        return Play("click " + W + "CodePanel/Compile", "click " + W + "Tabs/Output", "click " + W + "OutputPanel/Play", "wait " + (lines.Length == 0 ? 1 : 30), "show");
+            Play("type CodeLine(Clone)#" + (first + i) + " " + lines[i]);
+        return Play("click Compile", "click Tabs/Output", "click Play", "wait " + (lines.Length == 0 ? 1 : 30), "show");
     }
+
+    private static string Again(params string[] lines) => Play("click ToggleMenu", "click Tabs/Code") + Run(1, lines);
 
     // The moves from the robot to the target shown: across, then up or down.
     private static string PathTo(string shown, string target = "Board/Disk")
@@ -66,9 +67,9 @@ public class PracticeTests : IDisposable
     {
         Assert.Contains("Objective: Text \"Make the robot say Hello robot with a print block.\"", Open(1, 1));
 
-        string shown = Play("click " + W + "CodePanel/HandHolder/Print", "click AddBtn", "drag " + W + "CodePanel/HandHolder/Print " + W + "MainContent", "show");
-        Assert.Contains(Input + "2: InputField \"print(\\\"Hello World!\\\")\"", shown);
-        Assert.Contains(Input + "3: InputField \"\"", shown);
+        string shown = Play("click HandHolder/Print", "click AddBtn", "drag HandHolder/Print MainContent", "show");
+        Assert.Contains("CodeLine(Clone)/Input#2: InputField \"print(\\\"Hello World!\\\")\"", shown);
+        Assert.Contains("CodeLine(Clone)/Input#3: InputField \"\"", shown);
         Assert.DoesNotContain("HandHolder/Up", shown);
         Assert.Equal(new[] { "Print", "Print" }, Response.DraggedOptions.Select(o => o.Command));
     }
@@ -77,9 +78,8 @@ public class PracticeTests : IDisposable
     public void TheKeyboardTypesALineThatCompiles()
     {
         Open(1, 1);
-        const string K = "click " + W + "Keyboard/";
-        string shown = Play("click " + Line + "1", K + "Letters/p", K + "Letters/r", K + "Letters/i", K + "Letters/n", K + "Letters/t", K + "Letters/123",
-            K + "Signs/Rows/(", K + "Signs/Rows/7", K + "Signs/Rows/7", K + "Backspace", K + "Signs/Rows/)", "click " + W + "CodePanel/Compile", "click " + W + "Tabs/Output", "show");
+        string shown = Play("click CodeLine(Clone)", "click Letters/p", "click Letters/r", "click Letters/i", "click Letters/n", "click Letters/t", "click Letters/123",
+            "click Rows/(", "click Rows/7", "click Rows/7", "click Backspace", "click Rows/)", "click Compile", "click Tabs/Output", "show");
         Assert.Contains("Output: Text \"7\\n\"", shown);
     }
 
@@ -87,7 +87,7 @@ public class PracticeTests : IDisposable
     public void CompileShowsThePythonErrorAndNoPlayButton()
     {
         Open(1, 1);
-        string shown = Play("type " + Line + "1 print(", "click " + W + "CodePanel/Compile", "click " + W + "Tabs/Output", "show");
+        string shown = Play("type CodeLine(Clone) print(", "click Compile", "click Tabs/Output", "show");
         Assert.Matches("Error: Text \"Line \\d: SyntaxError", shown);
         Assert.DoesNotContain("OutputPanel/Play", shown);
     }
@@ -96,8 +96,7 @@ public class PracticeTests : IDisposable
     public void ALineDraggedToTheBinIsDeletedAndRecorded()
     {
         Open(1, 1);
-        string shown = Play("click " + W + "CodePanel/HandHolder/Print", "click AddBtn", "drag " + Line + "1 " + W + "Bin", "show");
-        Assert.DoesNotContain("Hello World", shown);
+        Assert.DoesNotContain("Hello World", Play("click HandHolder/Print", "click AddBtn", "drag CodeLine(Clone)#1 Bin", "show"));
         Assert.Contains("print(\"Hello World!\")", Response.DeletedCodes.Single().Code);
     }
 
@@ -105,26 +104,24 @@ public class PracticeTests : IDisposable
     public void TheTabsShowOnePanelEachAndTheKeyboardOnlyWithTheCode()
     {
         Open(1, 1);
-        string shown = Play("click " + W + "Tabs/Output", "show");
+        string shown = Play("click Tabs/Output", "show");
         Assert.Contains("OutputPanel/Output", shown);
         Assert.DoesNotContain("CodePanel", shown);
         Assert.DoesNotContain("Keyboard", shown);
-        Assert.Contains("Objective", Play("click " + W + "Tabs/Description", "show"));
+        Assert.Contains("Objective", Play("click Tabs/Description", "show"));
         Assert.Equal(new[] { "Code", "Output", "Description" }, Response.Tabs.Select(t => t.Name));
     }
 
     [Fact]
-    public void ThePlayedRobotStopsAtBoxesAndClosedDoorsAndATriggerOpensItsDoor()
+    public void ThePlayedRobotStopsAtBoxesAndClosedDoorsATriggerOpensItsDoorAndCoinsAreCollected()
     {
         Open(2, 2); // start [1, 13], door [7, 7] opened by the trigger at [3, 10], box [5, 5], coin [7, 3], disk [13, 1]
-        Assert.Contains("Board/Robot: at (-4, 0, 3", Run(1, "robot.Right(4); robot.Up(8)"));
-        Assert.Contains("Board/Robot: at (0, 0, -0.97)", Play("click Canvas/ToggleMenu", "click " + W + "Tabs/Code") + Run(1, "robot.Right(6); robot.Up(6)"));
+        Assert.Contains("Board/Robot: at (-4, 0, 3)", Run(1, "robot.Right(4); robot.Up(8)"));
+        Assert.Contains("Board/Robot: at (0, 0, -0.97)", Again("robot.Right(6); robot.Up(6)"));
         Assert.Equal(new[] { "Box", "Door" }, Response.RobotCollisions.Select(c => c.Obstacle));
 
-        string shown = Play("click Canvas/ToggleMenu", "click " + W + "Tabs/Code") + Run(1, "robot.Right(2); robot.Up(3); robot.Right(4); robot.Up(7); robot.Up(2); robot.Right(6)");
-        Assert.Contains("popups: Passed(Clone)", shown);
+        Assert.Contains("popups: Passed(Clone)", Again("robot.Right(2); robot.Up(3); robot.Right(4); robot.Up(9); robot.Right(6)"));
         Assert.Equal(1, PlaygroundManager.Instance.coinsCollected);
-        Assert.Contains("Coin", Response.RobotCollisions.Select(c => c.Obstacle));
     }
 
     [Fact]
@@ -139,8 +136,7 @@ public class PracticeTests : IDisposable
     {
         string shown = Open(1, 2);
         GameController.storage.student.Coins = 40;
-        shown = Run(1, PathTo(shown, "HiddenField(Clone)"));
-        Assert.Contains("A hidden field was passed", shown);
+        Assert.Contains("A hidden field was passed", Run(1, PathTo(shown, "HiddenField(Clone)")));
         Assert.Equal(20, GameController.storage.student.Coins);
     }
 
@@ -148,8 +144,7 @@ public class PracticeTests : IDisposable
     public void ReachingTheDiskWithTheRightOutputPassesAndRaisesThePracticePercentage()
     {
         string shown = Open(1, 1);
-        shown = Run(1, "print(\"Hello robot\")", PathTo(shown));
-        Assert.Contains("popups: Passed(Clone)", shown);
+        Assert.Contains("popups: Passed(Clone)", Run(1, "print(\"Hello robot\")", PathTo(shown)));
         Assert.Equal("Hello robot\n", Response.Answer);
         Assert.Contains("PracticePercentage: Text \"50%\"", Play("key Escape", "wait 2", "show"));
     }
@@ -158,7 +153,7 @@ public class PracticeTests : IDisposable
     public void APrintMissionWithTheWrongOutputShowsOutputMismatch()
     {
         string shown = Open(1, 1);
-        shown = Play("click " + W + "CodePanel/HandHolder/Print", "click AddBtn") + Run(2, PathTo(shown));
+        shown = Play("click HandHolder/Print", "click AddBtn") + Run(2, PathTo(shown));
         Assert.Contains("popups: OutputMismatch(Clone)", shown);
         Assert.Contains("ExpectedOutput: Text \"Hello robot\"", shown);
         Assert.Contains("YourOutput: Text \"Hello World!\\n\"", shown);
@@ -168,9 +163,9 @@ public class PracticeTests : IDisposable
     public void RunningOutOfAttemptsShowsFailed()
     {
         Open(1, 1);
-        string shown = "";
-        for (int i = 0; i < 10 && !shown.Contains("Failed(Clone)"); i++)
-            shown = Run(1) + Play("click Canvas/ToggleMenu", "click " + W + "Tabs/Code");
+        string shown = Run(1);
+        for (int i = 0; i < 9 && !shown.Contains("Failed(Clone)"); i++)
+            shown = Again();
         Assert.Contains("popups: Failed(Clone)", shown);
         Assert.Contains("Attempts: Text \"0\"", shown);
     }
@@ -183,6 +178,6 @@ public class PracticeTests : IDisposable
         Assert.Matches("Objective: Text \"Reach the finish line in [6-9] attempts.\"", shown);
         Assert.Contains("Board/Disk: at (0, 0, 0)", shown);
         Assert.Contains("Box(Clone): at (0, 0, -6)", shown);
-        Assert.Contains("popups: Passed(Clone)", Play("click " + W + "Tabs/Code") + Run(1, "robot.Left(); robot.Up(6); robot.Right()"));
+        Assert.Contains("popups: Passed(Clone)", Play("click Tabs/Code") + Run(1, "robot.Left(); robot.Up(6); robot.Right()"));
     }
 }
