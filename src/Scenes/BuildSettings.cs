@@ -22,6 +22,8 @@ public static class BuildSettings
         // Practice map
 
         // Practical tutorial
+        Headless.AddScene("TutorialLevel", TutorialScene.TutorialLevel);
+        Headless.AddPrefab("PassedTutorial", TutorialScene.PassedTutorialPopUp);
 
         // Questionnaires
 

@@ -230,16 +230,24 @@ public static class Program
     static void Drag(string path, string targetPath)
     {
         var go = Resolve(path);
-        var target = Resolve(targetPath);
         Unfocus(null);
         var dragged = ExecuteEvents.GetEventHandler<IBeginDragHandler>(go) ?? ExecuteEvents.GetEventHandler<IDragHandler>(go);
         if (dragged == null) { Console.WriteLine("cannot drag: " + path); return; }
         var data = Pointer(go);
         var from = data.position;
-        var to = (Vector2)target.transform.position;
         data.pointerDrag = dragged;
         data.pointerPress = dragged;
         ExecuteEvents.Execute(dragged, data, ExecuteEvents.beginDragHandler);
+        // The target is looked up once the drag has begun: a drop area may show only while dragging.
+        var target = TryResolve(targetPath);
+        if (target == null)
+        {
+            Console.WriteLine("no such object: " + targetPath);
+            ExecuteEvents.Execute(dragged, data, ExecuteEvents.endDragHandler);
+            Headless.Frame();
+            return;
+        }
+        var to = (Vector2)target.transform.position;
         data.dragging = true;
         data.position = to;
         data.delta = to - from;

@@ -21,7 +21,9 @@ namespace UnityEngine
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
-            Init(Engine.NewObjectScene(), components.Contains(typeof(RectTransform)) ? new RectTransform() : new Transform());
+            // As Unity's RequireComponent on UI components: a Graphic, Selectable... brings a RectTransform.
+            bool rect = components.Any(t => t == typeof(RectTransform) || typeof(EventSystems.UIBehaviour).IsAssignableFrom(t));
+            Init(Engine.NewObjectScene(), rect ? new RectTransform() : new Transform());
             foreach (var t in components) if (t != typeof(Transform) && t != typeof(RectTransform)) AddComponent(t);
         }
         internal GameObject(string name, SceneData scene, Transform transform) { this.name = name; sceneData = scene; Attach(transform); }

@@ -271,8 +271,9 @@ namespace UnityEngine
         internal static void DontDestroyOnLoad(Object target)
         {
             var go = target as GameObject ?? (target as Component)?.go;
-            if (go == null || go.sceneData == null) return;
-            var root = go.transform.root.go;
+            // As Unity: only a root object (or a component on one) is kept; a child stays in its scene.
+            if (go == null || go.sceneData == null || go.transform.parent != null) return;
+            var root = go;
             if (root.sceneData == ddol) return;
             root.sceneData.roots.Remove(root);
             SetScene(root, ddol);
@@ -676,6 +677,9 @@ namespace UnityEngine
                     var p = part;
                     if (part.Target is Object to && map.TryGetValue(to, out var mt))
                         p = Delegate.CreateDelegate(part.GetType(), mt, part.Method);
+                    // A lambda standing for a persistent call (argument ignored or given) targets the clone's own objects.
+                    else if (part.Target != null && part.Target.GetType().IsDefined(typeof(CompilerGeneratedAttribute), false))
+                        p = Delegate.CreateDelegate(part.GetType(), DeepCopy(part.Target, map), part.Method);
                     result = Delegate.Combine(result, p);
                 }
                 return map[v] = result;
