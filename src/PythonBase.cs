@@ -25,7 +25,10 @@ public class PythonBase : MonoBehaviour
         Instance = this;
         if (engine == null)
         {
-            engine = Python.CreateEngine();
+            // sys.stdout takes its encoding from the output set when the engine starts: UTF-8, as Run reads it.
+            ScriptRuntime runtime = Python.CreateRuntime();
+            runtime.IO.SetOutput(Stream.Null, Encoding.UTF8);
+            engine = Python.GetEngine(runtime);
         }
         Scope = engine.CreateScope();
     }

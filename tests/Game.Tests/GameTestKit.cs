@@ -33,6 +33,11 @@ public static class GameTestKit
     public static string Start(ServerFixture server, string data = null)
     {
         Headless.Reset();
+        // Game statics as a new process has them, whatever the last test left.
+        GameController.currentScreen = Screens.MainMenu;
+        SkillManager.isMissionRobot = false;
+        Assets.WebServices.Models.SkillTree.UpdatesCounter = 0;
+        PlayerData.SkillTree = new Assets.WebServices.Models.SkillTree();
         data ??= Directory.CreateTempSubdirectory("game").FullName;
         Program.Connect(server.Url);
         Headless.Log = line => Console.WriteLine("log: " + line);
