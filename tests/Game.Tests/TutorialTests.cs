@@ -45,7 +45,7 @@ public class TutorialTests : IDisposable
         shown = Close(3, "click OpenCloseBtn", "click CodeBtn", "drag CodeLine(Clone)#2 DeleteHolder", "wait 4");
         Assert.Contains("Perfect! Go ahead and run your code again!", shown);
         Assert.DoesNotContain("robot.Left(2)", shown);
-        shown = Close(1, "click Play", "click Compile", "wait 12");
+        shown = Close(1, "click Play", "wait 0.5", "click Compile", "wait 12");
         Assert.Contains("Board/Robot: at (0, 0, -0)", shown);
         Assert.Contains("You finished the tutorial level.", shown);
         Assert.Contains("popups: PassedTutorial(Clone)", Close(1));
