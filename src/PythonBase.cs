@@ -17,6 +17,11 @@ public class PythonBase : MonoBehaviour
     /// Building an engine takes long, so all PythonBase objects share one.
     /// </summary>
     private static ScriptEngine engine;
+    /// <summary>
+    /// Python's print encodes with the engine's output encoding of its creation (the console's),
+    /// so the output is read back with it.
+    /// </summary>
+    private static Encoding encoding;
 
     public ScriptScope Scope { get; private set; }
 
@@ -25,10 +30,8 @@ public class PythonBase : MonoBehaviour
         Instance = this;
         if (engine == null)
         {
-            // sys.stdout takes its encoding from the output set when the engine starts: UTF-8, as Run reads it.
-            ScriptRuntime runtime = Python.CreateRuntime();
-            runtime.IO.SetOutput(Stream.Null, Encoding.UTF8);
-            engine = Python.GetEngine(runtime);
+            engine = Python.CreateEngine();
+            encoding = engine.Runtime.IO.OutputEncoding;
         }
         Scope = engine.CreateScope();
     }
@@ -39,11 +42,11 @@ public class PythonBase : MonoBehaviour
     public string[] Run(string code)
     {
         var output = new MemoryStream();
-        engine.Runtime.IO.SetOutput(output, Encoding.UTF8);
+        engine.Runtime.IO.SetOutput(output, encoding);
         try
         {
             engine.Execute(code, Scope);
-            return new string[] { "true", Encoding.UTF8.GetString(output.ToArray()) };
+            return new string[] { "true", encoding.GetString(output.ToArray()) };
         }
         catch (SyntaxErrorException e)
         {

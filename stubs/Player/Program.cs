@@ -238,15 +238,9 @@ public static class Program
         data.pointerDrag = dragged;
         data.pointerPress = dragged;
         ExecuteEvents.Execute(dragged, data, ExecuteEvents.beginDragHandler);
-        // The target is looked up once the drag has begun: a drop area may show only while dragging.
+        // The target is looked up once the drag has begun, as the user sees it (a bin the drag shows).
         var target = TryResolve(targetPath);
-        if (target == null)
-        {
-            Console.WriteLine("no such object: " + targetPath);
-            ExecuteEvents.Execute(dragged, data, ExecuteEvents.endDragHandler);
-            Headless.Frame();
-            return;
-        }
+        if (target == null) { ExecuteEvents.Execute(dragged, data, ExecuteEvents.endDragHandler); Headless.Frame(); throw new ArgumentException("no such object: " + targetPath); }
         var to = (Vector2)target.transform.position;
         data.dragging = true;
         data.position = to;

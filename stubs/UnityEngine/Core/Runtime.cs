@@ -338,7 +338,8 @@ namespace UnityEngine
             return rt;
         }
 
-        // Unity's serialised-field defaults: "" strings, empty lists/arrays, new [Serializable] class instances.
+        // Unity's serialised-field defaults: "" strings, empty lists/arrays, new [Serializable] class instances;
+        // a multidimensional array is not serialised and stays null.
         static void ApplyDefaults(object obj, int depth)
         {
             if (depth > 6) return;
