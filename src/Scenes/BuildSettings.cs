@@ -53,6 +53,8 @@ public static class BuildSettings
         Headless.AddPrefab("Confirm", PracticeScenes.ConfirmPopUp);
 
         // Practical tutorial
+        Headless.AddScene("TutorialLevel", TutorialScene.TutorialLevel);
+        Headless.AddPrefab("PassedTutorial", TutorialScene.PassedTutorialPopUp);
 
         // Questionnaires
 
