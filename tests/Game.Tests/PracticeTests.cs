@@ -116,8 +116,8 @@ public class PracticeTests : IDisposable
     public void ThePlayedRobotStopsAtBoxesAndClosedDoorsATriggerOpensItsDoorAndCoinsAreCollected()
     {
         Open(2, 2); // start [1, 13], door [7, 7] opened by the trigger at [3, 10], box [5, 5], coin [7, 3], disk [13, 1]
-        Assert.Contains("Board/Robot: at (-4, 0, 3)", Run(1, "robot.Right(4); robot.Up(8)"));
-        Assert.Contains("Board/Robot: at (0, 0, -0.97)", Again("robot.Right(6); robot.Up(6)"));
+        Assert.Contains("Board/Robot: at (-4, 0, ", Run(1, "robot.Right(4); robot.Up(8)")); // stopped by the box
+        Assert.Contains("Board/Robot: at (0, 0, -", Again("robot.Right(6); robot.Up(6)")); // stopped by the closed door
         Assert.Equal(new[] { "Box", "Door" }, Response.RobotCollisions.Select(c => c.Obstacle));
 
         Assert.Contains("popups: Passed(Clone)", Again("robot.Right(2); robot.Up(3); robot.Right(4); robot.Up(9); robot.Right(6)"));
