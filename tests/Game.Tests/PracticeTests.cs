@@ -28,7 +28,7 @@ public class PracticeTests : IDisposable
 
     // Opens the task-th practice task of the skill-th skill, shows it and goes to its Code tab; the
     // second skill opens once the first one's tasks are solved.
-    private string Open(int skill, int task)
+    internal string Open(int skill, int task)
     {
         Start(server);
         Play("type Register(Clone)/Name Robo-" + Guid.NewGuid().ToString("N")[..8] + "-iknowthisgame", "click Submit", "wait 1");
@@ -45,7 +45,7 @@ public class PracticeTests : IDisposable
 
     // Types the lines into the code lines from the first on (the last line is the empty one), then
     // compiles and plays.
-    private static string Run(int first, params string[] lines)
+    internal static string Run(int first, params string[] lines)
     {
         for (int i = 0; i < lines.Length; i++)
             Play("type CodeLine(Clone)#" + (first + i) + " " + lines[i]);
@@ -55,7 +55,7 @@ public class PracticeTests : IDisposable
     private static string Again(params string[] lines) => Play("click ToggleMenu", "click Tabs/Code") + Run(1, lines);
 
     // The moves from the robot to the target shown: across, then up or down.
-    private static string PathTo(string shown, string target = "Board/Disk")
+    internal static string PathTo(string shown, string target = "Board/Disk")
     {
         var at = (string name) => Regex.Match(shown, Regex.Escape(name) + @": at \((\S+), \S+, (\S+)\)").Groups;
         int dx = (int.Parse(at(target)[1].Value) - int.Parse(at("Board/Robot")[1].Value)) / 2, dz = (int.Parse(at(target)[2].Value) - int.Parse(at("Board/Robot")[2].Value)) / 2;

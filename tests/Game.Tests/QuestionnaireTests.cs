@@ -7,6 +7,7 @@ using static GameTestKit;
 public class QuestionnaireTests : IDisposable
 {
     private readonly ServerFixture server;
+    private PracticeTests practice;
 
     public QuestionnaireTests(ServerFixture server)
     {
@@ -17,6 +18,7 @@ public class QuestionnaireTests : IDisposable
     // the static skill tree goes too, as the next test's new player starts without one.
     public void Dispose()
     {
+        practice?.Dispose();
         Assets.WebServices.LearningActivityWebSocketServiceHandler.Instance?.WsService.Disconnect().Wait();
         Assets.WebServices.Models.SkillTree.UpdatesCounter = 0;
         PlayerData.SkillTree = new Assets.WebServices.Models.SkillTree();
@@ -80,5 +82,15 @@ public class QuestionnaireTests : IDisposable
         Assert.Contains("ChoiceQuestion(Clone)/QuestionName: Text \"Which part did you like best?\"", Play("click EndQuestionnaire", "wait 1", "show"));
         Submit("click Answer(Clone)#2");
         Assert.Contains("NoQuestionnaire(Clone)/Message", Play("click EndQuestionnaire", "wait 1", "show"));
+    }
+
+    [Fact]
+    public void AfterAPracticeTaskItsQuestionnaireShows()
+    {
+        practice = new PracticeTests(server);
+        string shown = practice.Open(1, 1);
+        shown = PracticeTests.Run(1, "print(\"Hello robot\")", PracticeTests.PathTo(shown));
+        Assert.Contains("popups: Passed(Clone), ChoiceQuestion(Clone)", shown);
+        Assert.Contains("ChoiceQuestion(Clone)/QuestionName: Text \"Which blocks did you use?\"", shown);
     }
 }
