@@ -47,8 +47,14 @@ public static class BuildSettings
         // Platformer
 
         // Practice map
+        Headless.AddScene("PracticeMap", PracticeScenes.PracticeMap);
+        Headless.AddScene("TestPracticeMap", PracticeScenes.PracticeMap);
+        Headless.AddPrefab("OutputMismatch", PracticeScenes.OutputMismatchPopUp);
+        Headless.AddPrefab("Confirm", PracticeScenes.ConfirmPopUp);
 
         // Practical tutorial
+        Headless.AddScene("TutorialLevel", TutorialScene.TutorialLevel);
+        Headless.AddPrefab("PassedTutorial", TutorialScene.PassedTutorialPopUp);
 
         // Questionnaires
 
