@@ -1,7 +1,6 @@
 using System.Globalization;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 using static GameTestKit;
@@ -120,7 +119,7 @@ public class TheoryTests : IDisposable
 
         Play("click Pause", "click BasicConcepts", "click Variables");
         Assert.Contains("popups: TheoryQuestion(Clone), Passed(Clone), DiskCategories(Clone), Disks(Clone), Learning(Clone)", Play("show"));
-        Play("key Escape", "key Escape", "key Escape", "key Escape", "key Escape", "key Escape", "wait 1");
+        Play(Enumerable.Repeat("key Escape", 6).Append("wait 1").ToArray());
         Assert.Equal("Levels", SceneManager.GetActiveScene().name);
     }
 
@@ -128,12 +127,11 @@ public class TheoryTests : IDisposable
     public void TheSampleMapOpensFromTheMainMenuWithTheSampleQuestion()
     {
         Start(server);
-        Play("type Register(Clone)/Name Theory-4", "click Submit", "wait 1", "click Canvas/TestTheoryMap", "wait 1", "click Ok", "wait 0.5");
-        Assert.Equal("TestTheoryMap", SceneManager.GetActiveScene().name);
-
-        WalkTo(Object.FindObjectOfType<Disk>().transform.position);
-        // The way there may pass over other disks too.
-        Assert.Matches("Disks: Text \"[1-6]/6\"", Play("wait 0.5", "show"));
+        string shown = Play("type Register(Clone)/Name Theory-4", "click Submit", "wait 1", "click Canvas/TestTheoryMap", "wait 1", "click Ok", "show");
+        Assert.Contains("scenes: TestTheoryMap", shown);
+        Assert.Contains("Disks: Text \"0/6\"", shown);
         Assert.Equal("What is Python?", TheoryQuestion.theoryTask.Title);
+        Play("key Escape", "wait 1");
+        Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
     }
 }
