@@ -41,7 +41,10 @@ public static class CoreScenes
         GameObject chatObject = Obj("Chat", root.transform, typeof(RectTransform));
         UIChatController chat = chatObject.AddComponent<UIChatController>();
         chat.canvas = canvas;
+        // The header above the body and the footer below it, so that dragging the scrollbar to
+        // either scrolls up or down.
         chat.Header = Obj("Header", chatObject.transform, typeof(RectTransform));
+        chat.Header.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 100);
         chat.ToggleChatLevelText = Btn(chat.Header.transform, "Breadcrumbs", chat.ToggleChatBreadcrumbs).GetComponentInChildren<Text>();
         Btn(chat.Header.transform, "Collapse", chat.CollapseChatWindow);
         Btn(chat.Header.transform, "Raise", chat.RaiseChatWindow);
@@ -55,6 +58,7 @@ public static class CoreScenes
         chat.NotificationBadge = Obj("NotificationBadge", chatObject.transform, typeof(Image));
         chat.NotificationBadgeText = Label(chat.NotificationBadge.transform, "Count");
         chat.Footer = Obj("Footer", chatObject.transform, typeof(RectTransform));
+        chat.Footer.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, -100);
         chat.TextInput = Field(chat.Footer.transform, "ChatInput");
         chat.ChatSelectDropDown = Obj("ChatTarget", chat.Footer.transform, typeof(Image)).AddComponent<Dropdown>();
         chat.ChatSelectDropDown.captionText = Label(chat.ChatSelectDropDown.transform, "Label");

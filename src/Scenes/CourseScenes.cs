@@ -110,7 +110,8 @@ public static class CourseScenes
         PracticalTaskBtn practice = Template<PracticalTaskBtn>(manager.practicalTasks.transform, "PracticalTaskBtn", p => p.Click);
         practice.text = practice.GetComponentInChildren<Text>(true);
         manager.practicalTaskBtn = practice.gameObject;
-        // The task's lobby list, opened by a multiplayer task's button: an inactive LobbyBtn template.
+        // The task's lobby list, opened by a multiplayer task's button: the LobbyBtn template stays as the
+        // "New Lobby" entry (lobbyId -1), the server's lobbies are its clones.
         practice.ScrollView = Obj("ScrollView", practice.transform);
         practice.Lobbies = Obj("Lobbies", practice.ScrollView.transform);
         practice.Lobby = Obj("Lobby", practice.Lobbies.transform).AddComponent<LobbyBtn>();
@@ -119,7 +120,7 @@ public static class CourseScenes
         practice.Lobby.spectatorNumbers = Label(practice.Lobby.transform, "Spectators");
         practice.Lobby.playerButton = Btn(practice.Lobby.transform, "JoinAsPlayer", practice.Lobby.JoinAsPlayer);
         practice.Lobby.spectatorButton = Btn(practice.Lobby.transform, "JoinAsSpectator", practice.Lobby.JoinAsSpectator);
-        practice.Lobby.gameObject.SetActive(false);
+        practice.Lobby.practicalTaskBtn = practice;
         practice.ScrollView.SetActive(false);
         Back(canvas);
     }

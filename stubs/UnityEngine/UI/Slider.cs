@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.UI.Slider, Scrollbar and Toggle: values with onValueChanged (no dragging handles).
+// Stand-in for Unity's UnityEngine.UI.Slider, Scrollbar and Toggle: values with onValueChanged; a Scrollbar's drag moves its value by the drag over its height (handle size left out).
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -31,7 +31,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Scrollbar : Selectable
+    public class Scrollbar : Selectable, IDragHandler
     {
         [Serializable]
         public class ScrollEvent : UnityEvent<float> { }
@@ -43,6 +43,11 @@ namespace UnityEngine.UI
         public ScrollEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 
         public void SetValueWithoutNotify(float input) { Set(input, false); }
+
+        public void OnDrag(PointerEventData eventData)
+        {
+            if (IsActive() && IsInteractable()) value += eventData.delta.y / ((transform as RectTransform)?.rect.height ?? 100f);
+        }
 
         void Set(float input, bool sendCallback)
         {
