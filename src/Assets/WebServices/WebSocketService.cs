@@ -121,14 +121,16 @@ namespace Assets.WebServices
 
             // The flag is cleared first so the receive loop stops after its current message.
             isConnected = false;
+            // This socket and its token are kept, as a Connect during the close replaces the fields.
+            var client = this.wsClient; var source = this.cancellationTokenSource;
             //sent the closing message
-            await this.wsClient.CloseAsync(WebSocketCloseStatus.NormalClosure, "Ois guade", this.cancellationToken);
+            await client.CloseAsync(WebSocketCloseStatus.NormalClosure, "Ois guade", source.Token);
             //dispose
-            this.cancellationTokenSource.Cancel();
+            source.Cancel();
             // The token is cancelled only after CloseAsync, because cancelling first would abort
             // the close handshake.
-            this.cancellationTokenSource.Dispose();
-            this.wsClient.Dispose();
+            source.Dispose();
+            client.Dispose();
         }
 
         /// <summary>
@@ -136,7 +138,10 @@ namespace Assets.WebServices
         /// </summary>
         private async void ReceiveMessage()
         {
-            while(isConnected == true)
+            // The loop keeps to its own socket and ends when that one closes, even if a new
+            // Connect has set isConnected again.
+            var client = wsClient;
+            while(isConnected == true && client.State == WebSocketState.Open)
             {
                 string finalMessage = "";
                 WebSocketReceiveResult result;
@@ -148,7 +153,7 @@ namespace Assets.WebServices
                     // UTF-8 character.
                     byte[] temporaryBuffer = new byte[8192];
                     ArraySegment<byte> arraySegment = new ArraySegment<byte>(temporaryBuffer);
-                    result = await wsClient.ReceiveAsync(arraySegment, this.cancellationToken);
+                    result = await client.ReceiveAsync(arraySegment, this.cancellationToken);
                     string resultingString = System.Text.Encoding.UTF8.GetString(temporaryBuffer, 0, result.Count);
                     finalMessage += resultingString;
                 } while (result.EndOfMessage == false);
