@@ -34,6 +34,11 @@ public class PlaygroundManager : MonoBehaviour
         door,
         doorTrigger;
     public List<GameObject> disabledCoins = new List<GameObject>();
+    /// <summary>
+    /// A multiplayer board copies these onto its player cells and disk cells.
+    /// </summary>
+    public MultiplayerRobot multiplayerRobot;
+    public MultiplayerDisk multiplayerDisk;
     public FieldType.FieldTypes[,] fieldType;
 
     private int performedAttempts;
@@ -41,6 +46,13 @@ public class PlaygroundManager : MonoBehaviour
     private bool diskPlaced;
     private string ownCode;
     private readonly List<DoorTrigger> doorTriggers = new List<DoorTrigger>();
+    private readonly List<MultiplayerRobot> robots = new List<MultiplayerRobot>();
+    private readonly List<MultiplayerDisk> multiplayerDisks = new List<MultiplayerDisk>();
+    // The joined mission (0 until then), this player's robot (-1 for a spectator) and the
+    // subscription to the lobby's messages.
+    private int missionId;
+    private int ownRobotIndex = -1;
+    private (Func<string, bool>, Action<string>) lobbySubscription;
 
     /// <summary>
     /// The custom map format: one start cell per robot, and fields on the grid, where target is
@@ -188,11 +200,22 @@ public class PlaygroundManager : MonoBehaviour
 
     /// <summary>
     /// A custom map: the robot on the first start cell, each field on its cell, then doors linked
-    /// to their triggers and portals to their partners.
+    /// to their triggers and portals to their partners. A multiplayer map has a multiplayer robot
+    /// on each start cell and multiplayer disks, and joins the lobby.
     /// </summary>
     private void CustomBoard(CustomMapData map)
     {
-        if (map.multiplayerPlayers != null && map.multiplayerPlayers.Count > 0)
+        if (map.isMultiplayer)
+        {
+            Robot.Instance.gameObject.SetActive(false);
+            foreach (CellData cell in map.multiplayerPlayers)
+            {
+                MultiplayerRobot robot = Place(multiplayerRobot.gameObject, FieldType.FieldTypes.Player, cell.x, cell.y).GetComponent<MultiplayerRobot>();
+                robot.SetStartCell(cell.x, cell.y);
+                robots.Add(robot);
+            }
+        }
+        else if (map.multiplayerPlayers != null && map.multiplayerPlayers.Count > 0)
         {
             PlaceRobot(map.multiplayerPlayers[0].x, map.multiplayerPlayers[0].y);
         }
@@ -207,6 +230,10 @@ public class PlaygroundManager : MonoBehaviour
             FieldType.FieldTypes type = (FieldType.FieldTypes)Enum.Parse(typeof(FieldType.FieldTypes), field.type);
             switch (type)
             {
+                case FieldType.FieldTypes.Disk when map.isMultiplayer:
+                    placed[i] = Place(multiplayerDisk.gameObject, type, field.x, field.y);
+                    multiplayerDisks.Add(placed[i].GetComponent<MultiplayerDisk>());
+                    break;
                 case FieldType.FieldTypes.Disk:
                     placed[i] = PlaceDisk(field.x, field.y);
                     break;
@@ -251,6 +278,100 @@ public class PlaygroundManager : MonoBehaviour
             {
                 portalScript.otherPortal = placed[target].GetComponent<Portal>();
             }
+        }
+        if (map.isMultiplayer)
+        {
+            JoinLobby();
+        }
+    }
+
+    /// <summary>
+    /// Joins the lobby chosen in the lobby list (-1 opens a new one) in the chosen role; a
+    /// spectator only watches, with the menu hidden.
+    /// </summary>
+    private void JoinLobby()
+    {
+        missionId = int.Parse(CurrentTask().PracticeTaskId);
+        LearningActivityWebSocketService service = LearningActivityWebSocketServiceHandler.Instance.WsService;
+        lobbySubscription = service.Subscribe(IsLobbyMessage, OnLobbyMessage);
+        service.SendRobotMissionJoinLobbyMessage(missionId, LobbyId, UserRole);
+        if (UserRole == RobotMissionClientType.Spectator)
+        {
+            MainContent.Instance.ToggleMenu();
+        }
+    }
+
+    private bool IsLobbyMessage(string text)
+    {
+        string type = JsonConvert.DeserializeObject<LearningActivityWebSocketMessage>(text).type;
+        return type == LearningActivityWebSocketMessageType.RobotMissionJoinLobby || type == LearningActivityWebSocketMessageType.RobotMissionCodeUpdate || type == LearningActivityWebSocketMessageType.RobotMissionStartExecution;
+    }
+
+    /// <summary>
+    /// A join gives the player its robot (and this player the lobby's id), a code update sets that
+    /// robot's code, and the start runs all robots after its delay. Refusals are shown by the chat.
+    /// </summary>
+    private void OnLobbyMessage(string text)
+    {
+        var message = JsonConvert.DeserializeObject<RobotMissionCodeUpdateMessage>(text);
+        if (message.errors.Count > 0)
+        {
+            return;
+        }
+        switch (message.type)
+        {
+            case LearningActivityWebSocketMessageType.RobotMissionJoinLobby:
+                if (message.userName == GameController.storage.student.Name)
+                {
+                    LobbyId = message.lobbyId;
+                    ownRobotIndex = message.robotIndex;
+                }
+                if (message.robotIndex >= 0)
+                {
+                    robots[message.robotIndex].PlayerName = message.userName;
+                }
+                break;
+            case LearningActivityWebSocketMessageType.RobotMissionCodeUpdate:
+                robots[message.robotIndex].PlayerName = message.userName;
+                robots[message.robotIndex].CodeLines = message.codeLines;
+                break;
+            default:
+                StartCoroutine(RunRobots((float)JsonConvert.DeserializeObject<RobotMissionStartExecutionMessage>(text).secondsUntilExecution));
+                break;
+        }
+    }
+
+    /// <summary>
+    /// Builds each robot's path from its own code, with "robot" bound to it, then starts them all
+    /// in the same frame as one attempt.
+    /// </summary>
+    private IEnumerator RunRobots(float seconds)
+    {
+        yield return new WaitForSeconds(seconds);
+        Attempt();
+        List<MultiplayerRobot> running = robots.FindAll(robot => robot.CodeLines != null);
+        foreach (MultiplayerRobot robot in running)
+        {
+            robot.ResetPath();
+            PythonBase.Instance.Scope.SetVariable("robot", robot);
+            PythonBase.Instance.Run(robot.CodeLines);
+        }
+        PythonBase.Instance.Scope.SetVariable("robot", Robot.Instance);
+        foreach (MultiplayerRobot robot in running)
+        {
+            robot.Walk();
+        }
+    }
+
+    /// <summary>
+    /// Leaving the board leaves the lobby.
+    /// </summary>
+    private void OnDestroy()
+    {
+        if (missionId != 0)
+        {
+            LearningActivityWebSocketServiceHandler.Instance.WsService.Unsubscribe(lobbySubscription);
+            LearningActivityWebSocketServiceHandler.Instance.WsService.SendRobotMissionLeaveLobbyMessage(missionId, LobbyId, UserRole);
         }
     }
 
@@ -377,7 +498,12 @@ public class PlaygroundManager : MonoBehaviour
     /// </summary>
     public void CheckStatus()
     {
-        PracticeTask task = CurrentTask();
+        // A multiplayer board judges once every robot has stopped, and a spectator sends no result.
+        if (isMultiplayer() && Robot.AnyWalking)
+        {
+            return;
+        }
+        PracticeTask task = isMultiplayer() && UserRole == RobotMissionClientType.Spectator ? null : CurrentTask();
         if (finishReached)
         {
             if (task != null && !string.IsNullOrEmpty(task.Solution) && !CompareStrings(task.Solution, PracticeManager.Instance.outputText.text))
@@ -433,6 +559,12 @@ public class PlaygroundManager : MonoBehaviour
             trigger.Deactivate();
         }
 
+        foreach (MultiplayerDisk multiplayerDisk in multiplayerDisks)
+        {
+            multiplayerDisk.collected = false;
+            multiplayerDisk.gameObject.SetActive(true);
+        }
+
         performedAttempts += 1;
         // Attempts stay at zero instead of going negative, while performedAttempts keeps counting
         // every run.
@@ -459,7 +591,7 @@ public class PlaygroundManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Answers from the task's custom map until the multiplayer lobby decides it.
+    /// Whether the task has a multiplayer custom map.
     /// </summary>
     public bool isMultiplayer()
     {
@@ -477,28 +609,25 @@ public class PlaygroundManager : MonoBehaviour
     public void SetOwnCodeForMultiplayer(string code)
     {
         ownCode = code;
-        if (MultiplayerRobot.Instance != null)
-        {
-            MultiplayerRobot.Instance.CodeLines = code;
-        }
     }
 
     /// <summary>
-    /// Sends this player's code to the lobby; the server starts the robots.
+    /// Sends this player's code for its robot to the lobby; the server starts the robots once all
+    /// players have sent theirs.
     /// </summary>
     public void SendMyCodeUpdate()
     {
-        int missionId = int.Parse(PracticeManager.Instance.practiceTask.PracticeTaskId);
-        LearningActivityWebSocketServiceHandler.Instance.WsService.SendRobotMissionCodeUpdateMessage(missionId, LobbyId, 0, ownCode);
+        LearningActivityWebSocketServiceHandler.Instance.WsService.SendRobotMissionCodeUpdateMessage(missionId, LobbyId, ownRobotIndex, ownCode);
     }
 
     /// <summary>
-    /// A multiplayer robot picked the disk up: it leaves the board and the finish counts as reached.
+    /// A multiplayer robot picked a disk up: it leaves the board, and the finish counts as reached
+    /// once all disks are collected.
     /// </summary>
     public void MultiplayerDiskCollected(MultiplayerDisk multiplayerDisk)
     {
         multiplayerDisk.collected = true;
         multiplayerDisk.gameObject.SetActive(false);
-        FinishReached(true);
+        FinishReached(multiplayerDisks.TrueForAll(disk => disk.collected));
     }
 }

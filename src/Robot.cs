@@ -125,11 +125,24 @@ public class Robot : MonoBehaviour
     }
 
     /// <summary>
+    /// Whether any robot is still walking (or waiting for a signal).
+    /// </summary>
+    public static bool AnyWalking => walking.Count > 0;
+
+    /// <summary>
     /// Counts an attempt and walks the path from the start cell.
     /// </summary>
     public void Run()
     {
         PlaygroundManager.Instance.Attempt();
+        Walk();
+    }
+
+    /// <summary>
+    /// Walks the path from the start cell; robots started in the same frame share the signals.
+    /// </summary>
+    public void Walk()
+    {
         Collider collider = GetComponent<Collider>();
         if (collider != null)
         {

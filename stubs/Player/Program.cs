@@ -298,6 +298,7 @@ public static class Program
             {
                 case Text t: parts.Add("Text " + Quote(t.text)); break;
                 case TMP_Text t: parts.Add("TMP " + Quote(t.text)); break;
+                case TextMesh t: parts.Add("TextMesh " + Quote(t.text)); break;
                 case InputField f: parts.Add("InputField " + Quote(f.text) + State(f) + (f.isFocused ? " focused" : "")); break;
                 case Dropdown d:
                     parts.Add("Dropdown " + d.value + " " + Quote(d.captionText != null ? d.captionText.text : "") + State(d)
