@@ -271,8 +271,9 @@ namespace UnityEngine
         internal static void DontDestroyOnLoad(Object target)
         {
             var go = target as GameObject ?? (target as Component)?.go;
-            if (go == null || go.sceneData == null) return;
-            var root = go.transform.root.go;
+            // As Unity: only a root object (or a component on one) is kept; a child stays in its scene.
+            if (go == null || go.sceneData == null || go.transform.parent != null) return;
+            var root = go;
             if (root.sceneData == ddol) return;
             root.sceneData.roots.Remove(root);
             SetScene(root, ddol);
@@ -337,7 +338,8 @@ namespace UnityEngine
             return rt;
         }
 
-        // Unity's serialised-field defaults: "" strings, empty lists/arrays, new [Serializable] class instances.
+        // Unity's serialised-field defaults: "" strings, empty lists/arrays, new [Serializable] class instances;
+        // a multidimensional array is not serialised and stays null.
         static void ApplyDefaults(object obj, int depth)
         {
             if (depth > 6) return;
@@ -350,7 +352,7 @@ namespace UnityEngine
                 if (t == typeof(string)) v = "";
                 else if (t.IsArray && t.GetArrayRank() == 1) v = Array.CreateInstance(t.GetElementType(), 0);
                 else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) v = Activator.CreateInstance(t);
-                else if (t.IsClass && !t.IsAbstract && t.IsSerializable && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t)
+                else if (t.IsClass && !t.IsArray && !t.IsAbstract && t.IsSerializable && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t)
                          && !IsFramework(t))
                 {
                     // Unity builds a class without a parameterless constructor without running one.
@@ -677,6 +679,9 @@ namespace UnityEngine
                     var p = part;
                     if (part.Target is Object to && map.TryGetValue(to, out var mt))
                         p = Delegate.CreateDelegate(part.GetType(), mt, part.Method);
+                    // A lambda standing for a persistent call (argument ignored or given) targets the clone's own objects.
+                    else if (part.Target != null && part.Target.GetType().IsDefined(typeof(CompilerGeneratedAttribute), false))
+                        p = Delegate.CreateDelegate(part.GetType(), DeepCopy(part.Target, map), part.Method);
                     result = Delegate.Combine(result, p);
                 }
                 return map[v] = result;
