@@ -8,7 +8,7 @@ using static SceneKit;
 public static class PracticeScenes
 {
     // The board (camera, robot, disk and field prefabs) is one root, the mission managers another,
-    // the editor a third; the multiplayer robots and lobby can be added beside them.
+    // the editor a third; MultiplayerScenes adds the multiplayer robot and disk to the board.
     public static void PracticeMap()
     {
         // Managers first, so PracticeManager.Start adds the empty line before the tabs hide the palette.
@@ -43,6 +43,7 @@ public static class PracticeScenes
         door.SideA = Obj("SideA", door.transform, typeof(MeshRenderer));
         door.SideB = Obj("SideB", door.transform, typeof(MeshRenderer));
 
+        MultiplayerScenes.Board(playground, board);
         TutorialManagerObject();
 
         Transform canvas = Obj("Canvas", null, typeof(RectTransform), typeof(Canvas)).transform;

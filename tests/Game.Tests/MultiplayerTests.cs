@@ -31,18 +31,18 @@ public class MultiplayerTests : IDisposable
     {
         Start(server);
         Play("type Register(Clone)/Name " + name + "-iknowthisgame", "click Submit", "wait 1");
-        foreach (var (field, task) in secondSkill ? new[] { ("TheoryTaskId", "111"), ("TheoryTaskId", "112"), ("TheoryTaskId", "113"), ("PracticeTaskId", "1101"), ("PracticeTaskId", "1102") } : new (string, string)[0])
+        foreach (string task in secondSkill ? new[] { "TheoryTask:111", "TheoryTask:112", "TheoryTask:113", "PracticeTask:1101", "PracticeTask:1102" } : new string[0])
         {
-            var answer = new Dictionary<string, object> { ["StudentId"] = GameController.storage.student.StudentId, [field] = task, ["Result"] = "1", ["Points"] = 1 };
-            new HttpClient().PostAsJsonAsync(server.Url + "/admin/api/Data/Answer" + field.Replace("Id", ""), answer).Result.EnsureSuccessStatusCode();
+            var (kind, id) = (task.Split(':')[0], task.Split(':')[1]);
+            var answer = new Dictionary<string, object> { ["StudentId"] = GameController.storage.student.StudentId, [kind + "Id"] = id, ["Result"] = "1" };
+            new HttpClient().PostAsJsonAsync(server.Url + "/admin/api/Data/Answer" + kind, answer).Result.EnsureSuccessStatusCode();
         }
-        Play("click Courses", "wait 1", "click JoinCourse", "wait 0.5", "type Token PY-START", "click Submit", "wait 1", "wait 1");
-        Play("click CourseBtn(Clone)", "wait 2", "wait 1");
+        Play("click Courses", "wait 1", "click JoinCourse", "wait 0.5", "type Token PY-START", "click Submit", "wait 1", "wait 1", "click CourseBtn(Clone)", "wait 2", "wait 1");
         if (secondSkill)
             Play("click SkillsBtn(Clone)#2", "wait 1", "click Practice");
     }
 
-    // Another user in course 1.
+    // Another user in course 1, speaking the server's protocol.
     private ClientWebSocket Peer(string name)
     {
         var peer = new ClientWebSocket();
@@ -56,16 +56,24 @@ public class MultiplayerTests : IDisposable
 
     // WebSocket messages come in real time, frames run faster: what the player shows once the
     // expected text is in (or after 5 s).
-    private static string ShowWhen(string expected)
+    private static string ShowWhen(string expected, string wait = "wait 0.1")
     {
         string shown = "";
         for (int i = 0; i < 50 && !shown.Contains(expected); i++)
         {
             Thread.Sleep(100);
-            shown = Play("wait 0.1", "show");
+            shown = Play(wait, "show");
         }
         return shown;
     }
+
+    private void Join(ClientWebSocket peer, int lobby, string role) =>
+        Send(peer, "{\"type\":\"RobotMissionJoinLobby\",\"missionId\":1203,\"lobbyId\":" + lobby + ",\"role\":\"" + role + "\"}");
+
+    private void Code(ClientWebSocket peer, int robot, string code) =>
+        Send(peer, "{\"type\":\"RobotMissionCodeUpdate\",\"missionId\":1203,\"lobbyId\":" + PlaygroundManager.LobbyId + ",\"robotIndex\":" + robot + ",\"codeLines\":\"" + code + "\"}");
+
+    private const string W = "Canvas/Wrapper/", Robots = "MultiplayerRobot(Clone)";
 
     [Fact]
     public void TheCourseChatSendsAndShowsMessagesAndCountsUnreadOnesAfterScrollingUp()
@@ -75,14 +83,12 @@ public class MultiplayerTests : IDisposable
         Play("type ChatInput hi all", "key Return");
         Assert.Contains("[Course 'Python basics'] [Chat-1-iknowthisgame]: hi all", ShowWhen("hi all"));
         Send(peer, "{\"type\":\"LearningActivityChatMessage\",\"text\":\"hi Chat-1\"}");
-        string shown = ShowWhen("hi Chat-1");
-        Assert.Contains("[Course 'Python basics'] [Chat-2]: hi Chat-1", shown);
-        Assert.Contains("ChatTarget: Dropdown 0 \"Course\" [Course]", shown);
+        Assert.Contains("[Course 'Python basics'] [Chat-2]: hi Chat-1", ShowWhen("hi Chat-1"));
 
         Play("drag DontDestroy/Chat/Body/Scrollbar DontDestroy/Chat/Header");
         Send(peer, "{\"type\":\"LearningActivityChatMessage\",\"text\":\"still there?\"}");
         Assert.Contains("NotificationBadge/Count: Text \"1\"", ShowWhen("still there?"));
-        shown = Play("drag DontDestroy/Chat/Body/Scrollbar DontDestroy/Chat/Footer", "click Breadcrumbs", "click Collapse", "show");
+        string shown = Play("drag DontDestroy/Chat/Body/Scrollbar DontDestroy/Chat/Footer", "click Breadcrumbs", "click Collapse", "show");
         Assert.DoesNotContain("NotificationBadge", shown);
         Assert.Contains("Breadcrumbs/Text: Text \"Breadcrumbs: Last\"", shown);
         Assert.DoesNotContain("Chat/Body", shown);
@@ -110,11 +116,61 @@ public class MultiplayerTests : IDisposable
         Assert.Contains("ScrollView/Lobbies/Lobby/Title: Text \"New Lobby\"", shown);
         Assert.Contains("ScrollView/Lobbies/Lobby/Players: Text \"0/2\"", shown);
 
-        Send(Peer("Lobby-2"), "{\"type\":\"RobotMissionJoinLobby\",\"missionId\":1203,\"lobbyId\":-1,\"role\":\"Player\"}");
+        Join(Peer("Lobby-2"), -1, "Player");
         shown = ShowWhen("Lobby(Clone)/Players: Text \"1/2\"");
-        Assert.Matches("Lobby\\(Clone\\)/Title: Text \"Lobby \\d+\"", shown);
-        Assert.Contains("Lobby(Clone)/Players: Text \"1/2\"", shown);
-        Assert.Contains("Lobby(Clone)/Spectators: Text \"0\"", shown);
+        Assert.Matches("Lobby\\(Clone\\)/Title: Text \"Lobby \\d+\"\n.*Players: Text \"1/2\"\n.*Spectators: Text \"0\"", shown);
         Assert.DoesNotContain("ScrollView", Play("click PracticalTaskBtn(Clone)#3", "show"));
+    }
+
+    [Fact]
+    public void TwoPlayersAndASpectatorJoinALobbyChatAndBothRobotsRunTheirCodeTogetherToTheDisk()
+    {
+        EnterCourse("Run-1", true);
+        Play("click PracticalTaskBtn(Clone)#3", "wait 1", "click JoinAsPlayer", "wait 2");
+        Assert.Contains(Robots + "/NamePlate#1: TextMesh \"Run-1-iknowthisgame\"", ShowWhen("joined as Player"));
+        var (bob, cy) = (Peer("Run-2"), Peer("Run-3"));
+        Join(bob, PlaygroundManager.LobbyId, "Player");
+        Join(cy, PlaygroundManager.LobbyId, "Spectator");
+        string shown = ShowWhen("Run-3 joined as Spectator");
+        Assert.Contains(Robots + "/NamePlate#2: TextMesh \"Run-2\"", shown);
+        Assert.Contains("ChatTarget: Dropdown 0 \"Course\" [Course|Lobby]", shown);
+        Play("select ChatTarget Lobby", "type ChatInput ready?", "click Send");
+        Assert.Contains("[Lobby '" + PlaygroundManager.LobbyId + "']] [Run-1-iknowthisgame]: ready?", ShowWhen("ready?"));
+
+        Play("click " + W + "Tabs/Code", "type " + W + "MainContent/CodeLine(Clone)#1 robot.Up(12); robot.Right(6); robot.Signal('go')",
+            "click " + W + "CodePanel/Compile", "click " + W + "Tabs/Output", "click " + W + "OutputPanel/Play");
+        Code(bob, 1, "robot.Wait('go')\\nrobot.Up(12)");
+        shown = ShowWhen(Robots + "#2: at (12, 0, 12)", "wait 5");
+        Assert.Contains(Robots + "#1: at (-0, 0, 12)", shown);
+        Assert.DoesNotContain("MultiplayerDisk", shown);
+        Assert.Contains("popups: Passed(Clone)", shown);
+        Assert.Equal("1", PracticeManager.Instance.practiceResponse.Result);
+    }
+
+    [Fact]
+    public void ASpectatorSeesTheRunWithTheMenuHiddenCollidingRobotsStopAndLeavingLeavesTheLobby()
+    {
+        EnterCourse("Watch-1", true);
+        var (ann, bob) = (Peer("Watch-2"), Peer("Watch-3"));
+        Join(ann, -1, "Player");
+        Play("click PracticalTaskBtn(Clone)#3");
+        ShowWhen("Lobby(Clone)/Players: Text \"1/2\"");
+        Play("click Lobby(Clone)/JoinAsSpectator", "wait 2");
+        Join(bob, PlaygroundManager.LobbyId, "Player");
+        string shown = ShowWhen("Watch-3 joined as Player");
+        Assert.Contains("Watch-1-iknowthisgame joined as Spectator", shown);
+        Assert.DoesNotContain("Canvas/Wrapper", shown);
+
+        Code(ann, 0, "robot.Up(2)\\nrobot.Right(12)");
+        Code(bob, 1, "robot.Up(2)\\nrobot.Left(12)");
+        // They meet half-way on their row and stop, a little apart (as the physics step meets the frames).
+        shown = ShowWhen(Robots + "#2: at (0.", "wait 5");
+        Assert.Matches(@"MultiplayerRobot\(Clone\)#1: at \(-0\.\d+, 0, -8\)\n.*\n.*#2: at \(0\.\d+, 0, -8\)", shown);
+        Assert.Contains(Robots + "/NamePlate#1: TextMesh \"Watch-2\"", shown);
+
+        Play("click Canvas/Back", "wait 0.5", "click Confirm(Clone)/Yes", "wait 1");
+        shown = ShowWhen("Watch-1-iknowthisgame left as Spectator");
+        Assert.Equal("Skill", SceneManager.GetActiveScene().name);
+        Assert.Contains("ChatTarget: Dropdown 0 \"Course\" [Course]", shown);
     }
 }
