@@ -36,6 +36,7 @@ public static class GameTestKit
         // Game statics as a new process has them, whatever the last test left.
         GameController.currentScreen = Screens.MainMenu;
         SkillManager.isMissionRobot = false;
+        TheoryQuestion.isActive = false;
         Assets.WebServices.Models.SkillTree.UpdatesCounter = 0;
         PlayerData.SkillTree = new Assets.WebServices.Models.SkillTree();
         data ??= Directory.CreateTempSubdirectory("game").FullName;
