@@ -37,6 +37,7 @@ public static class GameTestKit
         GameController.currentScreen = Screens.MainMenu;
         SkillManager.isMissionRobot = false;
         TheoryQuestion.isActive = false;
+        Result.isShown = false;
         Assets.WebServices.Models.SkillTree.UpdatesCounter = 0;
         PlayerData.SkillTree = new Assets.WebServices.Models.SkillTree();
         data ??= Directory.CreateTempSubdirectory("game").FullName;

@@ -99,7 +99,8 @@ public class MultiplayerTests : IDisposable
     public void LeavingACourseDisconnectsAndALaterCourseConnectsAgain()
     {
         EnterCourse("Leave-1");
-        Play("click Canvas/Back", "wait 1", "wait 1");
+        // The first Back closes the course's start question, which opened on entering.
+        Play("click Canvas/Back", "click Canvas/Back", "wait 1", "wait 1");
         Assert.Equal("Courses", SceneManager.GetActiveScene().name);
         Assert.False(LearningActivityWebSocketServiceHandler.Instance.WsService.Connected());
         Assert.DoesNotContain("DontDestroy/Chat", Play("show"));

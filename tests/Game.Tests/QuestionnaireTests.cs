@@ -7,22 +7,14 @@ using static GameTestKit;
 public class QuestionnaireTests : IDisposable
 {
     private readonly ServerFixture server;
-    private PracticeTests practice;
 
     public QuestionnaireTests(ServerFixture server)
     {
         this.server = server;
     }
 
-    // Leaving a course closes its socket (one left open ends the test run when the server stops);
-    // the static skill tree goes too, as the next test's new player starts without one.
-    public void Dispose()
-    {
-        practice?.Dispose();
-        Assets.WebServices.LearningActivityWebSocketServiceHandler.Instance?.WsService.Disconnect().Wait();
-        Assets.WebServices.Models.SkillTree.UpdatesCounter = 0;
-        PlayerData.SkillTree = new Assets.WebServices.Models.SkillTree();
-    }
+    // Leaving a course closes its socket; one left open ends the test run when the server stops.
+    public void Dispose() => Assets.WebServices.LearningActivityWebSocketServiceHandler.Instance?.WsService.Disconnect().Wait();
 
     // A new player registers, joins the Python course and enters it; returns what the entry showed.
     private string EnterCourse(string name)
@@ -85,10 +77,17 @@ public class QuestionnaireTests : IDisposable
     }
 
     [Fact]
+    public void AfterATheoryTaskItsQuestionnaireShows()
+    {
+        new TheoryTests(server).OpenTheoryTask("Q-Theory", 1);
+        TheoryTests.PassTheMap();
+        Assert.Contains("ChoiceQuestion(Clone)/QuestionName: Text \"What does print do?\"", Play("wait 1", "show"));
+    }
+
+    [Fact]
     public void AfterAPracticeTaskItsQuestionnaireShows()
     {
-        practice = new PracticeTests(server);
-        string shown = practice.Open(1, 1);
+        string shown = new PracticeTests(server).Open(1, 1);
         shown = PracticeTests.Run(1, "print(\"Hello robot\")", PracticeTests.PathTo(shown));
         Assert.Contains("popups: Passed(Clone), ChoiceQuestion(Clone)", shown);
         Assert.Contains("ChoiceQuestion(Clone)/QuestionName: Text \"Which blocks did you use?\"", shown);

@@ -19,7 +19,7 @@ public class TheoryTests : IDisposable
     public void Dispose() => Assets.WebServices.LearningActivityWebSocketServiceHandler.Instance?.WsService.Disconnect().Wait();
 
     // A new player registers, joins the Python course and opens a theory task of its first skill.
-    private void OpenTheoryTask(string name, int task)
+    internal void OpenTheoryTask(string name, int task)
     {
         Start(server);
         Play("type Register(Clone)/Name " + name, "click Submit", "wait 1", "click Courses", "wait 1", "click JoinCourse", "wait 0.5",
@@ -66,7 +66,7 @@ public class TheoryTests : IDisposable
     }
 
     // Collects every disk, then picks the right answer of the question that opens.
-    private static void PassTheMap()
+    internal static void PassTheMap()
     {
         while (Object.FindObjectsOfType<Disk>().FirstOrDefault() is Disk disk)
             WalkTo(disk.transform.position);
