@@ -18,6 +18,12 @@ public static class BuildSettings
         // Theory map, levels, result pop-ups
 
         // Platformer
+        Headless.AddScene("Platformer", PlatformerScene.Platformer);
+        Headless.AddPrefab("PlatformerGround", PlatformerScene.Ground);
+        Headless.AddPrefab("PlatformerPlatform", PlatformerScene.Platform);
+        Headless.AddPrefab("PlatformerBear", PlatformerScene.Bear);
+        Headless.AddPrefab("PlatformerHorizontalBear", PlatformerScene.HorizontalBear);
+        Headless.AddPrefab("PlatformerFloppy", PlatformerScene.FloppyPrefab);
 
         // Practice map
 
