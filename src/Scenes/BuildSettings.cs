@@ -14,8 +14,35 @@ public static class BuildSettings
         Headless.AddPrefab("ConnectingToServer", CoreScenes.ConnectingToServerPopUp);
 
         // Register, options, courses, skills, highscores
+        Headless.AddPrefab("Register", CourseScenes.RegisterPopUp);
+        Headless.AddScene("Options", CourseScenes.Options);
+        Headless.AddScene("Courses", CourseScenes.Courses);
+        Headless.AddPrefab("JoinCourse", CourseScenes.JoinCoursePopUp);
+        Headless.AddScene("Skills", CourseScenes.Skills);
+        Headless.AddScene("Skill", CourseScenes.Skill);
+        Headless.AddPrefab("Highscores", CourseScenes.HighscoresPopUp);
 
         // Theory map, levels, result pop-ups
+        Headless.AddScene("TheoryMap", TheoryScenes.TheoryMap);
+        Headless.AddScene("TestTheoryMap", TheoryScenes.TestTheoryMap);
+        Headless.AddScene("Levels", TheoryScenes.Levels);
+        for (int i = 0; i < TheoryScenes.LevelCount; i++) Headless.AddScene("Level" + i, TheoryScenes.Level(i));
+        Headless.AddPrefab("Ground", TheoryScenes.GroundPrefab);
+        Headless.AddPrefab("Wall", TheoryScenes.WallPrefab);
+        Headless.AddPrefab("Tree", TheoryScenes.TreePrefab);
+        Headless.AddPrefab("Disk", TheoryScenes.DiskPrefab);
+        Headless.AddPrefab("Energy", TheoryScenes.EnergyPrefab);
+        Headless.AddPrefab("Enemy", TheoryScenes.EnemyPrefab);
+        Headless.AddPrefab("CannonBall", TheoryScenes.CannonBallPrefab);
+        Headless.AddPrefab("Projectile", TheoryScenes.ProjectilePrefab);
+        Headless.AddPrefab("Explosion", TheoryScenes.ExplosionPrefab);
+        Headless.AddPrefab("TheoryQuestion", TheoryScenes.TheoryQuestionPopUp);
+        Headless.AddPrefab("Passed", TheoryScenes.PassedPopUp);
+        Headless.AddPrefab("Failed", TheoryScenes.FailedPopUp);
+        Headless.AddPrefab("TheoreticalTutorial", TheoryScenes.TheoreticalTutorialPopUp);
+        Headless.AddPrefab("DiskCategories", TheoryScenes.DiskCategoriesPopUp);
+        Headless.AddPrefab("Disks", TheoryScenes.DisksPopUp);
+        Headless.AddPrefab("Learning", TheoryScenes.LearningPopUp);
 
         // Platformer
         Headless.AddScene("Platformer", PlatformerScene.Platformer);
@@ -26,13 +53,21 @@ public static class BuildSettings
         Headless.AddPrefab("PlatformerFloppy", PlatformerScene.FloppyPrefab);
 
         // Practice map
+        Headless.AddScene("PracticeMap", PracticeScenes.PracticeMap);
+        Headless.AddScene("TestPracticeMap", PracticeScenes.PracticeMap);
+        Headless.AddPrefab("OutputMismatch", PracticeScenes.OutputMismatchPopUp);
+        Headless.AddPrefab("Confirm", PracticeScenes.ConfirmPopUp);
 
         // Practical tutorial
+        Headless.AddScene("TutorialLevel", TutorialScene.TutorialLevel);
+        Headless.AddPrefab("PassedTutorial", TutorialScene.PassedTutorialPopUp);
 
         // Questionnaires
 
         // Chat and multiplayer
 
         // Avatar, inventory and shop
+        Headless.AddScene("PlayerCustomization", CustomizationScenes.PlayerCustomization);
+        Headless.AddPrefab("Shop", CustomizationScenes.ShopPopUp);
     }
 }

@@ -76,7 +76,7 @@ public static class Program
             case "show": Show(); return true;
             case "quit": Application.Quit(); return false;
             case "click": Click(rest); break;
-            case "type": { var a = SplitPath(rest); TypeText(a[0], a[1]); break; }
+            case "type": { var a = rest.Split(' ', 2); TypeText(a[0], a.Length > 1 ? a[1].Trim() : ""); break; } // no TEXT clears the field
             case "select": { var a = SplitPath(rest); SelectOption(a[0], a[1]); break; }
             case "drag": { var a = SplitPath(rest); Drag(a[0], a[1]); return true; }
             case "key":
@@ -230,16 +230,18 @@ public static class Program
     static void Drag(string path, string targetPath)
     {
         var go = Resolve(path);
-        var target = Resolve(targetPath);
         Unfocus(null);
         var dragged = ExecuteEvents.GetEventHandler<IBeginDragHandler>(go) ?? ExecuteEvents.GetEventHandler<IDragHandler>(go);
         if (dragged == null) { Console.WriteLine("cannot drag: " + path); return; }
         var data = Pointer(go);
         var from = data.position;
-        var to = (Vector2)target.transform.position;
         data.pointerDrag = dragged;
         data.pointerPress = dragged;
         ExecuteEvents.Execute(dragged, data, ExecuteEvents.beginDragHandler);
+        // The target is looked up once the drag has begun, as the user sees it (a bin the drag shows).
+        var target = TryResolve(targetPath);
+        if (target == null) { ExecuteEvents.Execute(dragged, data, ExecuteEvents.endDragHandler); Headless.Frame(); throw new ArgumentException("no such object: " + targetPath); }
+        var to = (Vector2)target.transform.position;
         data.dragging = true;
         data.position = to;
         data.delta = to - from;

@@ -33,6 +33,11 @@ public static class GameTestKit
     public static string Start(ServerFixture server, string data = null)
     {
         Headless.Reset();
+        // Game statics as a new process has them, whatever the last test left.
+        GameController.currentScreen = Screens.MainMenu;
+        SkillManager.isMissionRobot = false;
+        Assets.WebServices.Models.SkillTree.UpdatesCounter = 0;
+        PlayerData.SkillTree = new Assets.WebServices.Models.SkillTree();
         data ??= Directory.CreateTempSubdirectory("game").FullName;
         Program.Connect(server.Url);
         Headless.Log = line => Console.WriteLine("log: " + line);
@@ -40,6 +45,14 @@ public static class GameTestKit
         Headless.Start(data);
         Headless.Wait(1);
         return data;
+    }
+
+    // Starts the engine on a scene of the test's own objects.
+    public static void Scene(Action build)
+    {
+        Headless.Reset();
+        Headless.AddScene("Test", build);
+        Headless.Start(Directory.CreateTempSubdirectory("game").FullName);
     }
 
     // Runs player commands, one a line, and returns what they printed (log lines included).
