@@ -1,5 +1,5 @@
 // Stand-in for the Unity project's Platformer scene and its level prefabs: the objects and references
-// their scripts use, built in code. Units: a tile is 4 wide, platform rows 2.5 apart, the player 1x1.
+// their scripts use, built in code. Units: a tile is 4 wide, platform rows 3 apart, the player 1x1.
 using UnityEngine;
 using UnityEngine.UI;
 using static SceneKit;
@@ -23,14 +23,14 @@ public static class PlatformerScene
         Set(controls, "snapBackSpeed", 10f);
 
         // The player: a 2D body for the level, and a 3D trigger-side box for the disks' OnTriggerEnter.
-        GameObject player = Obj("Player", null, typeof(SpriteRenderer));
+        GameObject player = Obj("Player");
         player.tag = "Player";
         player.transform.position = new Vector3(2, 1.5f);
         player.AddComponent<Rigidbody2D>().freezeRotation = true;
         player.AddComponent<BoxCollider2D>();
         Obj("Pickup", player.transform, typeof(BoxCollider)).tag = "Player";
         PlayerPlatformer platformer = player.AddComponent<PlayerPlatformer>();
-        Set(platformer, "verticalSpeed", 8f);
+        Set(platformer, "verticalSpeed", 9f);
         Set(platformer, "movementSpeed", 5f);
         Set(platformer, "screenFlash", flash);
 
@@ -81,7 +81,7 @@ public static class PlatformerScene
         Set(generator, "bearPrefab", Resources.Load<GameObject>("PlatformerBear"));
         Set(generator, "horizontalBearPrefab", Resources.Load<GameObject>("PlatformerHorizontalBear"));
         Set(generator, "floppyPrefab", Resources.Load<GameObject>("PlatformerFloppy"));
-        Set(generator, "verticalPlatformOffset", 2.5f);
+        Set(generator, "verticalPlatformOffset", 3f);
         Set(generator, "minGapWidth", 1f);
         Set(generator, "maxGapWidth", 2.5f);
         Set(generator, "tileHeight", 3);
