@@ -45,6 +45,12 @@ public static class BuildSettings
         Headless.AddPrefab("Learning", TheoryScenes.LearningPopUp);
 
         // Platformer
+        Headless.AddScene("Platformer", PlatformerScene.Platformer);
+        Headless.AddPrefab("PlatformerGround", PlatformerScene.Ground);
+        Headless.AddPrefab("PlatformerPlatform", PlatformerScene.Platform);
+        Headless.AddPrefab("PlatformerBear", PlatformerScene.Bear);
+        Headless.AddPrefab("PlatformerHorizontalBear", PlatformerScene.HorizontalBear);
+        Headless.AddPrefab("PlatformerFloppy", PlatformerScene.FloppyPrefab);
 
         // Practice map
         Headless.AddScene("PracticeMap", PracticeScenes.PracticeMap);
