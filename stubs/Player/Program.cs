@@ -53,6 +53,8 @@ public static class Program
                 Console.WriteLine("error: " + e.GetType().Name + ": " + e.Message);
             }
         }
+        // The end of the input closes the game as a closed window does.
+        if (!Headless.QuitRequested) Application.Quit();
         return 0;
     }
 
