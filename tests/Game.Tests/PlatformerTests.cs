@@ -84,10 +84,14 @@ public class PlatformerTests : IDisposable
         Assert.True(PlayerStats.Instance.totalDisks >= 2);
         Assert.Equal(0, PlayerPrefs.GetInt("showPlatformerTutorial", 1));
 
-        Assert.Contains("popups: TheoryQuestion(Clone)", Play("axis Horizontal 0", "wait 2", "show"));
+        // The question opens 1.5 s after the last disk; a tutorial message still open pauses that time.
+        string shown = Play("axis Horizontal 0", "wait 2", "show");
+        for (int i = 0; i < 5 && !shown.Contains("popups: TheoryQuestion(Clone)"); i++)
+            shown = Play(GameObject.Find("MessageBox") != null ? "click MessageBox/Next" : "wait 1", "wait 1", "show");
+        Assert.Contains("popups: TheoryQuestion(Clone)", shown);
         string answer = Enumerable.Range(1, 3).Select(n => "TheoryQuestion(Clone)/Answer" + n)
             .First(path => GameObject.Find(path).GetComponentInChildren<Text>().text == "Shows Hi on the screen");
-        string shown = Play("click " + answer, "wait 1", "show");
+        shown = Play("click " + answer, "wait 1", "show");
         Assert.Contains("log: OnSubmitCompleted:true", shown);
         Assert.Contains("popups: TheoryQuestion(Clone), Passed(Clone)", shown);
         JsonNode tree = new HttpClient().GetFromJsonAsync<JsonNode>(server.Url + "/admin/api/Students/" + id).Result;
