@@ -12,14 +12,8 @@ public class ExplorationModeManager : MonoBehaviour
 
     private void Awake()
     {
-        // A second copy (e.g. the DontDestroy scene loaded again) keeps the first one's choice.
-        if (Instance != null && Instance != this)
-        {
-            Destroy(this);
-            return;
-        }
+        // Kept across scenes with the DontDestroy canvas it sits under.
         Instance = this;
-        DontDestroyOnLoad(transform.root.gameObject);
     }
 
     /// <summary>

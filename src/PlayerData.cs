@@ -19,14 +19,8 @@ public class PlayerData : MonoBehaviour
 
     private void Awake()
     {
-        // A second copy (e.g. the DontDestroy scene loaded again) leaves the first in charge.
-        if (Instance != null && Instance != this)
-        {
-            Destroy(this);
-            return;
-        }
+        // Kept across scenes with the GameController prefab it sits on.
         Instance = this;
-        DontDestroyOnLoad(transform.root.gameObject);
     }
 
     /// <summary>
