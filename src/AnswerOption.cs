@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// An answer of a Likert or choice question, the template that QuestionManager.PopulatChoiceQuestion
-/// clones: a tap puts the answer's index in the given answers, a second tap takes it out.
+/// clones: a tap puts the answer's index in the given answers, a second tap takes it out. A Likert
+/// scale (QuestionType 1) takes one point, so a tap on another point replaces the chosen one.
 /// </summary>
 public class AnswerOption : MonoBehaviour
 {
@@ -13,7 +14,10 @@ public class AnswerOption : MonoBehaviour
     {
         List<int> answers = questionManager.givenAnswers.answers;
         int index = transform.GetSiblingIndex();
-        if (!answers.Remove(index))
-            answers.Add(index);
+        if (answers.Remove(index))
+            return;
+        if (QuestionnaireManager.Instance.currentQuestion.QuestionType == 1)
+            answers.Clear();
+        answers.Add(index);
     }
 }

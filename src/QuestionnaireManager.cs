@@ -77,8 +77,8 @@ public class QuestionnaireManager : MonoBehaviour
         {
             ConnectingToServer.Close();
 
-            // Parsing appends to questionnaires and never clears it, so each successful load adds
-            // to what is already there.
+            // The list is cleared first, so it holds the questionnaires of this course only.
+            this.questionnaires.Clear();
             this.ParseQuestionnaire(response.Content);
 
             FadeScript.Instance.LevelLoader(Screens.Skills);
@@ -201,11 +201,10 @@ public class QuestionnaireManager : MonoBehaviour
         // ends skipped mode, so running out of questions is handled through this exception.
         try
         {
-        int question = GameController.storage.student.SkippedQuestionIDs[skippedQuestionIndex];
-        Question q = GetQuestionByID(question);
-        
-        // GetQuestionByID may return null for an ID not in any loaded questionnaire. ShowQuestion
-        // then throws, and the catch ends skipped mode too.
+        // An ID that no loaded questionnaire holds (another course's) is passed over.
+        Question q;
+        while ((q = GetQuestionByID(GameController.storage.student.SkippedQuestionIDs[skippedQuestionIndex])) == null)
+            skippedQuestionIndex += 1;
         ShowQuestion(q);
         }
         catch (Exception e)
@@ -282,7 +281,9 @@ public class QuestionnaireManager : MonoBehaviour
     {
         if (showingSkippedQuestions)
         {
-            skippedQuestionIndex += 1;
+            // An answered question leaves the list, so the index moves on only past one skipped again.
+            if (GameController.storage.student.SkippedQuestionIDs.Contains(currentQuestion.QuestionID))
+                skippedQuestionIndex += 1;
             ShowSkippedQuestions();
         }
         else{

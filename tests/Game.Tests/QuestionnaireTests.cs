@@ -44,10 +44,11 @@ public class QuestionnaireTests : IDisposable
     {
         EnterCourse("Q-Answers");
         Assert.Contains(Sent(11, "\"Loops\""), Submit("type Answers/Answer Loops"));
-        // A second tap takes an answer out again.
-        Assert.Contains(Sent(12, "\"{\\\"answers\\\":[1]}\""), Submit("click Answer(Clone)#3", "click Answer(Clone)#2", "click Answer(Clone)#3"));
+        // A Likert scale takes one point: another tap replaces it.
+        Assert.Contains(Sent(12, "\"{\\\"answers\\\":[4]}\""), Submit("click Answer(Clone)#1", "click Answer(Clone)#5"));
         Play("click Questionnaires", "wait 1", "click EndQuestionnaire", "wait 1");
-        Assert.Contains(Sent(21, "\"{\\\"answers\\\":[0,2]}\""), Submit("click Answer(Clone)#1", "click Answer(Clone)#3"));
+        // A second tap takes a choice out again.
+        Assert.Contains(Sent(21, "\"{\\\"answers\\\":[0,2]}\""), Submit("click Answer(Clone)#1", "click Answer(Clone)#2", "click Answer(Clone)#3", "click Answer(Clone)#2"));
         Assert.Equal(20, GameController.storage.student.Crystalls);
     }
 
@@ -56,10 +57,11 @@ public class QuestionnaireTests : IDisposable
     {
         EnterCourse("Q-Skip");
         Assert.Contains("LikertScale(Clone)/QuestionName", Play("click Skip", "click Cancel", "click Skip", "click ConfirmSkip/SkipQuestion", "wait 1", "show"));
-        Submit("click Answer(Clone)#1");
-        Play("click Questionnaires", "wait 1");
+        Play("click Skip", "click ConfirmSkip/SkipQuestion", "wait 1", "click Questionnaires", "wait 1");
         Assert.Contains("OpenQuestion(Clone)/QuestionName: Text \"What do you want to learn in this course?\"", Play("click SkippedQuestions", "wait 1", "show"));
-        Submit("type Answers/Answer Later");
+        // The answered one leaves the list and the second skipped question follows at once.
+        Assert.Contains("LikertScale(Clone)/QuestionName", Submit("type Answers/Answer Later"));
+        Submit("click Answer(Clone)#1");
         Assert.Empty(GameController.storage.student.SkippedQuestionIDs);
         Assert.Contains("NoQuestionnaire(Clone)/Message", Play("click SkippedQuestions", "wait 1", "show"));
     }
@@ -68,12 +70,22 @@ public class QuestionnaireTests : IDisposable
     public void TheEndOfCourseQuestionnaireComesFromTheMenuAndThenNoQuestionnaire()
     {
         EnterCourse("Q-End");
-        Submit("type Answers/Answer Loops");
+        Play("click Skip", "click ConfirmSkip/SkipQuestion", "wait 1");
         Submit("click Answer(Clone)#1");
         Play("click Questionnaires", "wait 1");
         Assert.Contains("ChoiceQuestion(Clone)/QuestionName: Text \"Which part did you like best?\"", Play("click EndQuestionnaire", "wait 1", "show"));
         Submit("click Answer(Clone)#2");
         Assert.Contains("NoQuestionnaire(Clone)/Message", Play("click EndQuestionnaire", "wait 1", "show"));
+
+        // Robot lab, entered next, has questionnaires of its own; the question skipped in the other
+        // course is passed over. Back pops the five pop-ups (questions closed by their answers too).
+        Play(Enumerable.Repeat("key Escape", 6).Concat(new[] { "wait 1", "click JoinCourse", "wait 0.5", "type Token ROBOT-LAB", "click Submit", "wait 1", "wait 1" }).ToArray());
+        string shown = Play("click CourseBtn(Clone)#2", "wait 2", "wait 1", "show");
+        Assert.Contains("LikertScale(Clone)/QuestionName: Text \"How do you feel about robots?\"", shown);
+        Play("click Skip", "click ConfirmSkip/SkipQuestion", "wait 1", "click Questionnaires", "wait 1");
+        Assert.Contains("QuestionName: Text \"Which robot move was hardest?\"", Play("click EndQuestionnaire", "wait 1", "show"));
+        Assert.Contains(Sent(61, "\"{\\\"answers\\\":[3]}\""), Submit("click Answer(Clone)#4"));
+        Assert.Contains("QuestionName: Text \"How do you feel about robots?\"", Play("click SkippedQuestions", "wait 1", "show"));
     }
 
     [Fact]
