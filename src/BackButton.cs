@@ -23,11 +23,12 @@ public class BackButton : MonoBehaviour
     }
 
     /// <summary>
-    /// Logs the same option as GoBack but always loads the Skill screen.
+    /// Logs the same option as GoBack but loads the Skill screen, or the main menu from the sample
+    /// practice board, which has no course.
     /// </summary>
     public void CloseAndGoBack()
     {
         PlayerData.Instance.LogOption("Go Back");
-        FadeScript.Instance.LevelLoader(Screens.Skill);
+        FadeScript.Instance.LevelLoader(GameController.currentScreen == Screens.TestPracticeMap ? Screens.MainMenu : Screens.Skill);
     }
 }

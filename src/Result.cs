@@ -21,22 +21,26 @@ public class Result : MonoBehaviour
         // usable.
         yield return new WaitForSeconds(0.5f);
 
-        int? skillId = null;
-        int? practiceTaskId = null;
-        int questionnaireContext;
-        // Context 2 carries a skill id and context 3 a practice task id; the other id stays null.
-        if (QuestionnaireManager.Instance.playingTheoreticalTask)
+        // Only a course's tasks have questionnaires: the levels and the sample maps have no course.
+        if (GameController.currentScreen == Screens.TheoryMap || GameController.currentScreen == Screens.PracticeMap)
         {
-            questionnaireContext = 2;
-            skillId = int.Parse(PlayerData.Instance.GetCurrentTheoryTask().SkillId);
+            int? skillId = null;
+            int? practiceTaskId = null;
+            int questionnaireContext;
+            // Context 2 carries a skill id and context 3 a practice task id; the other id stays null.
+            if (QuestionnaireManager.Instance.playingTheoreticalTask)
+            {
+                questionnaireContext = 2;
+                skillId = int.Parse(PlayerData.Instance.GetCurrentTheoryTask().SkillId);
+            }
+            else
+            {
+                questionnaireContext = 3;
+                practiceTaskId = int.Parse(PlayerData.Instance.GetCurrentPracticeTask().PracticeTaskId);
+            }
+
+            QuestionnaireManager.Instance.CheckQuestionnaireDisplayTime(questionnaireContext, skillId, practiceTaskId);
         }
-        else
-        {
-            questionnaireContext = 3;
-            practiceTaskId = int.Parse(PlayerData.Instance.GetCurrentPracticeTask().PracticeTaskId);
-        }
-        
-        QuestionnaireManager.Instance.CheckQuestionnaireDisplayTime(questionnaireContext, skillId, practiceTaskId);
         
         GameObject close = GameObject.Find("Close");
         GameObject nextLevel = GameObject.Find("NextLevel");

@@ -221,7 +221,7 @@ public static class PracticeScenes
         BackButton back = root.AddComponent<BackButton>();
         Label(root.transform, "Message", "Leave the mission?");
         Btn(root.transform, "Yes", back.CloseAndGoBack);
-        Btn(root.transform, "No", back.GoBack);
+        Btn(root.transform, "No", () => GameController.Instance.DestroyPopUp());
         return root;
     }
 }

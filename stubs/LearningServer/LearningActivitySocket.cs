@@ -205,6 +205,11 @@ namespace LearningServer
                     return;
 
                 case "RobotMissionCodeUpdate":
+                    if (!lobby.Members.Any(m => m.Client == client))
+                    {
+                        outbox.Add((Fail("lobbyId", "notJoined", "Not in lobby " + lobby.Id), sender));
+                        return;
+                    }
                     answer = LobbyMessage(type, client, lobby);
                     var index = Store.Int(message, "robotIndex");
                     answer["robotIndex"] = index;

@@ -135,8 +135,13 @@ public class MultiplayerTests : IDisposable
         string shown = ShowWhen("Run-3 joined as Spectator");
         Assert.Contains(Robots + "/NamePlate#2: TextMesh \"Run-2\"", shown);
         Assert.Contains("ChatTarget: Dropdown 0 \"Course\" [Course|Lobby]", shown);
+        // A fourth one is refused (the lobby is full), and so is its code.
+        var dan = Peer("Run-4");
+        Join(dan, PlaygroundManager.LobbyId, "Player");
+        Code(dan, 1, "robot.Up(1)");
         Play("select ChatTarget Lobby", "type ChatInput ready?", "click Send");
         Assert.Contains("[Lobby '" + PlaygroundManager.LobbyId + "']] [Run-1-iknowthisgame]: ready?", ShowWhen("ready?"));
+        Assert.Contains(Robots + "/NamePlate#2: TextMesh \"Run-2\"", Play("show"));
 
         Play("click " + W + "Tabs/Code", "type " + W + "MainContent/CodeLine(Clone)#1 robot.Up(12); robot.Right(6); robot.Signal('go')",
             "click " + W + "CodePanel/Compile", "click " + W + "Tabs/Output", "click " + W + "OutputPanel/Play");

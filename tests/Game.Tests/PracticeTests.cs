@@ -81,6 +81,8 @@ public class PracticeTests : IDisposable
         string shown = Play("click CodeLine(Clone)", "click Letters/p", "click Letters/r", "click Letters/i", "click Letters/n", "click Letters/t", "click Letters/123",
             "click Rows/(", "click Rows/7", "click Rows/7", "click Backspace", "click Rows/)", "click Compile", "click Tabs/Output", "show");
         Assert.Contains("Output: Text \"7\\n\"", shown);
+        // The typed line stays as it is when the editor is hidden for the run and shown again.
+        Assert.Contains("Output: Text \"7\\n\"", Play("click Play", "wait 1", "click ToggleMenu", "click Tabs/Code", "click Compile", "click Tabs/Output", "show"));
     }
 
     [Fact]
@@ -146,6 +148,8 @@ public class PracticeTests : IDisposable
         string shown = Open(1, 1);
         Assert.Contains("popups: Passed(Clone)", Run(1, "print(\"Hello robot\")", PathTo(shown)));
         Assert.Equal("Hello robot\n", Response.Answer);
+        // Confirm's No closes only itself.
+        Assert.Contains("popups: Passed(Clone), ChoiceQuestion(Clone)\n", Play("click Canvas/Back", "click Confirm(Clone)/No", "wait 1", "show"));
         Assert.Contains("PracticePercentage: Text \"50%\"", Play("key Escape", "wait 2", "show"));
     }
 
@@ -179,5 +183,8 @@ public class PracticeTests : IDisposable
         Assert.Contains("Board/Disk: at (0, 0, 0)", shown);
         Assert.Contains("Box(Clone): at (0, 0, -6)", shown);
         Assert.Contains("popups: Passed(Clone)", Play("click Tabs/Code") + Run(1, "robot.Left(); robot.Up(6); robot.Right()"));
+        // With no course, Close closes Passed as the back key does, and leaving goes to the main menu.
+        Assert.Contains("popups: (none)", Play("wait 0.5", "click Close", "show"));
+        Assert.Contains("scenes: MainMenu", Play("click Canvas/Back", "click Confirm(Clone)/Yes", "wait 1", "show"));
     }
 }

@@ -116,9 +116,11 @@ public class TheoryTests : IDisposable
         PassTheMap();
         Assert.Equal("What is Python?", TheoryQuestion.theoryTask.Title);
         Assert.Contains("Passed(Clone)", Play("show"));
+        // A level has no course: Close closes Passed as the back key does.
+        Assert.Contains("popups: TheoryQuestion(Clone)\n", Play("wait 0.5", "click Close", "show"));
 
         Play("click Pause", "click BasicConcepts", "click Variables");
-        Assert.Contains("popups: TheoryQuestion(Clone), Passed(Clone), DiskCategories(Clone), Disks(Clone), Learning(Clone)", Play("show"));
+        Assert.Contains("popups: TheoryQuestion(Clone), DiskCategories(Clone), Disks(Clone), Learning(Clone)", Play("show"));
         Play(Enumerable.Repeat("key Escape", 6).Append("wait 1").ToArray());
         Assert.Equal("Levels", SceneManager.GetActiveScene().name);
     }

@@ -80,7 +80,6 @@ namespace UnityEngine.UI
             if (IsActive() && IsInteractable()) ActivateInputField();
         }
 
-        protected virtual void OnEnable() { UpdateLabel(); }
         protected virtual void OnDisable() { DeactivateInputField(); }
 
         void UpdateLabel()
