@@ -147,6 +147,7 @@ public class Shop : MonoBehaviour {
         // put item into inventory
         PlayerCustomization.Instance.SetInventory();
         PlayerCustomization.Instance.UpdateCoinsValue();
+        PlayerCustomization.Instance.UpdateCrystallsValue();
         GameController.Instance.BackButton();
 
     }

@@ -48,6 +48,7 @@ public static class CoreScenes
         chat.ToggleChatLevelText = Btn(chat.Header.transform, "Breadcrumbs", chat.ToggleChatBreadcrumbs).GetComponentInChildren<Text>();
         Btn(chat.Header.transform, "Collapse", chat.CollapseChatWindow);
         Btn(chat.Header.transform, "Raise", chat.RaiseChatWindow);
+        Btn(chat.Header.transform, "Clear", chat.ClearChat);
         chat.Background = Obj("Background", chatObject.transform, typeof(Image));
         chat.Body = Obj("Body", chatObject.transform, typeof(RectTransform));
         ScrollRect scroll = chat.Body.AddComponent<ScrollRect>();

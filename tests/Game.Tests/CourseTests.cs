@@ -61,6 +61,7 @@ public class CourseTests : IDisposable
         NewPlayer("Opt-1");
         Play("click Options", "wait 1", "click Privacy", "click NO", "wait 1", "wait 1");
         Assert.False(GameController.storage.student.IsConsentGiven);
+        Assert.Contains("\"IsConsentGiven\":false", server.Patches.Last());
 
         string shown = Play("select ExplorationMode Platformer", "click Back", "wait 1", "click Options", "wait 1", "show");
         Assert.Contains("ExplorationMode: Dropdown 1 \"Platformer\"", shown);

@@ -98,6 +98,8 @@ public class CustomizationTests
         Assert.Contains("popups: (none)", shown);
         Assert.Contains("Canvas/Coins: Text \"100\"", shown);
         Assert.Equal("Hat", Student.Inventory.Items[3].Type);
+        Student.Crystalls = 20;
+        Assert.Contains("Canvas/Crystalls: Text \"5\"", GameTestKit.Play("click Canvas/Buy") + Buy("Hat(Clone)#15"));
     }
 
     [Fact]

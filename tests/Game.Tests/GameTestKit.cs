@@ -1,6 +1,7 @@
 // Test kit: the learning server stand-in in-process, and the game started from its boot scene and
 // played through the player's typed commands.
 using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
 using UnityEngine;
 using Xunit;
 
@@ -12,11 +13,23 @@ public class GameCollection : ICollectionFixture<ServerFixture> { }
 public sealed class ServerFixture : IDisposable
 {
     public readonly string Url;
+    // The bodies of the PATCH requests the server received, in order.
+    public readonly List<string> Patches = new List<string>();
     private readonly WebApplication app;
 
     public ServerFixture()
     {
         app = LearningServer.Program.Create(new[] { "--urls", "http://127.0.0.1:0" });
+        app.Use(async (context, next) =>
+        {
+            if (context.Request.Method == "PATCH")
+            {
+                context.Request.EnableBuffering();
+                Patches.Add(await new StreamReader(context.Request.Body, leaveOpen: true).ReadToEndAsync());
+                context.Request.Body.Position = 0;
+            }
+            await next();
+        });
         app.StartAsync().GetAwaiter().GetResult();
         Url = app.Urls.First();
     }

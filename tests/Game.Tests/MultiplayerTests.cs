@@ -93,6 +93,7 @@ public class MultiplayerTests : IDisposable
         Assert.Contains("Breadcrumbs/Text: Text \"Breadcrumbs: Last\"", shown);
         Assert.DoesNotContain("Chat/Body", shown);
         Assert.Contains("Chat/Footer/Send", Play("click Raise", "show"));
+        Assert.Contains("Messages: TMP \"\"", Play("click Clear", "show"));
     }
 
     [Fact]

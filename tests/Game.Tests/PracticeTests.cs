@@ -38,6 +38,8 @@ public class PracticeTests : IDisposable
             var answer = new Dictionary<string, object> { ["StudentId"] = GameController.storage.student.StudentId, [kind[0] + "TaskId"] = kind[1], ["Result"] = "1" };
             new HttpClient().PostAsJsonAsync(server.Url + "/admin/api/Data/Answer" + kind[0] + "Task", answer).Result.EnsureSuccessStatusCode();
         }
+        // A fixed sequence of random numbers, so that the board's boxes and fields stand where they stood.
+        UnityEngine.Random.InitState(0);
         Play("click Courses", "wait 1", "click JoinCourse", "wait 0.5", "type Token PY-START", "click Submit", "wait 1", "wait 1", "click CourseBtn(Clone)", "wait 2", "wait 1",
             "click SkillsBtn(Clone)#" + skill, "wait 1", "click Practice", "click PracticalTaskBtn(Clone)#" + task, "wait 2");
         return Play("show", "click Tabs/Code");

@@ -22,6 +22,10 @@ public class StartTests
         foreach (string button in new[] { "Courses", "PlayerCustomization", "Options", "Levels", "TestTheoryMap", "TestPracticeMap" })
             Assert.Contains("Canvas/" + button, shown);
         Assert.NotNull(GameObject.Find("GameController(Clone)"));
+        // Each start draws other random numbers: a new install proposes another name.
+        string proposed = GameObject.Find("Register(Clone)/Name").GetComponent<UnityEngine.UI.InputField>().text;
+        GameTestKit.Start(server);
+        Assert.NotEqual(proposed, GameObject.Find("Register(Clone)/Name").GetComponent<UnityEngine.UI.InputField>().text);
     }
 
     [Fact]

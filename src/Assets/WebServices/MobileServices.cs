@@ -115,8 +115,8 @@ namespace Assets.WebServices
         }
 
         /// <summary>
-        /// The isConsentGiven argument is not read; the consent value sent is whatever the Student
-        /// object holds.
+        /// Sends the student with isConsentGiven as its consent; the Student object keeps its own
+        /// value until the caller takes the server's answer.
         /// </summary>
         public IEnumerator UpdateStudent(Student student, bool isConsentGiven, Action<Response> callback)
         {
@@ -124,7 +124,10 @@ namespace Assets.WebServices
             Request request = new Request(url, Method.PATCH);
             // JsonUtility serializes only public serializable fields, so the whole student,
             // inventory and token included, becomes the PATCH body.
+            bool storedConsent = student.IsConsentGiven;
+            student.IsConsentGiven = isConsentGiven;
             var studentJson = JsonUtility.ToJson(student).ToString();
+            student.IsConsentGiven = storedConsent;
             request.AddBody(studentJson);
             request.AddHeader("Content-Type", "application/json");
             yield return request.request.SendWebRequest();

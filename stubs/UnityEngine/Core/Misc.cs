@@ -158,7 +158,8 @@ namespace UnityEngine
             public override string ToString() => $"{s0:X8}{s1:X8}{s2:X8}{s3:X8}";
         }
         static State st;
-        static Random() => InitState(0);
+        // Seeded anew at each start, as Unity does.
+        static Random() => InitState(System.Random.Shared.Next());
 
         // Xorshift128 seeded as Unity seeds it.
         public static void InitState(int seed)

@@ -95,7 +95,7 @@ namespace UnityEngine
             while (mainQueue.TryDequeue(out _)) { }
             frame = 0; time = unscaledTime = levelLoadTime = fixedAccum = 0; inFixed = inEndOfFrame = false;
             Time.timeScale = 1f; Time.fixedDeltaTime = 0.02f;
-            Input.Reset(); Random.InitState(0); PlayerPrefs.Clear(); Physics.Reset();
+            Input.Reset(); Random.InitState(System.Random.Shared.Next()); PlayerPrefs.Clear(); Physics.Reset();
             SceneManager.ClearEvents(); Application.targetFrameRate = -1;
             Headless.RequestsInFlight = 0; Headless.QuitRequested = false;
         }
