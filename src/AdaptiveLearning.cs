@@ -47,7 +47,7 @@ public class AdaptiveLearning : MonoBehaviour
         double item = FindItemInBank(D);
         D = item;
         // item response theory
-        RaschModel(ScaleDifficulty(D), ScaleDifficulty(ability));
+        RaschModel(D, ability);
         ShowQuestion(item);
     }
 

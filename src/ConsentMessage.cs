@@ -32,11 +32,11 @@ public class ConsentMessage : MonoBehaviour
             GameObject backButton = GameObject.Find("NO");
             GameObject option = GameObject.Find("OptIn");
             if (option)
-                option.GetComponent<Button>().interactable = false;
+                option.GetComponent<Button>().interactable = state;
             else
             {
-                button.GetComponent<Button>().interactable = false;
-                backButton.GetComponent<Button>().interactable = false;
+                button.GetComponent<Button>().interactable = state;
+                backButton.GetComponent<Button>().interactable = state;
             }
         }
     }

@@ -52,8 +52,10 @@ public class CourseManager : MonoBehaviour
         yield return new WaitForSeconds(2);
     }
 
-    IEnumerator GetSkillTree()
+    IEnumerator GetSkillTree(float delay = 0)
     {
+        // A retry waits first, so a failing server is not asked again at once.
+        yield return new WaitForSeconds(delay);
         StartCoroutine(PlayerData.Instance.MobileServices.GetSkillTree(GameController.storage.student.StudentId, OnRequestCompleted));
 
         yield return new WaitForSeconds(2);
@@ -75,7 +77,7 @@ public class CourseManager : MonoBehaviour
         {
             Debug.LogWarning("Get Error Status:" + response.StatusCode + " Url: " + response.Url);
 
-            StartCoroutine(this.GetSkillTree());
+            StartCoroutine(this.GetSkillTree(2));
         }
     }
 
@@ -93,8 +95,8 @@ public class CourseManager : MonoBehaviour
         }
         else
         {
-            // Retries without a delay or a limit while the server keeps failing.
-            StartCoroutine(this.GetSkillTree());
+            // Retries every two seconds while the server keeps failing.
+            StartCoroutine(this.GetSkillTree(2));
         }
     }
 

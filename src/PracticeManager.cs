@@ -151,7 +151,7 @@ public class PracticeManager : MonoBehaviour
 
         // Any nonzero result counts as passed and unlocks the current practical task.
         int passed = result == 0 ? 0 : 1;
-        PlayerData.SkillTree.Courses[SkillsManager.courseIndex].Skills[SkillsManager.skillIndex].PracticalTasks[SkillsManager.practicalTaskIndex].Unlocked = Convert.ToBoolean(passed);
+        PlayerData.SkillTree.Courses[SkillsManager.courseIndex].Skills[SkillsManager.skillIndex].PracticalTasks[SkillsManager.practicalTaskIndex].Unlocked |= Convert.ToBoolean(passed);
         practiceResponse.TasksSolved = practiceResponse.GetPracticalTasksSolved();
 
         string json = JsonUtility.ToJson(practiceResponse);

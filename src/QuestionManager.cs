@@ -99,8 +99,8 @@ public class QuestionManager : MonoBehaviour
     }
 
     public void SubmitAnswer() {
-        // The button is not re-enabled here; a repeated click cannot send a second answer before
-        // the question objects are destroyed.
+        // The button is re-enabled only when the answer fails; a repeated click cannot send a second
+        // answer before the question objects are destroyed.
         GameObject.Find("Submit").GetComponent<UnityEngine.UI.Button>().interactable = false;
         Assets.WebServices.Models.Request.AnswerQuestion answer = new Assets.WebServices.Models.Request.AnswerQuestion();
         answer.QuestionID = (int) QuestionnaireManager.Instance.currentQuestion.QuestionID;
@@ -121,8 +121,8 @@ public class QuestionManager : MonoBehaviour
         }
         Assets.WebServices.Models.Request.AnswerList answerList = new Assets.WebServices.Models.Request.AnswerList();
         answerList.answers.Add(answer);
-        // The reward and the answered ID are recorded before the request is sent, so they do not
-        // depend on the response.
+        // The reward and the answered ID are recorded before the request is sent, and taken back
+        // if it fails.
         GameController.storage.student.Crystalls += QuestionnaireManager.Instance.currentQuestion.Reward;
         GameController.storage.student.AnsweredQuestionIDs.Add((int)answer.QuestionID);
         if (GameController.storage.student.SkippedQuestionIDs.Contains((int) QuestionnaireManager.Instance.currentQuestion.QuestionID))
@@ -141,6 +141,14 @@ public class QuestionManager : MonoBehaviour
     private void OnSubmitCompleted(Response response)
     {
         Debug.Log(response.Content);
+        if (response.IsError)
+        {
+            // The question stays open, so the student can send the answer again.
+            GameController.storage.student.Crystalls -= QuestionnaireManager.Instance.currentQuestion.Reward;
+            GameController.storage.student.AnsweredQuestionIDs.Remove((int)QuestionnaireManager.Instance.currentQuestion.QuestionID);
+            GameObject.Find("Submit").GetComponent<UnityEngine.UI.Button>().interactable = true;
+            return;
+        }
         GameController.storage.student.SkippedQuestionIDs.Remove((int) QuestionnaireManager.Instance.currentQuestion.QuestionID);
         foreach (GameObject questionGameObject in GameObject.FindGameObjectsWithTag("Question"))
         {

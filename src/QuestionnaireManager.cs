@@ -107,7 +107,7 @@ public class QuestionnaireManager : MonoBehaviour
     public void CheckQuestionnaireDisplayTime(int TimeDisplayed, int? theoryTaskID = null, int? practiceTaskID = null)
     {
         // TimeDisplayed 0 and 1 match on the value alone. 2 matches on the theory task and 3 on
-        // the practice task. Only the first match is shown.
+        // the practice task. Only the first match with a pending question is shown.
         bool QuestionnaireFounded = false;
         for (int i = 0; i < questionnaires.Count; i++)
         {
@@ -119,31 +119,25 @@ public class QuestionnaireManager : MonoBehaviour
                 {
                     Instance.currentQuestionnaire = qu;
 
-                    this.ShowQuestionnaire(qu);
+                    QuestionnaireFounded = this.ShowQuestionnaire(qu);
 
-                    QuestionnaireFounded = true;
-
-                    break;
+                    if (QuestionnaireFounded) break;
                 }
                 else if (TimeDisplayed == 2 && qu.TheoryTaskID == theoryTaskID)
                 {
                     Instance.currentQuestionnaire = qu;
 
-                    this.ShowQuestionnaire(qu);
+                    QuestionnaireFounded = this.ShowQuestionnaire(qu);
 
-                    QuestionnaireFounded = true;
-
-                    break;
+                    if (QuestionnaireFounded) break;
                 }
                 else if (TimeDisplayed == 3 && qu.PracticeTaskID == practiceTaskID)
                 {
                     Instance.currentQuestionnaire = qu;
 
-                    this.ShowQuestionnaire(qu);
+                    QuestionnaireFounded = this.ShowQuestionnaire(qu);
 
-                    QuestionnaireFounded = true;
-
-                    break;
+                    if (QuestionnaireFounded) break;
                 }
             }
         }
@@ -166,8 +160,8 @@ public class QuestionnaireManager : MonoBehaviour
     /// Gets the questions from a questionnaire and shows it.
     /// </summary>
     /// <param name="qu"> Questionnaire we want to display </param>
-    /// void
-    public void ShowQuestionnaire(Questionnaire qu)
+    /// bool: whether it had a pending question to show
+    public bool ShowQuestionnaire(Questionnaire qu)
     {
         for (int i = 0; i < qu.Questions.Count; i++)
         {
@@ -183,10 +177,11 @@ public class QuestionnaireManager : MonoBehaviour
                     // Only the first pending question, in QuestionOrder order, is shown.
                     // showNextQuestion comes back here for the next one.
                     ShowQuestion(q);
-                    break;
+                    return true;
                 }
             }
         }
+        return false;
     }
 
     /// <summary>

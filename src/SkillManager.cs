@@ -112,8 +112,10 @@ public class SkillManager : MonoBehaviour
         isMissionRobot = true;
     }
 
-    IEnumerator GetSkillTree()
+    IEnumerator GetSkillTree(float delay = 0)
     {
+        // A retry waits first, so a failing server is not asked again at once.
+        yield return new WaitForSeconds(delay);
         StartCoroutine(PlayerData.Instance.MobileServices.GetSkillTree(GameController.storage.student.StudentId, OnRequestCompleted));
 
         yield return new WaitForSeconds(2f);
@@ -134,7 +136,7 @@ public class SkillManager : MonoBehaviour
             PopulatePracticalTasks();
         }
         else
-            StartCoroutine(GetSkillTree());
+            StartCoroutine(GetSkillTree(2f));
     }
 
     /// <summary>

@@ -61,8 +61,10 @@ public class SkillsManager : MonoBehaviour
 
     }
 
-    IEnumerator GetSkillTree()
+    IEnumerator GetSkillTree(float delay = 0)
     {
+        // A retry waits first, so a failing server is not asked again at once.
+        yield return new WaitForSeconds(delay);
         StartCoroutine(PlayerData.Instance.MobileServices.GetSkillTree(GameController.storage.student.StudentId, OnRequestCompleted));
 
         yield return new WaitForSeconds(2f);
@@ -76,13 +78,14 @@ public class SkillsManager : MonoBehaviour
         {
             // Replaces the shared tree so later screens read the new data.
             PlayerData.SkillTree = skillTree;
+            course = skillTree.Courses[courseIndex];
 
             ConnectingToServer.Close();
 
             PopulateSkills();
         }
         else
-            StartCoroutine(GetSkillTree());
+            StartCoroutine(GetSkillTree(2f));
     }
 
     public void Highscores()

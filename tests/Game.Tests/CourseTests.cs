@@ -1,4 +1,5 @@
 using System.Net.Http.Json;
+using System.Text.RegularExpressions;
 using UnityEngine.SceneManagement;
 using Xunit;
 using static GameTestKit;
@@ -128,7 +129,15 @@ public class CourseTests : IDisposable
 
         Solve(id, "PracticeTaskId", "1102", 10);
         PlayerData.SkillTree.UpdateRequired = true; // as the task managers flag it after an answer
-        Assert.Contains("Done: Text \"Done !\"", Play("key Escape", "wait 1", "click SkillsBtn(Clone)", "wait 1", "show"));
+        // The skills are drawn from the refreshed tree, where the solved skill opens the next one.
+        Assert.DoesNotContain("SkillsBtn(Clone)#2: Button not interactable", Play("key Escape", "wait 1", "show"));
+        // While the server cannot be reached the tree is asked for every two seconds, until it answers.
+        string appUrl = Assets.WebServices.MobileServices.appUrl;
+        Assets.WebServices.MobileServices.appUrl = "http://127.0.0.1:1/admin";
+        PlayerData.SkillTree.UpdateRequired = true;
+        Assert.InRange(Regex.Matches(Play("click SkillsBtn(Clone)", "wait 3"), "Response error").Count, 1, 2);
+        Assets.WebServices.MobileServices.appUrl = appUrl;
+        Assert.Contains("Done: Text \"Done !\"", Play("wait 2", "show"));
     }
 
     [Fact]

@@ -169,11 +169,14 @@ public class PracticeTests : IDisposable
     public void RunningOutOfAttemptsShowsFailed()
     {
         Open(1, 1);
+        // As an earlier pass left it: a failed retry keeps it solved.
+        PlayerData.SkillTree.Courses[SkillsManager.courseIndex].Skills[0].PracticalTasks[0].Unlocked = true;
         string shown = Run(1);
         for (int i = 0; i < 9 && !shown.Contains("Failed(Clone)"); i++)
             shown = Again();
         Assert.Contains("popups: Failed(Clone)", shown);
         Assert.Contains("Attempts: Text \"0\"", shown);
+        Assert.Equal(1, Response.TasksSolved);
     }
 
     [Fact]

@@ -37,12 +37,23 @@ public class QuestionnaireTests : IDisposable
         Assert.Contains("OpenQuestion(Clone)/QuestionName: Text \"What do you want to learn in this course?\"", EnterCourse("Q-Start"));
         Assert.Contains("LikertScale(Clone)/Answers/Answer(Clone)/Text#5: Text \"A lot\"", Submit("type Answers/Answer Loops"));
         Assert.DoesNotContain("QuestionName", Submit("click Answer(Clone)#2"));
+        // A second start questionnaire shows once the first is all answered.
+        QuestionnaireManager.Instance.questionnaires.Add(new Assets.WebServices.Models.Questionnaire { QuestionnaireID = 1, TimeDisplayed = 0,
+            Questions = new List<Assets.WebServices.Models.Question> { new Assets.WebServices.Models.Question { QuestionID = 13, QuestionName = "Anything else?" } } });
+        QuestionnaireManager.Instance.CheckQuestionnaireDisplayTime(0);
+        Assert.Contains("OpenQuestion(Clone)/QuestionName: Text \"Anything else?\"", Play("wait 1", "show"));
     }
 
     [Fact]
     public void OpenLikertAndChoiceAnswersReachTheServerAndAddTheirRewards()
     {
         EnterCourse("Q-Answers");
+        // An answer the server never gets gives no reward and leaves the question open to send again.
+        string appUrl = Assets.WebServices.MobileServices.appUrl;
+        Assets.WebServices.MobileServices.appUrl = "http://127.0.0.1:1/admin";
+        Assert.Contains("OpenQuestion(Clone)/QuestionName", Submit("type Answers/Answer Loops"));
+        Assets.WebServices.MobileServices.appUrl = appUrl;
+        Assert.Empty(GameController.storage.student.AnsweredQuestionIDs);
         Assert.Contains(Sent(11, "\"Loops\""), Submit("type Answers/Answer Loops"));
         // A Likert scale takes one point: another tap replaces it.
         Assert.Contains(Sent(12, "\"{\\\"answers\\\":[4]}\""), Submit("click Answer(Clone)#1", "click Answer(Clone)#5"));

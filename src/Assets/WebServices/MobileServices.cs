@@ -98,9 +98,8 @@ namespace Assets.WebServices
         }
         public IEnumerator JoinCourse(string token, string email, Action<Response> callback)
         {
-            // Token and email go into the query string as given, so characters such as '&' or '+'
-            // reach the server unescaped.
-            var url = appUrl + "/api/Data/JoinCourse?token=" + token + "&email=" + email;
+            // Token and email are escaped, so characters such as '&' or '+' reach the server as typed.
+            var url = appUrl + "/api/Data/JoinCourse?token=" + Uri.EscapeDataString(token) + "&email=" + Uri.EscapeDataString(email);
             Request request = new Request(url, Method.GET);
             yield return request.request.SendWebRequest();
             request.ParseResult(callback);
@@ -108,7 +107,7 @@ namespace Assets.WebServices
         public IEnumerator SaveDetails(string name, string email, string studentID, Action<Response> callback)
         {
             // The details are sent as query parameters on a GET rather than as a body.
-            var url = appUrl + "/api/Data/SaveDetails?name=" + name + "&email=" + email + "&studentID=" + studentID;
+            var url = appUrl + "/api/Data/SaveDetails?name=" + Uri.EscapeDataString(name) + "&email=" + Uri.EscapeDataString(email) + "&studentID=" + studentID;
             Request request = new Request(url, Method.GET);
             yield return request.request.SendWebRequest();
             request.ParseResult(callback);
