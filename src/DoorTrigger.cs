@@ -45,6 +45,7 @@ public class DoorTrigger : ActivatableTrigger
 
     async void RemovePath()
     {
+        StopAllCoroutines(); // a line still being drawn stops growing
         // The list is copied and cleared at once so pieces added later are not destroyed with the
         // old line.
         List<GameObject> pathToRemove = new List<GameObject>(this.pathObjects);
@@ -55,7 +56,9 @@ public class DoorTrigger : ActivatableTrigger
             await Task.Delay(200);
             Destroy(pathToRemove[j]);
         }
-        this.pathDrawn = false;
+        // Unless a new door was assigned meanwhile, whose line is already being drawn.
+        if (this.door == null)
+            this.pathDrawn = false;
     }
 
     /// <summary>

@@ -47,7 +47,7 @@ public class DropZone : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
 
         Draggable d = eventData.pointerDrag.GetComponent<Draggable>();
         
-        DropZone dz = gameObject.GetComponent<DropZone>();
+        DropZone dz = gameObject.transform.parent.GetComponent<DropZone>();
         
         
         Transform t = gameObject.transform.parent;

@@ -251,7 +251,7 @@ public class MainContent : MonoBehaviour
     public void RemoveCodeBlock()
     {
         // Get the code element, that the user is rn in
-        var currentObj = FindRedSeparator(false).parent;
+        var currentObj = (FindRedSeparator(false) ?? Keyboard.Instance.inputField.transform).parent;
         // The new code element will be sicling index - 1, also check out the AddRedSeparator method for this solution
         int newIndex = currentObj.GetSiblingIndex() - 1;
         // That means that the user wants to delete the first element
@@ -274,7 +274,7 @@ public class MainContent : MonoBehaviour
         // The new element is created under this object's parent and then moved under the cursor
         // element's parent.
         codeElementHolderObj=Instantiate(codeElementHolder, new Vector3(0, 0, 0), Quaternion.identity, transform.parent);
-        var currentObj = FindRedSeparator(true).parent;
+        var currentObj = (FindRedSeparator(true) ?? Keyboard.Instance.inputField.transform).parent;
         // Remove the red char from the orginal element
         var currentIndex = currentObj.GetSiblingIndex();
         codeElementHolderObj.transform.parent = currentObj.parent;

@@ -47,7 +47,7 @@ public class Portal : MonoBehaviour
             Vector3 currentPos = transform.position;
             currentPos.y = pos.y = 0f;
 
-            Robot scriptObject = collidingObject.GetComponent<MultiplayerRobot>() ?? (Robot)collidingObject.GetComponent<Robot>();
+            Robot scriptObject = collidingObject.GetComponent<MultiplayerRobot>() ? collidingObject.GetComponent<MultiplayerRobot>() : collidingObject.GetComponent<Robot>();
 
             otherPortal?.SetActivated(false);
 

@@ -39,15 +39,15 @@ public class TutDropZone : MonoBehaviour, IDropHandler, IPointerEnterHandler, IP
         if (draggable != null)
         {
             // Leaving this zone, the drop target falls back to the nearest ancestor that has a
-            // DropZone component; if there is none, MainContent becomes the target.
+            // TutDropZone component; if there is none, MainContent becomes the target.
             draggable.placeholderParent = draggable.parentToReturnTo;
         }
 
-        TutDropZone zone = gameObject.GetComponent<TutDropZone>();
+        TutDropZone zone = gameObject.transform.parent.GetComponent<TutDropZone>();
         Transform current = gameObject.transform.parent;
 
         // Walks up the parents. If the walk passes the root, the search ends at MainContent.
-        while (current.GetComponent<DropZone>() == null)
+        while (current.GetComponent<TutDropZone>() == null)
         {
             current = current.transform.parent;
             if (current == null)

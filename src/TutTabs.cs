@@ -92,7 +92,7 @@ public class TutTabs : MonoBehaviour {
             TutTutorialManager.instance.setArrow("errorCodeLine", "bottomLeft");
             var errorLineField = TutTutorialManager.instance.errorCodeLine.GetComponentInChildren<InputField>();
             ColorBlock errorColorBlock = errorLineField.colors;
-            errorColorBlock.disabledColor = new Color(255, 0, 0, 200);
+            errorColorBlock.disabledColor = new Color32(255, 0, 0, 200);
             errorLineField.colors = errorColorBlock;
             TutTutorialManager.instance.tutorialArrow.SetActive(true);
             cover.SetActive(true);

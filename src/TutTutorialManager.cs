@@ -295,8 +295,9 @@ public class TutTutorialManager : MonoBehaviour
 
     public void CloseEvent()
     {        
-        // Step 11 is the finish message; closing it marks the tutorial as passed in storage.
-        if (tutoralIndex == 11)
+        // Step 11 is the finish message; closing it (not a replayed hint) marks the tutorial as
+        // passed in storage.
+        if (tutoralIndex == 11 && firstShow)
         {
             GameController.storage.isPracticalTutorialShown = true;
 

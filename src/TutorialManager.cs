@@ -48,6 +48,7 @@ public class TutorialManager : MonoBehaviour
         tutorial.Add("runCode", new TutorialEntry() { text = "This tab shows the actual output and possible issues in the code.", followingEntry = "runCode2" });
         tutorial.Add("runCode2", new TutorialEntry() { text = "Hit the 'Play' button to let Rob execute the code finally." });
         tutorial.Add("switch", new TutorialEntry() { text = "For more special characters (e.g. [ ] !) press 'More' button." });
+        tutorial.Add("hiddenBox", message["hiddenBox"]);
 
 
 
@@ -74,6 +75,7 @@ public class TutorialManager : MonoBehaviour
     public void getTutorialByKey(string key)
     {
 
+        StopAllCoroutines();
         StartCoroutine(showTextByLetters(tutorial[key].text));
 
 
@@ -127,10 +129,11 @@ public class TutorialManager : MonoBehaviour
 
     public void TriggerEvent(string eventName)
     {
-        // Only listed events and keys starting with "hint" pass; Substring throws for names under
-        // 4 characters that match none of the earlier checks.
+        // Only listed events (chained entries included) and keys starting with "hint" pass;
+        // Substring throws for names under 4 characters that match none of the earlier checks.
         if ((eventName != "switch" && eventName != "hiddenBox" &&
             eventName != "printCommand" && eventName != "reachCoin" &&
+            eventName != "codeButton2" && eventName != "codeButton3" && eventName != "codeButton4" && eventName != "runCode2" &&
             eventName.Substring(0, 4) != "hint")) { return; }
         color.color = new Color(0.5810443f, 0.8470588f, 0.2964706f, 0.9490196f);
         if (!IsPractitcalTutorialShown(eventName))

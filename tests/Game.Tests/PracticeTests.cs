@@ -1,5 +1,6 @@
 using System.Net.Http.Json;
 using System.Text.RegularExpressions;
+using UnityEngine;
 using Xunit;
 using static GameTestKit;
 
@@ -74,6 +75,27 @@ public class PracticeTests : IDisposable
         Assert.Contains("CodeLine(Clone)/Input#3: InputField \"\"", shown);
         Assert.DoesNotContain("HandHolder/Up", shown);
         Assert.Equal(new[] { "Print", "Print" }, Response.DraggedOptions.Select(o => o.Command));
+    }
+
+    // Leaving a drop zone while dragging, the block's target becomes the drop zone just above it,
+    // here the one it sits in.
+    [Fact]
+    public void LeavingADropZoneMakesTheZoneAboveItTheTarget()
+    {
+        DropZone main = null, inner = null;
+        Draggable block = null;
+        Scene(() =>
+        {
+            main = new GameObject("MainContent").AddComponent<DropZone>();
+            inner = new GameObject("Content").AddComponent<DropZone>();
+            inner.transform.SetParent(main.transform);
+            GameObject card = new GameObject("Card");
+            card.SetActive(false);
+            block = card.AddComponent<Draggable>();
+        });
+        inner.OnPointerExit(new UnityEngine.EventSystems.PointerEventData(null) { pointerDrag = block.gameObject });
+        Assert.Same(main.transform, block.parentToReturnTo);
+        Assert.Same(main.transform, block.placeholderParent);
     }
 
     [Fact]

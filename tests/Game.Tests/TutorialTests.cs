@@ -1,3 +1,4 @@
+using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 using static GameTestKit;
@@ -45,7 +46,12 @@ public class TutorialTests : IDisposable
         shown = Close(3, "click OpenCloseBtn", "click CodeBtn", "drag CodeLine(Clone)#2 DeleteHolder", "wait 4");
         Assert.Contains("Perfect! Go ahead and run your code again!", shown);
         Assert.DoesNotContain("robot.Left(2)", shown);
-        shown = Close(1, "click Play", "wait 0.5", "click Compile", "wait 12");
+        // The previous hint replayed and closed passes nothing: the finish was not shown yet.
+        Close(1);
+        TutTutorialManager.instance.showCurrentTutorial();
+        Assert.DoesNotContain("PassedTutorial", Close(1));
+        Assert.False(GameController.storage.isPracticalTutorialShown);
+        shown = Play("click Play", "wait 0.5", "click Compile", "wait 12", "show");
         Assert.Contains("Board/Robot: at (0, 0, -0)", shown);
         Assert.Contains("You finished the tutorial level.", shown);
         Assert.Contains("popups: PassedTutorial(Clone)", Close(1));
@@ -53,5 +59,37 @@ public class TutorialTests : IDisposable
 
         Play("click PassedTutorial(Clone)/Continue", "wait 2", "click Practice", "click PracticalTaskBtn(Clone)", "wait 2");
         Assert.Equal("PracticeMap", SceneManager.GetActiveScene().name);
+    }
+
+    // Leaving a drop zone while dragging, the card's target becomes the tutorial drop zone just
+    // above it: the Content of the block around, or the zone it sits in.
+    [Fact]
+    public void LeavingATutorialDropZoneMakesTheZoneAboveItTheTarget()
+    {
+        TutDropZone main = null, outer = null, inner = null, direct = null;
+        TutDraggable card = null;
+        TutDropZone Zone(string name, Component parent)
+        {
+            TutDropZone zone = new GameObject(name).AddComponent<TutDropZone>();
+            zone.transform.SetParent(parent.transform);
+            return zone;
+        }
+        Scene(() =>
+        {
+            main = new GameObject("MainContent").AddComponent<TutDropZone>();
+            outer = Zone("Content", new GameObject("IfBlock").transform);
+            outer.transform.parent.SetParent(main.transform);
+            inner = Zone("Content", new GameObject("ForBlock").transform);
+            inner.transform.parent.SetParent(outer.transform);
+            direct = Zone("Zone", main);
+            GameObject block = new GameObject("Card");
+            block.SetActive(false);
+            card = block.AddComponent<TutDraggable>();
+        });
+        var drag = new UnityEngine.EventSystems.PointerEventData(null) { pointerDrag = card.gameObject };
+        inner.OnPointerExit(drag);
+        Assert.Same(outer.transform, card.parentToReturnTo);
+        direct.OnPointerExit(drag);
+        Assert.Same(main.transform, card.parentToReturnTo);
     }
 }
