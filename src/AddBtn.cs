@@ -39,10 +39,7 @@ public class AddBtn : MonoBehaviour
                 }
             }
             if (hand == null) // the selected block is not in the hand, so there is nothing to add
-            {
-                Debug.Log("nothing selected  ");
                 return;
-            }
             Draggable drag = hand.GetComponent<Draggable>();
             GameObject content = GameObject.Find("MainContent");
             drag.parentToReturnTo = content.transform;

@@ -38,6 +38,8 @@ public class TutAddBtn : MonoBehaviour
                     }
                 }
             }
+            if (!codeElement) // the selected block is not in the hand, so there is nothing to add
+                return;
 
             TutDraggable draggableComponent;
             draggableComponent = (TutDraggable)codeElement.GetComponent(typeof(TutDraggable));
