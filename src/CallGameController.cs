@@ -11,10 +11,10 @@ public class CallGameController : MonoBehaviour
         // persistent controller when the splash scene loads again.
         if (GameObject.Find("GameController(Clone)") == null){
              DontDestroyOnLoad(Instantiate(Resources.Load("GameController")) as GameObject);             
-        }   
        
-        // Loaded additively, so the current scene stays open.
-        SceneManager.LoadSceneAsync("DontDestroy", LoadSceneMode.Additive);
+             // Loaded additively, so the current scene stays open; once, as its objects are kept.
+             SceneManager.LoadSceneAsync("DontDestroy", LoadSceneMode.Additive);
+        }   
 
     } 
 

@@ -80,8 +80,9 @@ public class Enemy : MonoBehaviour
         health -= damage;
         healthBar.fillAmount = health / maxHealth;
 
-        StopCoroutine(ChaseTime());
-        StartCoroutine(ChaseTime());
+        // By name, so a new hit restarts the running 3.5 seconds rather than a fresh enumerator.
+        StopCoroutine("ChaseTime");
+        StartCoroutine("ChaseTime");
         // Reward, effects and experience run first; Destroy removes the object only at the end of
         // the frame.
         if (health <= 0)
@@ -99,6 +100,7 @@ public class Enemy : MonoBehaviour
     {
         chaseActive = true;
         yield return new WaitForSeconds(3.5f);
+        chaseActive = false;
     }
 
     IEnumerator Shoot()

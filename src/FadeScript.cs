@@ -18,11 +18,19 @@ public class FadeScript : MonoBehaviour
     void Start()
     {
         // Runs after every scene load and resets the fade state so the new screen fades back in.
-        SceneManager.sceneLoaded += (scene, mode) =>
-        {
-            fadeAnimator.SetInteger("FadeState", 0);
-        };
+        SceneManager.sceneLoaded += OnSceneLoaded;
         fadeAnimator.SetInteger("FadeState", 0);
+    }
+
+    void OnSceneLoaded(Scene scene, LoadSceneMode mode)
+    {
+        fadeAnimator.SetInteger("FadeState", 0);
+    }
+
+    // A destroyed fade no longer answers scene loads.
+    void OnDestroy()
+    {
+        SceneManager.sceneLoaded -= OnSceneLoaded;
     }
 
     public void LevelLoader(Screens screen, string dynamicScreen = "", LoadSceneMode mode = LoadSceneMode.Single)

@@ -128,13 +128,11 @@ public class GameController : MonoBehaviour
             {
                 if (currentScreen == Screens.MainMenu)
                 {
-                    SoundEffects.Instance.PlayClick();
                     SaveData();
                     Application.Quit();
                 }
                 else if (currentScreen == Screens.Options || currentScreen == Screens.TestTheoryMap || currentScreen == Screens.TestPracticeMap || currentScreen == Screens.PlayerCustomization || currentScreen == Screens.PythonTest || currentScreen == Screens.MapGeneration || currentScreen == Screens.Levels || currentScreen == Screens.Courses)
                 {
-                    SoundEffects.Instance.PlayClick();
                     FadeScript.Instance.LevelLoader(Screens.MainMenu, "");
                 }
                 else if (currentScreen == Screens.Skills)
@@ -143,22 +141,18 @@ public class GameController : MonoBehaviour
                     // Courses.
                     Assets.WebServices.LearningActivityWebSocketServiceHandler.Instance.WsService.Disconnect();
                     UIChatController.Instance.HideChat();
-                    SoundEffects.Instance.PlayClick();
                     FadeScript.Instance.LevelLoader(Screens.Courses, "");
                 }
                 else if (currentScreen == Screens.Skill)
                 {
-                    SoundEffects.Instance.PlayClick();
                     FadeScript.Instance.LevelLoader(Screens.Skills, "");
                 }
                 else if (currentScreen == Screens.TheoryMap || currentScreen == Screens.PracticeMap)
                 {
-                    SoundEffects.Instance.PlayClick();
                     FadeScript.Instance.LevelLoader(Screens.Skill, "");
                 }
                 else if (currentScreen == Screens.Level)
                 {
-                    SoundEffects.Instance.PlayClick();
                     FadeScript.Instance.LevelLoader(Screens.Levels, "");
                 }
             }

@@ -11,6 +11,9 @@ public class LSystem : MonoBehaviour
     public bool customIterationNum = false;
     public int iterationNum;
     private int startingIterationNum;
+    // One generator for all trees: generators seeded from the clock within the same millisecond
+    // give the same numbers, so every branch would turn alike.
+    private static System.Random random = new System.Random();
 
     void Start()
     {
@@ -28,9 +31,10 @@ public class LSystem : MonoBehaviour
         else
         {
             //random iterations every time
-            System.Random rnd = new System.Random(System.DateTime.UtcNow.Millisecond.ToString().GetHashCode());
+            System.Random rnd = random;
             // Next(0, 2) excludes the upper bound, so the random depth is 0 or 1.
             int num = rnd.Next(0, 2);
+            startingIterationNum = num;
             BuildTree(new Vector3(trunk.transform.position.x, trunk.transform.position.y + 0.5f, trunk.transform.position.z), 90, num);
         }
     }
@@ -40,7 +44,7 @@ public class LSystem : MonoBehaviour
         GameObject parent = Instantiate(treeBranch, new Vector3(pivotPoint.x, pivotPoint.y, pivotPoint.z), Quaternion.Euler(0f, 0f, 0f), this.transform);
         parent.transform.localScale = new Vector3(0.2f, 0.2f, 0.2f);
 
-        System.Random rnd = new System.Random(System.DateTime.UtcNow.Millisecond.ToString().GetHashCode());
+        System.Random rnd = random;
         int num = rnd.Next(20, 70);
         float newAngle = angle + num;
         // Length drops 0.2 per level below the start; with startingIterationNum 2, the call at
@@ -67,7 +71,7 @@ public class LSystem : MonoBehaviour
 
 
         //**branch II**
-        int num2 = new System.Random(System.DateTime.UtcNow.Millisecond.ToString().GetHashCode()).Next(20, 70);
+        int num2 = random.Next(20, 70);
         newAngle = angle - num2;
 
         x = (newLength / 2) * Mathf.Cos(Mathf.Deg2Rad * newAngle);

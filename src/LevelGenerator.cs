@@ -176,7 +176,7 @@ public class LevelGenerator : MonoBehaviour
                     bool isGap = false;
                     //ignore first tile
                     //if gap
-                    if (x != 0 && UnityEngine.Random.Range(0, 100) <= gapFrequency)
+                    if (x != 0 && UnityEngine.Random.Range(0, 100) < gapFrequency)
                     {
                         isGap = true;
                         // A gap only pushes this tile further right; the tile still gets ground

@@ -13,9 +13,10 @@ public class PlayerBehaviour : MonoBehaviour {
     void Update() {
         var h = Input.GetAxis("Horizontal");
         if (h != 0) {
-            // Horizontal speed is scaled by frame time and axis input, while the vertical velocity
-            // is kept so gravity and jumps are not cancelled.
-            rb.velocity = Vector3.right * moveSpeed * Time.deltaTime * h + rb.velocity.y * Vector3.up;
+            // Horizontal speed is moveSpeed units a second scaled by axis input (the physics step
+            // applies frame time), while the vertical velocity is kept so gravity and jumps are not
+            // cancelled.
+            rb.velocity = Vector3.right * moveSpeed * h + rb.velocity.y * Vector3.up;
         }
         if (canJump && Input.GetButton("Jump")) {
             rb.AddForce(Vector3.up * jumpForce);

@@ -60,6 +60,49 @@ public class GameRulesTests
     }
 
     [Fact]
+    public void TreesBranchAtTheirOwnRandomAnglesAndShortenFromTheDepthTheyStartAt()
+    {
+        var trees = new List<LSystem>();
+        GameTestKit.Scene(() =>
+        {
+            for (int i = 0; i <= 10; i++)
+            {
+                LSystem tree = new GameObject("Tree").AddComponent<LSystem>();
+                tree.treeBranch = new GameObject("Branch");
+                tree.treeTop = new GameObject("TreeTop");
+                tree.customIterationNum = i < 10;
+                tree.iterationNum = i < 10 ? 0 : 3;
+                trees.Add(tree);
+            }
+        });
+        Headless.Frame();
+
+        // The branches of a tree: the trunk at 90 degrees, then one pair turned each way a node.
+        Transform[] Branches(LSystem tree) => tree.GetComponentsInChildren<Transform>()
+            .Where(t => t.name == "Branch(Clone)" && Mathf.Abs(t.localEulerAngles.z) > 0.01f && Mathf.Abs(t.localEulerAngles.z - 90) > 0.01f).ToArray();
+        // Ten one-node trees built in the same frame: their two branches do not all turn by the same angle.
+        Assert.Contains(trees.Take(10), tree => Mathf.Abs(Branches(tree)[0].localEulerAngles.z + Branches(tree)[1].localEulerAngles.z - 180) > 0.5f);
+        // A tree of random depth starts at full length, whatever depth the inspector holds.
+        Assert.Equal(1f, Branches(trees[10])[0].localScale.x, 3);
+    }
+
+    [Fact]
+    public void APlayerBehaviourMovesAtItsSpeedInUnitsASecond()
+    {
+        PlayerBehaviour player = null;
+        GameTestKit.Scene(() =>
+        {
+            GameObject body = new GameObject("Ball");
+            body.AddComponent<Rigidbody>();
+            player = body.AddComponent<PlayerBehaviour>();
+            SceneKit.Set(player, "moveSpeed", 5f);
+        });
+
+        GameTestKit.Play("axis Horizontal 1", "wait 1", "axis Horizontal 0");
+        Assert.InRange(player.transform.position.x, 4.5f, 5.5f);
+    }
+
+    [Fact]
     public void LogOptionAddsToTheCurrentScreensItemAndStartsANewOneOnAnotherScreen()
     {
         GameTestKit.Start(server);

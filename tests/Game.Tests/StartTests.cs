@@ -29,6 +29,19 @@ public class StartTests
     }
 
     [Fact]
+    public void TheSplashSceneLoadedAgainKeepsOneControllerAndOneKeptCanvas()
+    {
+        GameTestKit.Start(server);
+
+        SceneManager.LoadScene("Boot");
+        Headless.Wait(1);
+        Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<GameController>());
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<FadeScript>());
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<SoundEffects>());
+    }
+
+    [Fact]
     public void EscapeOnTheMainMenuSavesAndQuitsAndTheNextStartReadsTheDataBack()
     {
         string data = GameTestKit.Start(server);

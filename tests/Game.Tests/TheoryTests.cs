@@ -126,6 +126,40 @@ public class TheoryTests : IDisposable
     }
 
     [Fact]
+    public void AHitEnemyFiresFromAfarOnlyForTheChaseTime()
+    {
+        Start(server);
+        Play("type Register(Clone)/Name Theory-5", "click Submit", "wait 1", "click Canvas/TestTheoryMap", "wait 1", "click Ok");
+        Enemy enemy = Object.FindObjectsOfType<Enemy>().OrderBy(e => Vector3.Distance(e.transform.position, Player.Instance.transform.position)).Last();
+        Assert.True(Vector3.Distance(enemy.transform.position, Player.Instance.transform.position) > 10);
+        // The others go, so that none near the player fires at it too.
+        foreach (Enemy other in Object.FindObjectsOfType<Enemy>().Where(e => e != enemy))
+            Object.Destroy(other.gameObject);
+
+        Vector3 muzzle = enemy.transform.position + Vector3.up;
+        var fired = new HashSet<CannonBall>();
+        int Shots(float seconds)
+        {
+            fired.Clear();
+            for (int frame = 0; frame < seconds * 60; frame++)
+            {
+                Headless.Frame();
+                fired.UnionWith(Object.FindObjectsOfType<CannonBall>().Where(b => Vector3.Distance(b.transform.position, muzzle) < 0.5f));
+            }
+            return fired.Count;
+        }
+        // Hit once, it fires at once and after its 3 s reload, then no more once the 3.5 s chase ends.
+        enemy.TakeDamage(10);
+        Assert.Equal(2, Shots(8));
+        // Hit again 3.25 s into a chase, it chases 3.5 s from the new hit: a third shot at 6 s.
+        Player.Instance.AddEnergy(100); // its shots land on the player
+        enemy.TakeDamage(10);
+        Assert.Equal(2, Shots(3.25f));
+        enemy.TakeDamage(10);
+        Assert.Equal(1, Shots(4));
+    }
+
+    [Fact]
     public void TheSampleMapOpensFromTheMainMenuWithTheSampleQuestion()
     {
         Start(server);
