@@ -130,6 +130,11 @@ public class UIChatController : MonoBehaviour, IDragHandler
     public void ShowChat()
     {
         gameObject.SetActive(true);
+        // Lines added while the window was hidden could not scroll it down; this does.
+        if (shouldAutoScroll)
+        {
+            StartCoroutine(ApplyScrollPosition(0.0f, Body.GetComponent<ScrollRect>()));
+        }
     }
 
     public void ClearChat()
@@ -326,8 +331,8 @@ public class UIChatController : MonoBehaviour, IDragHandler
         var logMessage = newMsgPrefix + " " + msgContent;
         AddLine(logMessage);
 
-        // Adding happens on every own join, so repeated joins can add Lobby more than once.
-        if (deserializedObject.userName.Equals(GameController.storage.student.Name))
+        // Adding happens on an own join while Lobby is not a target yet, so it is there only once.
+        if (deserializedObject.userName.Equals(GameController.storage.student.Name) && ChatSelectDropDown.options.FindIndex(x => x.text == DropDownOptions.Lobby) == -1)
         {
             ChatSelectDropDown.options.Add(new Dropdown.OptionData(DropDownOptions.Lobby));
             ChatSelectDropDown.RefreshShownValue();
@@ -341,7 +346,11 @@ public class UIChatController : MonoBehaviour, IDragHandler
         // view.
         if (shouldAutoScroll)
         {
-            StartCoroutine(ApplyScrollPosition(0.0f, Body.GetComponent<ScrollRect>()));
+            // A hidden window runs no coroutine; ShowChat scrolls it down when it opens.
+            if (gameObject.activeInHierarchy)
+            {
+                StartCoroutine(ApplyScrollPosition(0.0f, Body.GetComponent<ScrollRect>()));
+            }
         }
         else
         {

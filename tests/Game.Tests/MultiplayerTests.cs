@@ -2,6 +2,8 @@ using System.Net.Http.Json;
 using System.Net.WebSockets;
 using System.Text;
 using Assets.WebServices;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
 using UnityEngine.SceneManagement;
 using Xunit;
 using static GameTestKit;
@@ -74,6 +76,79 @@ public class MultiplayerTests : IDisposable
         Send(peer, "{\"type\":\"RobotMissionCodeUpdate\",\"missionId\":1203,\"lobbyId\":" + PlaygroundManager.LobbyId + ",\"robotIndex\":" + robot + ",\"codeLines\":\"" + code + "\"}");
 
     private const string W = "Canvas/Wrapper/", Robots = "MultiplayerRobot(Clone)";
+
+    // A server of the test's own at /ws, each connection handled as given; and the game's service
+    // connecting to it (off the player's main thread, as the test waits for it).
+    private static WebApplication ChatServer(Func<HttpContext, Task> handle)
+    {
+        var app = WebApplication.Create(new[] { "--urls", "http://127.0.0.1:0" });
+        app.UseWebSockets();
+        app.Map("/ws", handle);
+        app.StartAsync().Wait();
+        GameController.storage ??= new Assets.WebServices.Models.Storage();
+        return app;
+    }
+
+    private static Task<bool> Connect(WebSocketService<string> service, WebApplication app, Action<string> received) =>
+        Task.Run(() => service.Connect(app.Urls.First().Replace("http", "ws") + "/ws", received));
+
+    // The server sends "hello" and then closes the connection (end=close) or drops it.
+    [Theory]
+    [InlineData("close")]
+    [InlineData("drop")]
+    public void WhenTheServerEndsTheChatConnectionItCountsAsClosedAndNoEmptyMessageIsPassedOn(string end)
+    {
+        var app = ChatServer(async context =>
+        {
+            var socket = await context.WebSockets.AcceptWebSocketAsync();
+            await socket.SendAsync(Encoding.UTF8.GetBytes("hello"), WebSocketMessageType.Text, true, default);
+            await Task.Delay(200);
+            if (end == "close")
+                await socket.CloseOutputAsync(WebSocketCloseStatus.NormalClosure, "bye", default);
+            else
+                context.Abort();
+        });
+        try
+        {
+            var service = new WebSocketService<string>();
+            var received = new System.Collections.Concurrent.ConcurrentQueue<string>();
+            Assert.True(Connect(service, app, received.Enqueue).Result);
+            for (int i = 0; i < 50 && service.Connected(); i++)
+                Thread.Sleep(100);
+            Assert.False(service.Connected());
+            Assert.Equal(new[] { "hello" }, received);
+            Assert.False(service.SendMessage("anyone there?"));
+        }
+        finally
+        {
+            app.StopAsync().Wait();
+        }
+    }
+
+    // Leaving a course before its chat has connected (the server answers late) calls the connect off.
+    [Fact]
+    public void ADisconnectWhileTheChatIsStillConnectingLeavesItUnconnected()
+    {
+        var app = ChatServer(async context =>
+        {
+            await Task.Delay(500);
+            var socket = await context.WebSockets.AcceptWebSocketAsync();
+            await socket.ReceiveAsync(new byte[100], default);
+        });
+        try
+        {
+            var service = new WebSocketService<string>();
+            var connecting = Connect(service, app, message => { });
+            Thread.Sleep(200);
+            service.Disconnect().Wait();
+            Assert.False(connecting.Result);
+            Assert.False(service.Connected());
+        }
+        finally
+        {
+            app.StopAsync().Wait();
+        }
+    }
 
     [Fact]
     public void TheCourseChatSendsAndShowsMessagesAndCountsUnreadOnesAfterScrollingUp()

@@ -60,18 +60,20 @@ namespace Assets.WebServices
 
         public void HandleIncomingMessage(string message)
         {
-            // Only queues; subscribers run on the next PublishMessages call.
-            messageQueue.Add(message);
+            // Only queues; subscribers run on the next PublishMessages call. It runs on the receive
+            // thread, so the queue is only touched under its lock.
+            lock (messageQueue) messageQueue.Add(message);
         }
         public void PublishMessages()
         {
             // Both lists are copied so messages or subscribers added during delivery do not change
             // the loops.
-            var queueCopy = messageQueue.ToList();
+            List<string> queueCopy;
+            lock (messageQueue) queueCopy = messageQueue.ToList();
             var subscribersCopy = Subscribers.ToList();
             foreach (var message in queueCopy)
             {
-                messageQueue.Remove(message);
+                lock (messageQueue) messageQueue.Remove(message);
                 var wsMessageObject = JsonConvert.DeserializeObject<LearningActivityWebSocketMessage>(message);
                 // Messages that deserialize to null are dropped without reaching any subscriber.
                 if (wsMessageObject != null)

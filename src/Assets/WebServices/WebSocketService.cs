@@ -25,6 +25,10 @@ namespace Assets.WebServices
 
         protected List<(Func<T, bool> functionToValidate, Action<T> functionForCallback)> Subscribers;
 
+        // Each send starts when the one before has ended (at once if none is pending), as a
+        // WebSocket takes one send at a time.
+        private Task lastSend = Task.CompletedTask;
+
         public WebSocketService()
         {
             // This client is replaced on every Connect, so the one made here is only a
@@ -41,14 +45,15 @@ namespace Assets.WebServices
         public bool SendMessage(string message)
         {
             // SendAsync is not awaited, so the caller gets true before the message is sent, and a
-            // failed send is not reported.
+            // failed send is not reported; sends queue up behind each other in order.
             if(isConnected == false)
             {
                 return false;
             }
             byte[] bytes = System.Text.Encoding.UTF8.GetBytes(message);
             ArraySegment<byte> arraySegment = new ArraySegment<byte>(bytes);
-            wsClient.SendAsync(arraySegment, WebSocketMessageType.Text, true, cancellationToken);
+            var client = wsClient; var token = cancellationToken;
+            lastSend = lastSend.ContinueWith(_ => client.SendAsync(arraySegment, WebSocketMessageType.Text, true, token), TaskContinuationOptions.ExecuteSynchronously).Unwrap();
             return true;
         }
 
@@ -78,13 +83,15 @@ namespace Assets.WebServices
             {
                 //fails right away if server doesnt support websocket, takes a moment in the beginning
                 await wsClient.ConnectAsync(new Uri(url), cancellationToken);
-                // If the handshake ends without reaching Open, the token is cancelled and no
-                // receive thread is started.
-                if (wsClient.State != WebSocketState.Open)
+                // If the handshake ends without reaching Open, or a Disconnect called it off meanwhile,
+                // the token is cancelled and no receive thread is started.
+                if (wsClient.State != WebSocketState.Open || cancellationToken.IsCancellationRequested)
                 {
                     isConnected = false;
 
                     cancellationTokenSource.Cancel();
+                    cancellationTokenSource.Dispose();
+                    wsClient.Dispose();
 
                     return false;
                 }
@@ -105,6 +112,8 @@ namespace Assets.WebServices
             catch (Exception ex)
             {
                 Debug.LogError(ex.Message);
+                cancellationTokenSource.Dispose();
+                wsClient.Dispose();
                 return false; //Couldnt connect
             }
         }
@@ -116,6 +125,11 @@ namespace Assets.WebServices
         {
             if(isConnected == false)
             {
+                // A connect still under way is called off, so that it does not connect after all.
+                if (wsClient.State == WebSocketState.Connecting)
+                {
+                    cancellationTokenSource.Cancel();
+                }
                 return;
             }
 
@@ -123,14 +137,20 @@ namespace Assets.WebServices
             isConnected = false;
             // This socket and its token are kept, as a Connect during the close replaces the fields.
             var client = this.wsClient; var source = this.cancellationTokenSource;
-            //sent the closing message
-            await client.CloseAsync(WebSocketCloseStatus.NormalClosure, "Ois guade", source.Token);
-            //dispose
-            source.Cancel();
-            // The token is cancelled only after CloseAsync, because cancelling first would abort
-            // the close handshake.
-            source.Dispose();
-            client.Dispose();
+            try
+            {
+                //sent the closing message
+                await client.CloseAsync(WebSocketCloseStatus.NormalClosure, "Ois guade", source.Token);
+            }
+            finally
+            {
+                //dispose, also when the close fails on a socket the server already closed
+                source.Cancel();
+                // The token is cancelled only after CloseAsync, because cancelling first would abort
+                // the close handshake.
+                source.Dispose();
+                client.Dispose();
+            }
         }
 
         /// <summary>
@@ -145,21 +165,41 @@ namespace Assets.WebServices
             {
                 string finalMessage = "";
                 WebSocketReceiveResult result;
+                var messageBytes = new System.IO.MemoryStream();
 
                 do
                 {
-                    // A message larger than 8192 bytes arrives in several frames that are appended
-                    // until EndOfMessage; decoding each frame on its own can split a multi-byte
-                    // UTF-8 character.
+                    // A message larger than 8192 bytes arrives in several frames whose bytes are
+                    // appended until EndOfMessage and decoded together, so a multi-byte UTF-8
+                    // character split between frames stays whole.
                     byte[] temporaryBuffer = new byte[8192];
                     ArraySegment<byte> arraySegment = new ArraySegment<byte>(temporaryBuffer);
-                    result = await client.ReceiveAsync(arraySegment, this.cancellationToken);
-                    string resultingString = System.Text.Encoding.UTF8.GetString(temporaryBuffer, 0, result.Count);
-                    finalMessage += resultingString;
+                    try
+                    {
+                        result = await client.ReceiveAsync(arraySegment, this.cancellationToken);
+                    }
+                    catch (Exception e) when (e is WebSocketException || e is OperationCanceledException)
+                    {
+                        // The connection dropped (or the receive was cancelled): it ends as a close.
+                        result = new WebSocketReceiveResult(0, WebSocketMessageType.Close, true);
+                    }
+                    messageBytes.Write(temporaryBuffer, 0, result.Count);
                 } while (result.EndOfMessage == false);
+                finalMessage = System.Text.Encoding.UTF8.GetString(messageBytes.ToArray());
 
-                // The callback runs on the receive thread once per complete message.
-                onReceiveCallback(finalMessage);
+                // The callback runs on the receive thread once per complete message; a close is
+                // none, and the loop then ends as the socket is no longer open.
+                if (result.MessageType != WebSocketMessageType.Close)
+                {
+                    onReceiveCallback(finalMessage);
+                }
+            }
+            // Closed or dropped by the server, unless Disconnect or a new Connect took over: this
+            // socket no longer counts as connected, and is released.
+            if (client == wsClient && isConnected == true)
+            {
+                isConnected = false;
+                client.Dispose();
             }
         }
 
@@ -173,7 +213,7 @@ namespace Assets.WebServices
         {
             var newItem = (functionToValidate, functionForCallback);
             // Duplicates are allowed; the returned tuple is the handle to pass to Unsubscribe.
-            Subscribers.Add(newItem);
+            lock (Subscribers) Subscribers.Add(newItem);
             return newItem;
         }
 
@@ -185,7 +225,7 @@ namespace Assets.WebServices
         {
             // Removal matches by tuple equality, so the same delegates added twice need two calls
             // to remove.
-            Subscribers.Remove(tuple);
+            lock (Subscribers) Subscribers.Remove(tuple);
         }
 
         /// <summary>
@@ -196,8 +236,10 @@ namespace Assets.WebServices
         {
             var messageObj = JsonUtility.FromJson<T>(message);
             // A snapshot is iterated so callbacks can subscribe or unsubscribe while a message is
-            // being dispatched.
-            foreach (var tuple in Subscribers.ToList())
+            // being dispatched; it is taken under the lock, as messages come on the receive thread.
+            List<(Func<T, bool> functionToValidate, Action<T> functionForCallback)> snapshot;
+            lock (Subscribers) snapshot = Subscribers.ToList();
+            foreach (var tuple in snapshot)
             {   
                 if (tuple.functionToValidate(messageObj)) {
                     tuple.functionForCallback(messageObj);
