@@ -32,10 +32,12 @@ public class PlatformerTests : IDisposable
         return GameController.storage.student.StudentId;
     }
 
-    // Sweeps right and left: jumps onto platforms that carry a disk, over what blocks the way and,
-    // if told to, onto bears' heads; dismisses each tutorial message.
+    // Sweeps right and left, turning now and then at random so that a way up missed on one sweep is
+    // met on another: jumps onto platforms that carry a disk, over what blocks the way and, if told
+    // to, onto bears' heads; dismisses each tutorial message.
     private void Steer(bool stomp, Func<bool> done)
     {
+        System.Random turns = new System.Random();
         float dir = 1, lastX = 0, lastY = 0, end = UnityEngine.Object.FindObjectsOfType<SpriteRenderer>().Max(r => r.transform.position.x) + 5;
         for (int i = 0; i < 3000 && !done(); i++)
         {
@@ -47,7 +49,7 @@ public class PlatformerTests : IDisposable
                 continue;
             }
             Vector3 p = PlayerPlatformer.Instance.transform.position;
-            dir = p.x > end ? -1 : p.x < 78 && dir < 0 ? 1 : dir;
+            dir = p.x > end ? -1 : p.x < 78 && dir < 0 ? 1 : turns.Next(40) == 0 ? -dir : dir;
             float axis = dir;
             bool jump = Mathf.Abs(p.x - lastX) < 0.02f || p.y < 0.5f, airborne = Mathf.Abs(p.y - lastY) > 0.01f;
             lastX = p.x;
