@@ -121,7 +121,7 @@ public class LevelManager : MonoBehaviour
 		Instance.theoryResponse.Log = GameController.storage.Log;
 		Instance.theoryResponse.Log.Student = GameController.storage.student;
 		// Any nonzero result, including a negative one, unlocks the task.
-		PlayerData.SkillTree.Courses[SkillsManager.courseIndex].Skills[SkillsManager.skillIndex].TheoryTasks[SkillsManager.theoreticalTaskIndex].Unlocked |= ((result != 0) ? true : false);
+		PlayerData.SkillTree.Courses[SkillsManager.courseIndex].Skills[SkillsManager.skillIndex].TheoryTasks[SkillsManager.theoreticalTaskIndex].Unlocked |= result != 0;
 		Instance.theoryResponse.TasksSolved = Instance.theoryResponse.GetTheoreticalTasksSolved();
 		// Serialised before the log is cleared, so the sent JSON keeps this level's entries while
 		// the shared log starts over with one entry for the current screen.
