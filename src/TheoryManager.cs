@@ -71,7 +71,7 @@ public class TheoryManager: MonoBehaviour
     {
         Assets.WebServices.Models.TheoryTask theoryTask = response.TryParseJson<Assets.WebServices.Models.TheoryTask>();
         
-        Debug.Log("D:" + theoryTask.Difficulty + " B:" + (double)PlayerData.SkillTree.Courses[SkillsManager.courseIndex].Skills[SkillsManager.skillIndex].TheoryMeasure);
+        Debug.Log("D:" + theoryTask.Difficulty + " B:" + PlayerData.SkillTree.Courses[SkillsManager.courseIndex].Skills[SkillsManager.skillIndex].TheoryMeasure);
         
         if (!response.IsError)
         {
