@@ -51,19 +51,19 @@ public class Player : MonoBehaviour
 
 	private void CheckInput()
 	{
-		float num = 10f;
-		float axis = CrossPlatformInputManager.GetAxis("Vertical");
-		float axis2 = CrossPlatformInputManager.GetAxis("Horizontal");
-		Vector3 vector = new Vector3(axis2, 0f, axis);
+		float speed = 10f;
+		float vertical = CrossPlatformInputManager.GetAxis("Vertical");
+		float horizontal = CrossPlatformInputManager.GetAxis("Horizontal");
+		Vector3 direction = new Vector3(horizontal, 0f, vertical);
 		// Speed is 10 units per second at full stick, and velocity is set every frame, so
 		// releasing the input stops the player at once.
-		rb.velocity = vector * num;
-		if (axis != 0f || axis2 != 0f)
+		rb.velocity = direction * speed;
+		if (vertical != 0f || horizontal != 0f)
 		{
 			modelAnimator.SetInteger("state", 1);
 			// Time.time grows over the session, so the Lerp factor reaches 1 after 40 seconds and
 			// turning becomes instant from then on.
-			base.transform.rotation = Quaternion.Lerp(base.transform.rotation, Quaternion.LookRotation(vector), Time.time * 0.025f);
+			base.transform.rotation = Quaternion.Lerp(base.transform.rotation, Quaternion.LookRotation(direction), Time.time * 0.025f);
 		}
 		else
 		{
@@ -80,10 +80,10 @@ public class Player : MonoBehaviour
 			Object.Instantiate(projectile, projectileSpawn.transform.position, projectileSpawn.transform.rotation).GetComponent<Projectile>().Run(10f);
 			Object.Instantiate(projectile, projectileSpawn.transform.position, projectileSpawn.transform.rotation).GetComponent<Projectile>().Run(0f);
 			Object.Instantiate(projectile, projectileSpawn.transform.position, projectileSpawn.transform.rotation).GetComponent<Projectile>().Run(-10f);
-			PlayerShoot item = new PlayerShoot();
-			item.Position = base.transform.position.ToString();
-			item.Time = System.DateTime.UtcNow.ToString();
-			LevelManager.Instance.theoryResponse.PlayerShoot.Add(item);
+			PlayerShoot playerShoot = new PlayerShoot();
+			playerShoot.Position = base.transform.position.ToString();
+			playerShoot.Time = System.DateTime.UtcNow.ToString();
+			LevelManager.Instance.theoryResponse.PlayerShoot.Add(playerShoot);
 		}
 	}
 
