@@ -42,7 +42,7 @@ public class LevelManager : MonoBehaviour
 			levelEnd = true;
 			if (Player.Instance != null)
 			{
-				Player.Instance.gameObject.SetActive(value: false);
+				Player.Instance.gameObject.SetActive(false);
 			}
 			StartCoroutine(GameOverAction());
 		}

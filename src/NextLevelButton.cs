@@ -11,7 +11,7 @@ public class NextLevelButton : MonoBehaviour
 		// past the array.
 		if (theoreticalTaskIndex + 1 >= num)
 		{
-			base.gameObject.SetActive(value: false);
+			gameObject.SetActive(false);
 		}
 	}
 

@@ -63,7 +63,7 @@ public class Player : MonoBehaviour
 			modelAnimator.SetInteger("state", 1);
 			// Time.time grows over the session, so the Lerp factor reaches 1 after 40 seconds and
 			// turning becomes instant from then on.
-			base.transform.rotation = Quaternion.Lerp(base.transform.rotation, Quaternion.LookRotation(direction), Time.time * 0.025f);
+			transform.rotation = Quaternion.Lerp(transform.rotation, Quaternion.LookRotation(direction), Time.time * 0.025f);
 		}
 		else
 		{
@@ -77,11 +77,11 @@ public class Player : MonoBehaviour
 		{
 			SoundEffects.Instance.ShootSound();
 			// Three projectiles fan out at 10, 0 and -10, and only one shot is logged per volley.
-			Object.Instantiate(projectile, projectileSpawn.transform.position, projectileSpawn.transform.rotation).GetComponent<Projectile>().Run(10f);
-			Object.Instantiate(projectile, projectileSpawn.transform.position, projectileSpawn.transform.rotation).GetComponent<Projectile>().Run(0f);
-			Object.Instantiate(projectile, projectileSpawn.transform.position, projectileSpawn.transform.rotation).GetComponent<Projectile>().Run(-10f);
+			Instantiate(projectile, projectileSpawn.transform.position, projectileSpawn.transform.rotation).GetComponent<Projectile>().Run(10f);
+			Instantiate(projectile, projectileSpawn.transform.position, projectileSpawn.transform.rotation).GetComponent<Projectile>().Run(0f);
+			Instantiate(projectile, projectileSpawn.transform.position, projectileSpawn.transform.rotation).GetComponent<Projectile>().Run(-10f);
 			PlayerShoot playerShoot = new PlayerShoot();
-			playerShoot.Position = base.transform.position.ToString();
+			playerShoot.Position = transform.position.ToString();
 			playerShoot.Time = System.DateTime.UtcNow.ToString();
 			LevelManager.Instance.theoryResponse.PlayerShoot.Add(playerShoot);
 		}
@@ -95,7 +95,7 @@ public class Player : MonoBehaviour
 			PlayerStats.Instance.healthBar.fillAmount = health / maxHealth;
 			if (health <= 0f)
 			{
-				SpecialEffects.Instance.Explosion(base.transform.position);
+				SpecialEffects.Instance.Explosion(transform.position);
 				SoundEffects.Instance.BombSound();
 				// The result is sent before GameOver, because GameOver sets levelEnd and hides the
 				// player, and SendResult reads the player's health.
