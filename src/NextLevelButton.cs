@@ -6,10 +6,10 @@ public class NextLevelButton : MonoBehaviour
 	private void Start()
 	{
 		int theoreticalTaskIndex = SkillsManager.theoreticalTaskIndex;
-		int num = PlayerData.SkillTree.Courses[SkillsManager.courseIndex].Skills[SkillsManager.skillIndex].TheoryTasks.Length;
+		int taskCount = PlayerData.SkillTree.Courses[SkillsManager.courseIndex].Skills[SkillsManager.skillIndex].TheoryTasks.Length;
 		// With 3 tasks the button hides at index 2, the last one, so the next index never goes
 		// past the array.
-		if (theoreticalTaskIndex + 1 >= num)
+		if (theoreticalTaskIndex + 1 >= taskCount)
 		{
 			gameObject.SetActive(false);
 		}
