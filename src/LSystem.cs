@@ -31,11 +31,10 @@ public class LSystem : MonoBehaviour
         else
         {
             //random iterations every time
-            System.Random rnd = random;
             // Next(0, 2) excludes the upper bound, so the random depth is 0 or 1.
-            int num = rnd.Next(0, 2);
-            startingIterationNum = num;
-            BuildTree(new Vector3(trunk.transform.position.x, trunk.transform.position.y + 0.5f, trunk.transform.position.z), 90, num);
+            int randomIterationNum = random.Next(0, 2);
+            startingIterationNum = randomIterationNum;
+            BuildTree(new Vector3(trunk.transform.position.x, trunk.transform.position.y + 0.5f, trunk.transform.position.z), 90, randomIterationNum);
         }
     }
 
@@ -44,9 +43,7 @@ public class LSystem : MonoBehaviour
         GameObject parent = Instantiate(treeBranch, new Vector3(pivotPoint.x, pivotPoint.y, pivotPoint.z), Quaternion.Euler(0f, 0f, 0f), this.transform);
         parent.transform.localScale = new Vector3(0.2f, 0.2f, 0.2f);
 
-        System.Random rnd = random;
-        int num = rnd.Next(20, 70);
-        float newAngle = angle + num;
+        float newAngle = angle + random.Next(20, 70);
         // Length drops 0.2 per level below the start; with startingIterationNum 2, the call at
         // iterationNum 0 gets 1 - 0.4 = 0.6.
         float newLength = 1f - (0.2f * (startingIterationNum - iterationNum));
@@ -71,8 +68,7 @@ public class LSystem : MonoBehaviour
 
 
         //**branch II**
-        int num2 = random.Next(20, 70);
-        newAngle = angle - num2;
+        newAngle = angle - random.Next(20, 70);
 
         x = (newLength / 2) * Mathf.Cos(Mathf.Deg2Rad * newAngle);
         y = (newLength / 2) * Mathf.Sin(Mathf.Deg2Rad * newAngle);
