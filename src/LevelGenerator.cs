@@ -194,13 +194,13 @@ public class LevelGenerator : MonoBehaviour
                 else if (x != 0 && x != tileCount - 1)
                 {
                     //check the three platforms beneath the current platform, and spawn if possible
-                    bool a = tiles[x - 1].platforms[y - 1] != null;
-                    bool b = tiles[x].platforms[y - 1] != null;
-                    bool c = tiles[x + 1].platforms[y - 1] != null;
+                    bool belowLeft = tiles[x - 1].platforms[y - 1] != null;
+                    bool below = tiles[x].platforms[y - 1] != null;
+                    bool belowRight = tiles[x + 1].platforms[y - 1] != null;
 
                     // A raised platform needs a platform diagonally or directly below it, so
                     // platforms stack up from the ground.
-                    if ((a || b || c) && (UnityEngine.Random.Range(0, 100) < platformFrequency))
+                    if ((belowLeft || below || belowRight) && (UnityEngine.Random.Range(0, 100) < platformFrequency))
                     {
                         Vector3 platformPosition = tiles[x].groundPosition + new Vector3(platformDisplacement, verticalPlatformOffset * y);
                         tiles[x].platforms[y] = Instantiate(platformPrefab, platformPosition, Quaternion.identity, tiles[x].parent.transform);
@@ -259,7 +259,7 @@ public class LevelGenerator : MonoBehaviour
                 platformPosition,
                 Quaternion.identity,
                 tiles[x].parent.transform);
-                HorizontalBearEnemy ho = enemy.GetComponentInChildren<HorizontalBearEnemy>();
+                HorizontalBearEnemy horizontalBear = enemy.GetComponentInChildren<HorizontalBearEnemy>();
 
                 // determines how many tiles this bear can traverse
                 int countLeft = 0;
@@ -289,7 +289,7 @@ public class LevelGenerator : MonoBehaviour
                     iterTile++;
                 }
 
-                ho.Init(countLeft, countRight);
+                horizontalBear.Init(countLeft, countRight);
             }
 
             tiles[x].enemies[y] = enemy;
