@@ -18,23 +18,23 @@ public class InventoryDropZone : MonoBehaviour, IDropHandler {
         // Assumes the zone always holds the currently equipped item as its first child.
         Transform itemInZone = transform.GetChild(0);
 
-        InventoryDraggable code = eventData.pointerDrag.GetComponent<InventoryDraggable>();
+        InventoryDraggable draggable = eventData.pointerDrag.GetComponent<InventoryDraggable>();
         // Drops of another type are ignored, and OnEndDrag then returns the item to its start
         // slot.
         if (type.ToString() == eventData.pointerDrag.GetComponent<InventorySlot>().item.Type.ToString()) {   
             // valid drop
-            code.isValidDrop = true;
+            draggable.isValidDrop = true;
             // set new parent slot 
-            code.transform.parent = transform;
+            draggable.transform.parent = transform;
             // set local position to zero
-            code.transform.GetComponent<RectTransform>().localPosition = Vector3.zero;
+            draggable.transform.GetComponent<RectTransform>().localPosition = Vector3.zero;
             // enable raycast
-            code.transform.GetComponent<InventoryDraggable>().click.raycastTarget = true;
+            draggable.transform.GetComponent<InventoryDraggable>().click.raycastTarget = true;
             // disable dragging
-            code.transform.GetComponent<InventoryDraggable>().enabled = false;
+            draggable.transform.GetComponent<InventoryDraggable>().enabled = false;
 
             // move selected index to old slot
-            itemInZone.parent = code.startingParent;
+            itemInZone.parent = draggable.startingParent;
             itemInZone.GetComponent<RectTransform>().localPosition = Vector3.zero;
             // enable dragging for old slot
             itemInZone.GetComponent<InventoryDraggable>().enabled = true;
@@ -56,7 +56,7 @@ public class InventoryDropZone : MonoBehaviour, IDropHandler {
             }
             GameController.storage.student.Inventory.Items[eventData.pointerDrag.GetComponent<InventorySlot>().index] = tempItem;
 
-            GetComponent<Outline>().effectColor = code.yellowColor;
+            GetComponent<Outline>().effectColor = draggable.yellowColor;
 
             // find script, update player image
             player.GetComponent<PlayerComponents>().UpdateHats();
