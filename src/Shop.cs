@@ -94,15 +94,15 @@ public class Shop : MonoBehaviour {
         int id = 0;
         foreach (InventoryItem item in list) {
 
-            GameObject hat = Instantiate(slotItem, slotItem.transform.parent);
+            GameObject itemObject = Instantiate(slotItem, slotItem.transform.parent);
 
-            InventorySlot slot = hat.transform.GetComponentInChildren<InventorySlot>(true);
+            InventorySlot slot = itemObject.transform.GetComponentInChildren<InventorySlot>(true);
             slot.item = item;
 
             // needed for sell functionality
             slot.index = id;
 
-            hat.SetActive(true);
+            itemObject.SetActive(true);
             id++;
         }
     }

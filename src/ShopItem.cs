@@ -24,11 +24,11 @@ public class ShopItem : MonoBehaviour, IPointerDownHandler
         // else continue to set crystall params
         GameObject crystallGroup = priceText.transform.parent.gameObject;
         // Depends on the prefab layout: the item outline lives two levels above the price group.
-        GameObject type = crystallGroup.transform.parent.parent.gameObject;
+        GameObject itemObject = crystallGroup.transform.parent.parent.gameObject;
             
         priceText.text = crystalls.ToString();
         crystallGroup.GetComponentInChildren<Image>().color = new Color32(229, 3, 137, 255);
-        type.GetComponentInChildren<Outline>().effectColor = new Color32(229, 3, 137, 255);
+        itemObject.GetComponentInChildren<Outline>().effectColor = new Color32(229, 3, 137, 255);
     }
 
     public void OnPointerDown(PointerEventData eventData)
