@@ -92,8 +92,8 @@ public class MobileInput : MonoBehaviour
                     Horizontal = horizontal;
 
                     //normalize position of the joystick
-                    float joyTransform = 15 * canvas.scaleFactor;
-                    float posX = Mathf.Clamp(touch.position.x, rectTransform.position.x + joyTransform, rectTransform.position.x + rectTransform.rect.width * canvas.scaleFactor - joyTransform);
+                    float joystickMargin = 15 * canvas.scaleFactor;
+                    float posX = Mathf.Clamp(touch.position.x, rectTransform.position.x + joystickMargin, rectTransform.position.x + rectTransform.rect.width * canvas.scaleFactor - joystickMargin);
                     joystickTransform.position = new Vector2(posX, joystickTransform.position.y);
                 }
                 else if (normPos.x >= 0.5f && normPos.y <= 0.8f)
