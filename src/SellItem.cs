@@ -16,7 +16,7 @@ public class SellItem : MonoBehaviour, IDropHandler
         Debug.Log("SELL");
 
         // delete item from inventory and add half of its price as coins
-	    GameController.storage.student.Coins += (int) (eventData.pointerDrag.GetComponent<InventorySlot>().item.Price / 2);
+	    GameController.storage.student.Coins += eventData.pointerDrag.GetComponent<InventorySlot>().item.Price / 2;
         PlayerCustomization.Instance.UpdateCoinsValue();
 
         Debug.Log(GameController.storage.student.Inventory.Items.Count);
