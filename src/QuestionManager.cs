@@ -84,7 +84,7 @@ public class QuestionManager : MonoBehaviour
         // This check keeps the same ID from being added to the skipped list twice.
         if (!GameController.storage.student.SkippedQuestionIDs.Contains(question.QuestionID))
         {
-            GameController.storage.student.SkippedQuestionIDs.Add((int) question.QuestionID);
+            GameController.storage.student.SkippedQuestionIDs.Add(question.QuestionID);
         }
         foreach (GameObject questionGameObject in GameObject.FindGameObjectsWithTag("Question"))
         {
@@ -103,7 +103,7 @@ public class QuestionManager : MonoBehaviour
         // answer before the question objects are destroyed.
         GameObject.Find("Submit").GetComponent<UnityEngine.UI.Button>().interactable = false;
         Assets.WebServices.Models.Request.AnswerQuestion answer = new Assets.WebServices.Models.Request.AnswerQuestion();
-        answer.QuestionID = (int) QuestionnaireManager.Instance.currentQuestion.QuestionID;
+        answer.QuestionID = QuestionnaireManager.Instance.currentQuestion.QuestionID;
         // int.Parse throws FormatException if StudentId is not numeric.
         answer.StudentID = int.Parse(GameController.storage.student.StudentId);
         answer.AnsweredFrom = 0;
@@ -124,10 +124,10 @@ public class QuestionManager : MonoBehaviour
         // The reward and the answered ID are recorded before the request is sent, and taken back
         // if it fails.
         GameController.storage.student.Crystalls += QuestionnaireManager.Instance.currentQuestion.Reward;
-        GameController.storage.student.AnsweredQuestionIDs.Add((int)answer.QuestionID);
-        if (GameController.storage.student.SkippedQuestionIDs.Contains((int) QuestionnaireManager.Instance.currentQuestion.QuestionID))
+        GameController.storage.student.AnsweredQuestionIDs.Add(answer.QuestionID);
+        if (GameController.storage.student.SkippedQuestionIDs.Contains(QuestionnaireManager.Instance.currentQuestion.QuestionID))
         {
-            GameController.storage.student.SkippedQuestionIDs.Remove((int)QuestionnaireManager.Instance.currentQuestion.QuestionID);
+            GameController.storage.student.SkippedQuestionIDs.Remove(QuestionnaireManager.Instance.currentQuestion.QuestionID);
         }
         string JSON = JsonUtility.ToJson(answerList);
         string courseID = "" + PlayerData.SkillTree.Courses[SkillsManager.courseIndex].CourseId;
@@ -145,11 +145,11 @@ public class QuestionManager : MonoBehaviour
         {
             // The question stays open, so the student can send the answer again.
             GameController.storage.student.Crystalls -= QuestionnaireManager.Instance.currentQuestion.Reward;
-            GameController.storage.student.AnsweredQuestionIDs.Remove((int)QuestionnaireManager.Instance.currentQuestion.QuestionID);
+            GameController.storage.student.AnsweredQuestionIDs.Remove(QuestionnaireManager.Instance.currentQuestion.QuestionID);
             GameObject.Find("Submit").GetComponent<UnityEngine.UI.Button>().interactable = true;
             return;
         }
-        GameController.storage.student.SkippedQuestionIDs.Remove((int) QuestionnaireManager.Instance.currentQuestion.QuestionID);
+        GameController.storage.student.SkippedQuestionIDs.Remove(QuestionnaireManager.Instance.currentQuestion.QuestionID);
         foreach (GameObject questionGameObject in GameObject.FindGameObjectsWithTag("Question"))
         {
             Destroy(questionGameObject);
