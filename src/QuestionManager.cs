@@ -24,19 +24,19 @@ public class QuestionManager : MonoBehaviour
         yield return new WaitForSeconds(0.05f);
         // Answers are reset for each question before it is shown.
         givenAnswers = new Assets.WebServices.Models.Request.GivenAnswers();
-        Question qe = QuestionnaireManager.Instance.currentQuestion;
-        SetQuestionName(qe.QuestionName);
-        SetQuestionReward(qe.Reward);
-        switch (qe.QuestionType)
+        Question question = QuestionnaireManager.Instance.currentQuestion;
+        SetQuestionName(question.QuestionName);
+        SetQuestionReward(question.Reward);
+        switch (question.QuestionType)
         {
             case 1:
-                PopulateLikertScaleQuestion(qe);
+                PopulateLikertScaleQuestion(question);
                 break;
             case 2:
-                PopulatChoiceQuestion(qe);
+                PopulateChoiceQuestion(question);
                 break;
             case 3:
-                PopulatChoiceQuestion(qe);
+                PopulateChoiceQuestion(question);
                 break;
             case 0:
                 // Do nothing
@@ -129,12 +129,12 @@ public class QuestionManager : MonoBehaviour
         {
             GameController.storage.student.SkippedQuestionIDs.Remove(QuestionnaireManager.Instance.currentQuestion.QuestionID);
         }
-        string JSON = JsonUtility.ToJson(answerList);
+        string json = JsonUtility.ToJson(answerList);
         string courseID = "" + PlayerData.SkillTree.Courses[SkillsManager.courseIndex].CourseId;
         StartCoroutine(PlayerData.Instance.MobileServices.AnswerQuestion(
             courseID, 
             "" + QuestionnaireManager.Instance.currentQuestion.QuestionnaireID, 
-            JSON, 
+            json, 
             OnSubmitCompleted));
     }
 
@@ -158,19 +158,19 @@ public class QuestionManager : MonoBehaviour
         QuestionnaireManager.Instance.showNextQuestion();
     }
 
-    public void PopulateLikertScaleQuestion(Question qe)
+    public void PopulateLikertScaleQuestion(Question question)
     {
-        PopulatChoiceQuestion(qe);
+        PopulateChoiceQuestion(question);
     }
 
-    public void PopulatChoiceQuestion(Question qe)
+    public void PopulateChoiceQuestion(Question question)
     {
         GameObject answerWrapper = GameObject.FindGameObjectsWithTag("AnswersWrapper")[0];
         // The wrapper's first child is the template. Clones are made from it and then it is
         // destroyed, so this can fill a screen only once. With zero answers the wrapper ends up
         // empty.
         GameObject templateAnswer = answerWrapper.transform.GetChild(0).gameObject;
-        JSONNode answers = JSON.Parse(qe.Answers);
+        JSONNode answers = JSON.Parse(question.Answers);
         for (int i = 0; i < answers.Count; i++)
         {
             GameObject newAnswerGameObject = Instantiate(templateAnswer);
