@@ -11,7 +11,7 @@ using Assets.WebServices.Models.Request;
 using SimpleJSON;
 public class QuestionManager : MonoBehaviour
 {
-    public Assets.WebServices.Models.Request.GivenAnswers givenAnswers;
+    public GivenAnswers givenAnswers;
 
     // Start is called before the first frame update
     void Start()
@@ -23,7 +23,7 @@ public class QuestionManager : MonoBehaviour
     {
         yield return new WaitForSeconds(0.05f);
         // Answers are reset for each question before it is shown.
-        givenAnswers = new Assets.WebServices.Models.Request.GivenAnswers();
+        givenAnswers = new GivenAnswers();
         Question question = QuestionnaireManager.Instance.currentQuestion;
         SetQuestionName(question.QuestionName);
         SetQuestionReward(question.Reward);
@@ -101,8 +101,8 @@ public class QuestionManager : MonoBehaviour
     public void SubmitAnswer() {
         // The button is re-enabled only when the answer fails; a repeated click cannot send a second
         // answer before the question objects are destroyed.
-        GameObject.Find("Submit").GetComponent<UnityEngine.UI.Button>().interactable = false;
-        Assets.WebServices.Models.Request.AnswerQuestion answer = new Assets.WebServices.Models.Request.AnswerQuestion();
+        GameObject.Find("Submit").GetComponent<Button>().interactable = false;
+        AnswerQuestion answer = new AnswerQuestion();
         answer.QuestionID = QuestionnaireManager.Instance.currentQuestion.QuestionID;
         // int.Parse throws FormatException if StudentId is not numeric.
         answer.StudentID = int.Parse(GameController.storage.student.StudentId);
@@ -119,7 +119,7 @@ public class QuestionManager : MonoBehaviour
         {
             answer.Answer = JsonUtility.ToJson(givenAnswers);
         }
-        Assets.WebServices.Models.Request.AnswerList answerList = new Assets.WebServices.Models.Request.AnswerList();
+        AnswerList answerList = new AnswerList();
         answerList.answers.Add(answer);
         // The reward and the answered ID are recorded before the request is sent, and taken back
         // if it fails.
@@ -146,7 +146,7 @@ public class QuestionManager : MonoBehaviour
             // The question stays open, so the student can send the answer again.
             GameController.storage.student.Crystalls -= QuestionnaireManager.Instance.currentQuestion.Reward;
             GameController.storage.student.AnsweredQuestionIDs.Remove(QuestionnaireManager.Instance.currentQuestion.QuestionID);
-            GameObject.Find("Submit").GetComponent<UnityEngine.UI.Button>().interactable = true;
+            GameObject.Find("Submit").GetComponent<Button>().interactable = true;
             return;
         }
         GameController.storage.student.SkippedQuestionIDs.Remove(QuestionnaireManager.Instance.currentQuestion.QuestionID);
