@@ -66,8 +66,8 @@ public class AdaptiveLearning : MonoBehaviour
         }
 
         if(score == 1) {
-            double inscreaser = 20 / L;
-            D = D + inscreaser;
+            double increaser = 20 / L;
+            D = D + increaser;
             R++;
         }
 
@@ -89,7 +89,7 @@ public class AdaptiveLearning : MonoBehaviour
         } 
         // case mixed
         else {
-            b = H / L + Math.Log((double) R / (double) a);
+            b = H / L + Math.Log(R / a);
             S = L / (R * a);
         }
         Debug.Log("D: " + D + " B: " + b + " S: " + S);
