@@ -125,7 +125,7 @@ namespace Assets.WebServices
             // inventory and token included, becomes the PATCH body.
             bool storedConsent = student.IsConsentGiven;
             student.IsConsentGiven = isConsentGiven;
-            var studentJson = JsonUtility.ToJson(student).ToString();
+            var studentJson = JsonUtility.ToJson(student);
             student.IsConsentGiven = storedConsent;
             request.AddBody(studentJson);
             request.AddHeader("Content-Type", "application/json");

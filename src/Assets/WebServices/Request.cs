@@ -146,7 +146,7 @@ namespace Assets.WebServices
         {
             this.StatusCode = statusCode;
             // Only 200 to 299 counts as success; redirects and informational codes are errors.
-            this.IsError = ((int)statusCode < 200 || (int)statusCode >= 300) ? true : false;
+            this.IsError = (int)statusCode < 200 || (int)statusCode >= 300;
         }
 
         /// <summary>
