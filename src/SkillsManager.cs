@@ -45,16 +45,16 @@ public class SkillsManager : MonoBehaviour
     {
 
         int buttons = course.Skills.Length;
-        GameObject curobj;
+        GameObject skillButton;
 
 
         for (int i = 0; i < buttons; i++)
         {
-            curobj = Instantiate(skillBtn, transform) as GameObject;
-            curobj.GetComponent<SkillsBtn>().skillIndex = i;
+            skillButton = Instantiate(skillBtn, transform);
+            skillButton.GetComponent<SkillsBtn>().skillIndex = i;
             // Locked skills are still listed but cannot be clicked.
-            curobj.GetComponent<Button>().interactable = course.Skills[i].SkillUnlocked;
-            curobj.SetActive(true);
+            skillButton.GetComponent<Button>().interactable = course.Skills[i].SkillUnlocked;
+            skillButton.SetActive(true);
 
 
         }
