@@ -60,17 +60,17 @@ public class SkillManager : MonoBehaviour
     public void PopulateSkills()
     {
         double theoryMeasure = PlayerData.SkillTree.Courses[SkillsManager.courseIndex].Skills[SkillsManager.skillIndex].TheoryMeasure;
-        double practiseMeasure = PlayerData.SkillTree.Courses[SkillsManager.courseIndex].Skills[SkillsManager.skillIndex].PracticeMeasure;
+        double practiceMeasure = PlayerData.SkillTree.Courses[SkillsManager.courseIndex].Skills[SkillsManager.skillIndex].PracticeMeasure;
 
         // Measures are fractions from 0 to 1; 0.456 shows as 45% because the cast truncates.
         theoryBar.fillAmount = (float)theoryMeasure;
-        practiceBar.fillAmount = (float)practiseMeasure;
+        practiceBar.fillAmount = (float)practiceMeasure;
 
         theoryPercentage.text = ((int)(theoryMeasure * 100)).ToString() + "%";
-        practicePercentage.text = ((int)(practiseMeasure * 100)).ToString() + "%";
+        practicePercentage.text = ((int)(practiceMeasure * 100)).ToString() + "%";
 
         // Exact comparison, so "Done !" shows only when both measures are exactly 1.
-        if (theoryMeasure == 1 && practiseMeasure == 1)
+        if (theoryMeasure == 1 && practiceMeasure == 1)
             done.text = "Done !";
         else
             done.text = "";
