@@ -123,7 +123,7 @@ public class SkillManager : MonoBehaviour
 
     private void OnRequestCompleted(Assets.WebServices.Response response)
     {
-        Assets.WebServices.Models.SkillTree skillTree = response.TryParseJson<SkillTree>();
+        SkillTree skillTree = response.TryParseJson<SkillTree>();
 
         if (!response.IsError)
         {

@@ -72,7 +72,7 @@ public class SkillsManager : MonoBehaviour
 
     private void OnRequestCompleted(Assets.WebServices.Response response)
     {
-        Assets.WebServices.Models.SkillTree skillTree = response.TryParseJson<SkillTree>();
+        SkillTree skillTree = response.TryParseJson<SkillTree>();
 
         if (!response.IsError)
         {
