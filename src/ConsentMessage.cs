@@ -20,7 +20,7 @@ public class ConsentMessage : MonoBehaviour
     /// Without assigned buttons, falls back to scene objects found by name, and an OptIn object
     /// takes precedence over YES and NO.
     /// </summary>
-    public void Interactible(bool state)
+    public void Interactable(bool state)
     {
         if (grantButton)
         {
@@ -44,7 +44,7 @@ public class ConsentMessage : MonoBehaviour
     public void GiveConsent(bool isConsentGiven)
     {
         // Buttons stay disabled while the request is pending, so the choice cannot be sent twice.
-        Interactible(false);
+        Interactable(false);
         givenConsent = isConsentGiven;
         PlayerData.Instance.LogOption("OptOut-" + isConsentGiven.ToString());
         StartCoroutine(PlayerData.Instance.MobileServices.UpdateStudent(GameController.storage.student, givenConsent, OnConsentGiven));
@@ -67,7 +67,7 @@ public class ConsentMessage : MonoBehaviour
         {
             Debug.LogWarning("Insert Error Status:" + response.StatusCode + " Url: " + response.Url);
             // On error the buttons are enabled again so the player can retry.
-            Interactible(true);
+            Interactable(true);
         }
     }
 }

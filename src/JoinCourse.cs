@@ -27,7 +27,7 @@ public class JoinCourse : MonoBehaviour
 
         // The inputs stay locked until an empty token or an error response; success changes the
         // screen instead.
-        Interactible(false);
+        Interactable(false);
 
         string tokenStr = tokenInputField.text;
 
@@ -37,7 +37,7 @@ public class JoinCourse : MonoBehaviour
         if (string.IsNullOrEmpty(tokenInputField.text))
         {
             errors.text += $"Please insert your token.";
-            Interactible(true);
+            Interactable(true);
             return;
         }
 
@@ -77,7 +77,7 @@ public class JoinCourse : MonoBehaviour
         {
             Debug.LogWarning($"Insert Error Status:{response.StatusCode} Url: {response.Url}");
 
-            Interactible(true);
+            Interactable(true);
 
             // A 404 gets a token-only hint; any other failure also mentions the connection.
             if ((int)response.StatusCode == 404)
@@ -91,7 +91,7 @@ public class JoinCourse : MonoBehaviour
         }
     }
 
-    public void Interactible(bool state)
+    public void Interactable(bool state)
     {
         tokenInputField.interactable = submitButton.interactable = state;
     }

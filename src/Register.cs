@@ -24,7 +24,7 @@ public class Register : MonoBehaviour {
 
         // Inputs are locked until the server answers. They are unlocked early only for an empty
         // name.
-        Interactible(false);
+        Interactable(false);
         
         var username = nameInputField.text;
 
@@ -32,7 +32,7 @@ public class Register : MonoBehaviour {
 
         if (string.IsNullOrEmpty(nameInputField.text)) {
             errors.text += "Please insert your name.";
-            Interactible(true);
+            Interactable(true);
             return;
         }
         
@@ -42,7 +42,7 @@ public class Register : MonoBehaviour {
         StartCoroutine(PlayerData.Instance.MobileServices.RegisterStudent(userData, OnRegisterCompleted));
     }
     
-    public void Interactible(bool state) {
+    public void Interactable(bool state) {
         emailInputField.interactable = submitButton.interactable = nameInputField.interactable = state;            
     }
     
@@ -84,7 +84,7 @@ public class Register : MonoBehaviour {
             GameController.Instance.BackButton();            
         } else {            
              Debug.LogWarning("Insert Error Status:" + response.StatusCode + " Url: " + response.Url);
-			 Interactible(true);
+			 Interactable(true);
             // 409 means the name is already registered. Every other failure gets the generic
             // message.
             if ((int)response.StatusCode == 409) {
