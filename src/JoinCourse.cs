@@ -41,7 +41,7 @@ public class JoinCourse : MonoBehaviour
             return;
         }
 
-        StartCoroutine(PlayerData.Instance.MobileServices.JoinCourse(tokenStr, emailInputField.text, OnRegisterCompleted));
+        StartCoroutine(PlayerData.Instance.MobileServices.JoinCourse(tokenStr, emailInputField.text, OnJoinCompleted));
     }
 
     private bool IsValidEmail(string email)
@@ -66,7 +66,7 @@ public class JoinCourse : MonoBehaviour
         }
     }
 
-    void OnRegisterCompleted(Response response)
+    void OnJoinCompleted(Response response)
     {
         if (response.IsError == false)
         {
