@@ -61,11 +61,11 @@ public class Register : MonoBehaviour {
     }
         
     private void OnRegisterCompleted(Response response) {
-        Student fetch = response.TryParseJson<Student>();
+        Student registeredStudent = response.TryParseJson<Student>();
                         
-        // Only status 201 counts as success. fetch is used only in this branch.
+        // Only status 201 counts as success. registeredStudent is used only in this branch.
         if (!response.IsError && (int)response.StatusCode == 201) {
-            GameController.storage.student.StudentId = fetch.StudentId;
+            GameController.storage.student.StudentId = registeredStudent.StudentId;
             GameController.storage.student.Name = nameInputField.text;
 
             // A name containing "iknowthisgame", in any letter case, marks the practical tutorial
@@ -75,7 +75,7 @@ public class Register : MonoBehaviour {
                 GameController.storage.isPracticalTutorialShown = true;
             }
 
-            GameController.storage.student.api_token = fetch.api_token;
+            GameController.storage.student.api_token = registeredStudent.api_token;
             
             // Saves the data before leaving the screen.
             GameController.Instance.SaveData();                        
