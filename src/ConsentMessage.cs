@@ -28,15 +28,15 @@ public class ConsentMessage : MonoBehaviour
         }
         else
         {
-            GameObject button = GameObject.Find("YES");
-            GameObject backButton = GameObject.Find("NO");
-            GameObject option = GameObject.Find("OptIn");
-            if (option)
-                option.GetComponent<Button>().interactable = state;
+            GameObject yesButton = GameObject.Find("YES");
+            GameObject noButton = GameObject.Find("NO");
+            GameObject optIn = GameObject.Find("OptIn");
+            if (optIn)
+                optIn.GetComponent<Button>().interactable = state;
             else
             {
-                button.GetComponent<Button>().interactable = state;
-                backButton.GetComponent<Button>().interactable = state;
+                yesButton.GetComponent<Button>().interactable = state;
+                noButton.GetComponent<Button>().interactable = state;
             }
         }
     }
