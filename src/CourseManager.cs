@@ -63,11 +63,11 @@ public class CourseManager : MonoBehaviour
 
     private void OnCoursesRequestCompleted(Response response)
     {
-        var obj = response.TryParseJson<SkillTree>();
+        var skillTree = response.TryParseJson<SkillTree>();
 
         if (!response.IsError && (int)response.StatusCode == 200)
         {
-            PlayerData.SkillTree = obj;
+            PlayerData.SkillTree = skillTree;
             ConnectingToServer.Close();
             PopulateCourses();
 
@@ -83,11 +83,11 @@ public class CourseManager : MonoBehaviour
 
     private void OnRequestCompleted(Response response)
     {
-        var obj = response.TryParseJson<SkillTree>();
+        var skillTree = response.TryParseJson<SkillTree>();
 
         if (!response.IsError && (int)response.StatusCode == 200)
         {
-            PlayerData.SkillTree = obj;
+            PlayerData.SkillTree = skillTree;
             ConnectingToServer.Close();
             PopulateCourses();
 
