@@ -108,7 +108,7 @@ public class QuestionnaireManager : MonoBehaviour
     {
         // TimeDisplayed 0 and 1 match on the value alone. 2 matches on the theory task and 3 on
         // the practice task. Only the first match with a pending question is shown.
-        bool QuestionnaireFounded = false;
+        bool questionnaireFound = false;
         for (int i = 0; i < questionnaires.Count; i++)
         {
             Questionnaire qu = questionnaires[i];
@@ -119,25 +119,25 @@ public class QuestionnaireManager : MonoBehaviour
                 {
                     Instance.currentQuestionnaire = qu;
 
-                    QuestionnaireFounded = this.ShowQuestionnaire(qu);
+                    questionnaireFound = this.ShowQuestionnaire(qu);
 
-                    if (QuestionnaireFounded) break;
+                    if (questionnaireFound) break;
                 }
                 else if (TimeDisplayed == 2 && qu.TheoryTaskID == theoryTaskID)
                 {
                     Instance.currentQuestionnaire = qu;
 
-                    QuestionnaireFounded = this.ShowQuestionnaire(qu);
+                    questionnaireFound = this.ShowQuestionnaire(qu);
 
-                    if (QuestionnaireFounded) break;
+                    if (questionnaireFound) break;
                 }
                 else if (TimeDisplayed == 3 && qu.PracticeTaskID == practiceTaskID)
                 {
                     Instance.currentQuestionnaire = qu;
 
-                    QuestionnaireFounded = this.ShowQuestionnaire(qu);
+                    questionnaireFound = this.ShowQuestionnaire(qu);
 
-                    if (QuestionnaireFounded) break;
+                    if (questionnaireFound) break;
                 }
             }
         }
@@ -146,7 +146,7 @@ public class QuestionnaireManager : MonoBehaviour
         // check whether the course is now completed and then check for the end-of-course questionnaire
         if (TimeDisplayed == 2 || TimeDisplayed == 3)
         {
-            if (!QuestionnaireFounded)
+            if (!questionnaireFound)
             {
                 if (FinishedCourse())
                 {
@@ -217,13 +217,13 @@ public class QuestionnaireManager : MonoBehaviour
     /// <returns>Question</returns>
     public Question GetQuestionByID(int id)
     {
-        foreach (Questionnaire q in questionnaires)
+        foreach (Questionnaire questionnaire in questionnaires)
         {
-            foreach (Question qu in q.Questions)
+            foreach (Question question in questionnaire.Questions)
             {
-                if (qu.QuestionID == id)
+                if (question.QuestionID == id)
                 {
-                    return qu;
+                    return question;
                 }
             }
         }
@@ -234,28 +234,28 @@ public class QuestionnaireManager : MonoBehaviour
     /// <summary>
     /// Instantiates the question type respective popup depending on its type.
     /// </summary>
-    /// <param name="qe"></param>
+    /// <param name="question"></param>
     /// void
-    public void ShowQuestion(Question qe)
+    public void ShowQuestion(Question question)
     {
         // The pop-up reads currentQuestion, so it must be set before the pop-up is created.
-        Instance.currentQuestion = qe;
+        Instance.currentQuestion = question;
 
-        if (qe.QuestionType == 0)
+        if (question.QuestionType == 0)
         {
             GameController.Instance.InstantiatePopUp("OpenQuestion");
         }
-        else if (qe.QuestionType == 1)
+        else if (question.QuestionType == 1)
         {
             GameController.Instance.InstantiatePopUp("LikertScale");
         }
 
-        else if (qe.QuestionType == 2)
+        else if (question.QuestionType == 2)
         {
             GameController.Instance.InstantiatePopUp("ChoiceQuestion");
         }
 
-        else if (qe.QuestionType == 3)
+        else if (question.QuestionType == 3)
         {
             // Types 2 and 3 share the same pop-up prefab.
             GameController.Instance.InstantiatePopUp("ChoiceQuestion");
@@ -291,35 +291,35 @@ public class QuestionnaireManager : MonoBehaviour
     /* Deserializes (from JSON to object) the array of questionnaires in the response */
     private void ParseQuestionnaire(string response)
     {
-        var n = JSON.Parse(response)["Questionnaires"];
+        var questionnaireNodes = JSON.Parse(response)["Questionnaires"];
 
         // store all questionnaire information using SimpleJSON library.
-        for (var i = 0; i < n.Count; i++)
+        for (var i = 0; i < questionnaireNodes.Count; i++)
         {
             var q = new Questionnaire();
 
-            q.QuestionnaireID = int.Parse(n[i]["QuestionnaireID"]);
-            q.IsPublic = bool.Parse(n[i]["IsPublic"]);
-            q.CourseID = int.Parse(n[i]["CourseID"]);
-            q.TimeDisplayed = int.Parse(n[i]["TimeDisplayed"]);
+            q.QuestionnaireID = int.Parse(questionnaireNodes[i]["QuestionnaireID"]);
+            q.IsPublic = bool.Parse(questionnaireNodes[i]["IsPublic"]);
+            q.CourseID = int.Parse(questionnaireNodes[i]["CourseID"]);
+            q.TimeDisplayed = int.Parse(questionnaireNodes[i]["TimeDisplayed"]);
 
             int theoryTaskInt;
             // When the task ID is absent or not a number it becomes -1, not null. A lookup passing
             // null therefore never matches these questionnaires.
-            q.TheoryTaskID = int.TryParse(n[i]["TheoryTaskID"], out theoryTaskInt) ? (int?)theoryTaskInt : -1;
+            q.TheoryTaskID = int.TryParse(questionnaireNodes[i]["TheoryTaskID"], out theoryTaskInt) ? (int?)theoryTaskInt : -1;
             
             int practiceTaskInt;
-            q.PracticeTaskID = int.TryParse(n[i]["PracticeTaskID"], out practiceTaskInt) ? (int?)practiceTaskInt : -1;
+            q.PracticeTaskID = int.TryParse(questionnaireNodes[i]["PracticeTaskID"], out practiceTaskInt) ? (int?)practiceTaskInt : -1;
 
-            q.IsCopied = bool.Parse(n[i]["IsCopied"]);
-            q.Title = n[i]["Title"];
+            q.IsCopied = bool.Parse(questionnaireNodes[i]["IsCopied"]);
+            q.Title = questionnaireNodes[i]["Title"];
             // int.Parse and bool.Parse throw on missing or malformed fields. One bad entry aborts
             // the rest of the parse, and questionnaires added before it stay in the list.
-            q.CopiedFrom = int.Parse(n[i]["CopiedFrom"]);
+            q.CopiedFrom = int.Parse(questionnaireNodes[i]["CopiedFrom"]);
 
             q.Questions = new List<Question>();
 
-            var questions = n[i]["Questions"];
+            var questions = questionnaireNodes[i]["Questions"];
             for (var j = 0; j < questions.Count; j++)
             {
                 var question = new Question();
