@@ -62,9 +62,9 @@ public class PracticalTaskBtn : MonoBehaviour
             var btnColors = btn.colors;
 
             btnColors.normalColor = new Color(165.0f / 255, 165.0f / 255, 165.0f / 255);
-            var tmp_gray = new Color(128.0f / 255, 128.0f / 255, 128.0f / 255);
-            btnColors.pressedColor = tmp_gray;
-            btnColors.highlightedColor = tmp_gray;
+            var gray = new Color(128.0f / 255, 128.0f / 255, 128.0f / 255);
+            btnColors.pressedColor = gray;
+            btnColors.highlightedColor = gray;
             
             btn.colors = btnColors;
         }
@@ -150,13 +150,13 @@ public class PracticalTaskBtn : MonoBehaviour
         }
 
         //Add Lobbies to list
-        foreach (var l in data.lobbies.Values)
+        foreach (var serverLobby in data.lobbies.Values)
         {
             var newLobby = Instantiate(Lobby, Lobbies.transform);
-            newLobby.lobbyId = l.id;
-            newLobby.numSpectators = l.numSpectators;
-            newLobby.numPlayers = l.numPlayers;
-            newLobby.maxPlayers = l.maxPlayers;
+            newLobby.lobbyId = serverLobby.id;
+            newLobby.numSpectators = serverLobby.numSpectators;
+            newLobby.numPlayers = serverLobby.numPlayers;
+            newLobby.maxPlayers = serverLobby.maxPlayers;
             newLobby.practicalTaskBtn = this;
 
 
