@@ -261,8 +261,6 @@ public class UIChatController : MonoBehaviour, IDragHandler
 
     private void OnLearningActivityChatMessage(string messageText)
     {
-        var courseName = PlayerData.Instance.GetCurrentCourse().Title;
-
         var deserializedObject = JsonConvert.DeserializeObject<LearningActivityChatMessage>(messageText);
         var msgPrefix = "[" + CreateCourseChatMessagePrefix() + "]";
 
@@ -300,10 +298,10 @@ public class UIChatController : MonoBehaviour, IDragHandler
         // messages can no longer be sent.
         if (deserializedObject.userName.Equals(GameController.storage.student.Name))
         {
-            var lastIndex = ChatSelectDropDown.options.FindIndex(x => x.text == DropDownOptions.Lobby);
-            if (lastIndex != -1) // if found 
+            var lobbyIndex = ChatSelectDropDown.options.FindIndex(x => x.text == DropDownOptions.Lobby);
+            if (lobbyIndex != -1) // if found 
             {
-                ChatSelectDropDown.options.RemoveAt(lastIndex);
+                ChatSelectDropDown.options.RemoveAt(lobbyIndex);
                 ChatSelectDropDown.RefreshShownValue();
             }
         }
@@ -369,16 +367,14 @@ public class UIChatController : MonoBehaviour, IDragHandler
     {
         var completeCourseObject = PlayerData.Instance.GetCurrentCourse();
         var courseName = completeCourseObject.Title;
-        var result = $"Course '{courseName}'";
-        return result;
+        return $"Course '{courseName}'";
     }
 
     private string CreateSkillChatMessagePrefix()
     {
         var completeSkillObject = PlayerData.Instance.GetCurrentSkill();
         var skillName = completeSkillObject.Title;
-        var result = $"Skill '{skillName}'";
-        return result;
+        return $"Skill '{skillName}'";
     }
 
     private string CreateTaskChatMessagePrefix()
@@ -392,19 +388,17 @@ public class UIChatController : MonoBehaviour, IDragHandler
         }
         catch (System.Exception)
         {
-            var completePracticeTaskObject = PlayerData.Instance.GetCurrentTheoryTask();
-            taskName = completePracticeTaskObject.Title;
+            var completeTheoryTaskObject = PlayerData.Instance.GetCurrentTheoryTask();
+            taskName = completeTheoryTaskObject.Title;
         }
 
-        var result = $"Task '{taskName}'";
-        return result;
+        return $"Task '{taskName}'";
     }
 
     private string CreateLobbyChatMessagePrefix(RobotMissionBaseMessage robotMissionBaseMessage)
     {
         var lobbyName = robotMissionBaseMessage.lobbyId.ToString();
-        var result = $"Lobby '{lobbyName}'";
-        return result;
+        return $"Lobby '{lobbyName}'";
     }
 
     /// <summary>
