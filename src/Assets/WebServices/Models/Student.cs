@@ -37,7 +37,7 @@ namespace Assets.WebServices.Models
             this.ExperienceLimit = 50;
             Inventory = new Inventory();
             SkinColor = Student.Skin.Yellow.ToString();
-            FaceType = Student.Face.Smile.ToString(); ;
+            FaceType = Student.Face.Smile.ToString();
             this.AnsweredQuestionIDs = new List<int>();
             this.SkippedQuestionIDs = new List<int>();
         }
