@@ -20,7 +20,7 @@ public class ConsentMessage : MonoBehaviour
     /// Without assigned buttons, falls back to scene objects found by name, and an OptIn object
     /// takes precedence over YES and NO.
     /// </summary>
-    public void Interactible(bool state)
+    public void Interactable(bool state)
     {
         if (grantButton)
         {
@@ -28,15 +28,15 @@ public class ConsentMessage : MonoBehaviour
         }
         else
         {
-            GameObject button = GameObject.Find("YES");
-            GameObject backButton = GameObject.Find("NO");
-            GameObject option = GameObject.Find("OptIn");
-            if (option)
-                option.GetComponent<Button>().interactable = state;
+            GameObject yesButton = GameObject.Find("YES");
+            GameObject noButton = GameObject.Find("NO");
+            GameObject optIn = GameObject.Find("OptIn");
+            if (optIn)
+                optIn.GetComponent<Button>().interactable = state;
             else
             {
-                button.GetComponent<Button>().interactable = state;
-                backButton.GetComponent<Button>().interactable = state;
+                yesButton.GetComponent<Button>().interactable = state;
+                noButton.GetComponent<Button>().interactable = state;
             }
         }
     }
@@ -44,7 +44,7 @@ public class ConsentMessage : MonoBehaviour
     public void GiveConsent(bool isConsentGiven)
     {
         // Buttons stay disabled while the request is pending, so the choice cannot be sent twice.
-        Interactible(false);
+        Interactable(false);
         givenConsent = isConsentGiven;
         PlayerData.Instance.LogOption("OptOut-" + isConsentGiven.ToString());
         StartCoroutine(PlayerData.Instance.MobileServices.UpdateStudent(GameController.storage.student, givenConsent, OnConsentGiven));
@@ -67,7 +67,7 @@ public class ConsentMessage : MonoBehaviour
         {
             Debug.LogWarning("Insert Error Status:" + response.StatusCode + " Url: " + response.Url);
             // On error the buttons are enabled again so the player can retry.
-            Interactible(true);
+            Interactable(true);
         }
     }
 }

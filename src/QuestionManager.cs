@@ -11,7 +11,7 @@ using Assets.WebServices.Models.Request;
 using SimpleJSON;
 public class QuestionManager : MonoBehaviour
 {
-    public Assets.WebServices.Models.Request.GivenAnswers givenAnswers;
+    public GivenAnswers givenAnswers;
 
     // Start is called before the first frame update
     void Start()
@@ -23,20 +23,20 @@ public class QuestionManager : MonoBehaviour
     {
         yield return new WaitForSeconds(0.05f);
         // Answers are reset for each question before it is shown.
-        givenAnswers = new Assets.WebServices.Models.Request.GivenAnswers();
-        Question qe = QuestionnaireManager.Instance.currentQuestion;
-        SetQuestionName(qe.QuestionName);
-        SetQuestionReward(qe.Reward);
-        switch (qe.QuestionType)
+        givenAnswers = new GivenAnswers();
+        Question question = QuestionnaireManager.Instance.currentQuestion;
+        SetQuestionName(question.QuestionName);
+        SetQuestionReward(question.Reward);
+        switch (question.QuestionType)
         {
             case 1:
-                PopulateLikertScaleQuestion(qe);
+                PopulateLikertScaleQuestion(question);
                 break;
             case 2:
-                PopulatChoiceQuestion(qe);
+                PopulateChoiceQuestion(question);
                 break;
             case 3:
-                PopulatChoiceQuestion(qe);
+                PopulateChoiceQuestion(question);
                 break;
             case 0:
                 // Do nothing
@@ -84,7 +84,7 @@ public class QuestionManager : MonoBehaviour
         // This check keeps the same ID from being added to the skipped list twice.
         if (!GameController.storage.student.SkippedQuestionIDs.Contains(question.QuestionID))
         {
-            GameController.storage.student.SkippedQuestionIDs.Add((int) question.QuestionID);
+            GameController.storage.student.SkippedQuestionIDs.Add(question.QuestionID);
         }
         foreach (GameObject questionGameObject in GameObject.FindGameObjectsWithTag("Question"))
         {
@@ -101,9 +101,9 @@ public class QuestionManager : MonoBehaviour
     public void SubmitAnswer() {
         // The button is re-enabled only when the answer fails; a repeated click cannot send a second
         // answer before the question objects are destroyed.
-        GameObject.Find("Submit").GetComponent<UnityEngine.UI.Button>().interactable = false;
-        Assets.WebServices.Models.Request.AnswerQuestion answer = new Assets.WebServices.Models.Request.AnswerQuestion();
-        answer.QuestionID = (int) QuestionnaireManager.Instance.currentQuestion.QuestionID;
+        GameObject.Find("Submit").GetComponent<Button>().interactable = false;
+        AnswerQuestion answer = new AnswerQuestion();
+        answer.QuestionID = QuestionnaireManager.Instance.currentQuestion.QuestionID;
         // int.Parse throws FormatException if StudentId is not numeric.
         answer.StudentID = int.Parse(GameController.storage.student.StudentId);
         answer.AnsweredFrom = 0;
@@ -119,22 +119,22 @@ public class QuestionManager : MonoBehaviour
         {
             answer.Answer = JsonUtility.ToJson(givenAnswers);
         }
-        Assets.WebServices.Models.Request.AnswerList answerList = new Assets.WebServices.Models.Request.AnswerList();
+        AnswerList answerList = new AnswerList();
         answerList.answers.Add(answer);
         // The reward and the answered ID are recorded before the request is sent, and taken back
         // if it fails.
         GameController.storage.student.Crystalls += QuestionnaireManager.Instance.currentQuestion.Reward;
-        GameController.storage.student.AnsweredQuestionIDs.Add((int)answer.QuestionID);
-        if (GameController.storage.student.SkippedQuestionIDs.Contains((int) QuestionnaireManager.Instance.currentQuestion.QuestionID))
+        GameController.storage.student.AnsweredQuestionIDs.Add(answer.QuestionID);
+        if (GameController.storage.student.SkippedQuestionIDs.Contains(QuestionnaireManager.Instance.currentQuestion.QuestionID))
         {
-            GameController.storage.student.SkippedQuestionIDs.Remove((int)QuestionnaireManager.Instance.currentQuestion.QuestionID);
+            GameController.storage.student.SkippedQuestionIDs.Remove(QuestionnaireManager.Instance.currentQuestion.QuestionID);
         }
-        string JSON = JsonUtility.ToJson(answerList);
+        string json = JsonUtility.ToJson(answerList);
         string courseID = "" + PlayerData.SkillTree.Courses[SkillsManager.courseIndex].CourseId;
         StartCoroutine(PlayerData.Instance.MobileServices.AnswerQuestion(
             courseID, 
             "" + QuestionnaireManager.Instance.currentQuestion.QuestionnaireID, 
-            JSON, 
+            json, 
             OnSubmitCompleted));
     }
 
@@ -145,11 +145,11 @@ public class QuestionManager : MonoBehaviour
         {
             // The question stays open, so the student can send the answer again.
             GameController.storage.student.Crystalls -= QuestionnaireManager.Instance.currentQuestion.Reward;
-            GameController.storage.student.AnsweredQuestionIDs.Remove((int)QuestionnaireManager.Instance.currentQuestion.QuestionID);
-            GameObject.Find("Submit").GetComponent<UnityEngine.UI.Button>().interactable = true;
+            GameController.storage.student.AnsweredQuestionIDs.Remove(QuestionnaireManager.Instance.currentQuestion.QuestionID);
+            GameObject.Find("Submit").GetComponent<Button>().interactable = true;
             return;
         }
-        GameController.storage.student.SkippedQuestionIDs.Remove((int) QuestionnaireManager.Instance.currentQuestion.QuestionID);
+        GameController.storage.student.SkippedQuestionIDs.Remove(QuestionnaireManager.Instance.currentQuestion.QuestionID);
         foreach (GameObject questionGameObject in GameObject.FindGameObjectsWithTag("Question"))
         {
             Destroy(questionGameObject);
@@ -158,19 +158,19 @@ public class QuestionManager : MonoBehaviour
         QuestionnaireManager.Instance.showNextQuestion();
     }
 
-    public void PopulateLikertScaleQuestion(Question qe)
+    public void PopulateLikertScaleQuestion(Question question)
     {
-        PopulatChoiceQuestion(qe);
+        PopulateChoiceQuestion(question);
     }
 
-    public void PopulatChoiceQuestion(Question qe)
+    public void PopulateChoiceQuestion(Question question)
     {
         GameObject answerWrapper = GameObject.FindGameObjectsWithTag("AnswersWrapper")[0];
         // The wrapper's first child is the template. Clones are made from it and then it is
         // destroyed, so this can fill a screen only once. With zero answers the wrapper ends up
         // empty.
         GameObject templateAnswer = answerWrapper.transform.GetChild(0).gameObject;
-        JSONNode answers = JSON.Parse(qe.Answers);
+        JSONNode answers = JSON.Parse(question.Answers);
         for (int i = 0; i < answers.Count; i++)
         {
             GameObject newAnswerGameObject = Instantiate(templateAnswer);

@@ -24,7 +24,7 @@ public class Register : MonoBehaviour {
 
         // Inputs are locked until the server answers. They are unlocked early only for an empty
         // name.
-        Interactible(false);
+        Interactable(false);
         
         var username = nameInputField.text;
 
@@ -32,7 +32,7 @@ public class Register : MonoBehaviour {
 
         if (string.IsNullOrEmpty(nameInputField.text)) {
             errors.text += "Please insert your name.";
-            Interactible(true);
+            Interactable(true);
             return;
         }
         
@@ -42,7 +42,7 @@ public class Register : MonoBehaviour {
         StartCoroutine(PlayerData.Instance.MobileServices.RegisterStudent(userData, OnRegisterCompleted));
     }
     
-    public void Interactible(bool state) {
+    public void Interactable(bool state) {
         emailInputField.interactable = submitButton.interactable = nameInputField.interactable = state;            
     }
     
@@ -61,11 +61,11 @@ public class Register : MonoBehaviour {
     }
         
     private void OnRegisterCompleted(Response response) {
-        Student fetch = response.TryParseJson<Student>();
+        Student registeredStudent = response.TryParseJson<Student>();
                         
-        // Only status 201 counts as success. fetch is used only in this branch.
+        // Only status 201 counts as success. registeredStudent is used only in this branch.
         if (!response.IsError && (int)response.StatusCode == 201) {
-            GameController.storage.student.StudentId = fetch.StudentId;
+            GameController.storage.student.StudentId = registeredStudent.StudentId;
             GameController.storage.student.Name = nameInputField.text;
 
             // A name containing "iknowthisgame", in any letter case, marks the practical tutorial
@@ -75,7 +75,7 @@ public class Register : MonoBehaviour {
                 GameController.storage.isPracticalTutorialShown = true;
             }
 
-            GameController.storage.student.api_token = fetch.api_token;
+            GameController.storage.student.api_token = registeredStudent.api_token;
             
             // Saves the data before leaving the screen.
             GameController.Instance.SaveData();                        
@@ -84,7 +84,7 @@ public class Register : MonoBehaviour {
             GameController.Instance.BackButton();            
         } else {            
              Debug.LogWarning("Insert Error Status:" + response.StatusCode + " Url: " + response.Url);
-			 Interactible(true);
+			 Interactable(true);
             // 409 means the name is already registered. Every other failure gets the generic
             // message.
             if ((int)response.StatusCode == 409) {
