@@ -83,7 +83,7 @@ public class MainContent : MonoBehaviour
         Run newRun = new Run();
         newRun.Code = typedCode;
         // Any first value other than "true" counts as an error.
-        newRun.Error = result[0] == "true" ? false : true;
+        newRun.Error = result[0] != "true";
         newRun.Output = result[1];
         newRun.Time = DateTime.UtcNow.ToString();
         // Save when the runner is runned and the robot how did the sequence
