@@ -87,11 +87,11 @@ public class MainContent : MonoBehaviour
         newRun.Output = result[1];
         newRun.Time = DateTime.UtcNow.ToString();
         // Save when the runner is runned and the robot how did the sequence
-        foreach (var temp in Robot.Instance.path)
+        foreach (var step in Robot.Instance.path)
         {
             // Each path step is followed by a space, so three steps give "a b c " with a trailing
             // space.
-            newRun.RobotSequences += temp.ToString() + " ";
+            newRun.RobotSequences += step.ToString() + " ";
         }
 
         // Add the code and the output to the practice response
@@ -120,11 +120,11 @@ public class MainContent : MonoBehaviour
    
     public void RemoveRedSeparator()
     {
-        foreach (var temp in GetComponentsInChildren<Text>())
+        foreach (var text in GetComponentsInChildren<Text>())
         {
-            if (temp.text.Contains(Keyboard.Instance.redSeparator))
+            if (text.text.Contains(Keyboard.Instance.redSeparator))
             {
-                temp.text = temp.text.Replace(Keyboard.Instance.redSeparator, "");
+                text.text = text.text.Replace(Keyboard.Instance.redSeparator, "");
             }
         }
     }
@@ -134,13 +134,13 @@ public class MainContent : MonoBehaviour
     /// </summary>
     public Transform FindRedSeparator(bool remove)
     {
-        foreach (var temp in GetComponentsInChildren<Text>())
+        foreach (var text in GetComponentsInChildren<Text>())
         {
-            if (temp.text.Contains(Keyboard.Instance.redSeparator))
+            if (text.text.Contains(Keyboard.Instance.redSeparator))
             {
                 if(remove)
                     RemoveRedSeparator();
-                return temp.gameObject.transform;
+                return text.gameObject.transform;
             }
         }
         return null;
@@ -171,10 +171,10 @@ public class MainContent : MonoBehaviour
             // Widen the area if a statement is in another statement
             if (input.transform.parent.parent.name == "Content")
             {
-                var codes = input.transform.parent.parent.GetComponentsInChildren<DropZone>();
-                var t = input.transform.parent.parent.GetComponent<RectTransform>();
-                var ll = codes.GetLength(0) - 1;
-                t.sizeDelta = new Vector2(180 + (ll * 50), t.rect.height);
+                var dropZones = input.transform.parent.parent.GetComponentsInChildren<DropZone>();
+                var rect = input.transform.parent.parent.GetComponent<RectTransform>();
+                var nestingWeight = dropZones.GetLength(0) - 1;
+                rect.sizeDelta = new Vector2(180 + (nestingWeight * 50), rect.rect.height);
             }
         }
         // Message that explains the user how to start to write code
