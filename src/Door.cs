@@ -61,7 +61,7 @@ public class Door : MonoBehaviour
         {
             // A plain Robot is tried first; otherwise the MultiplayerRobot is cast to Robot, which
             // assumes MultiplayerRobot derives from Robot.
-            var robot = (collision.gameObject.GetComponent<Robot>() ?? (Robot)collision.gameObject.GetComponent<MultiplayerRobot>());
+            var robot = (collision.gameObject.GetComponent<Robot>() ?? collision.gameObject.GetComponent<MultiplayerRobot>());
             robot.Stop();
             SoundEffects.Instance.ObstacleSound();
             ShakeScreen.takeCameraPosition();

@@ -26,7 +26,7 @@ public class Obstacle : MonoBehaviour
     {
         if (collision.gameObject.name == "Robot" || collision.gameObject.GetComponent<MultiplayerRobot>() != null)
         {
-            var robot = (collision.gameObject.GetComponent<Robot>() ?? (Robot)collision.gameObject.GetComponent<MultiplayerRobot>());
+            var robot = (collision.gameObject.GetComponent<Robot>() ?? collision.gameObject.GetComponent<MultiplayerRobot>());
             robot.Stop();
             SoundEffects.Instance.ObstacleSound();
             ShakeScreen.takeCameraPosition();
@@ -45,7 +45,7 @@ public class Obstacle : MonoBehaviour
     {
         if (collision.gameObject.name == "Robot" || collision.gameObject.GetComponent<MultiplayerRobot>() != null)
         {
-            var robot = (collision.gameObject.GetComponent<Robot>() ?? (Robot)collision.gameObject.GetComponent<MultiplayerRobot>());
+            var robot = (collision.gameObject.GetComponent<Robot>() ?? collision.gameObject.GetComponent<MultiplayerRobot>());
             robot.Stop();
             SoundEffects.Instance.ObstacleSound();
             ShakeScreen.takeCameraPosition();
