@@ -62,8 +62,7 @@ public class Draggable : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDra
         // GetComponent is called on null.
         tutManager = (TutorialManager) tutorialTrigger.GetComponent(typeof(TutorialManager));
 
-        GameObject obj = GameObject.Find("AddBtn");
-        addBtn = (AddBtn) obj.GetComponent(typeof(AddBtn));
+        addBtn = (AddBtn) GameObject.Find("AddBtn").GetComponent(typeof(AddBtn));
     }
 
     public void Update()
@@ -106,11 +105,11 @@ public class Draggable : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDra
                 // Every sibling except "Separator" is reset to the unselected sprite, then only
                 // the current button gets the selected sprite, so at most one button looks
                 // selected.
-                foreach(Transform transform in transform.parent.gameObject.transform)
+                foreach(Transform child in transform.parent.gameObject.transform)
                 {
-                    if ((bool) transform && transform.name != "Separator")
+                    if (child && child.name != "Separator")
                     {
-                        transform.transform.GetChild(0).GetComponent<Image>().sprite = holder;
+                        child.transform.GetChild(0).GetComponent<Image>().sprite = holder;
                     }
                 }
     
@@ -194,7 +193,7 @@ public class Draggable : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDra
         }
 
         Image image = GetComponent<Image>(); 
-        if ((bool) image) 
+        if (image) 
         { 
             Color color = image.color; 
             color.a = 0.8f; 
