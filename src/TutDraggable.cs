@@ -66,8 +66,7 @@ public class TutDraggable : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
         tutorialTrigger = GameObject.Find("TutorialManager");
         tutManager = (TutTutorialManager)tutorialTrigger.GetComponent(typeof(TutTutorialManager));
 
-        GameObject addBtnObjec = GameObject.Find("AddBtn");
-        addBtn = (TutAddBtn)addBtnObjec.GetComponent(typeof(TutAddBtn));
+        addBtn = (TutAddBtn)GameObject.Find("AddBtn").GetComponent(typeof(TutAddBtn));
     }
     #endregion
 
