@@ -11,12 +11,12 @@ public class TutCoin : MonoBehaviour
     void Start()
     {
         anim = GetComponent<Animation>();
-        Assets.WebServices.Models.Request.Obstacle obs = new Assets.WebServices.Models.Request.Obstacle();
-        obs.Position = transform.position.ToString();
-        obs.Type = "Coin";
+        Assets.WebServices.Models.Request.Obstacle obstacle = new Assets.WebServices.Models.Request.Obstacle();
+        obstacle.Position = transform.position.ToString();
+        obstacle.Type = "Coin";
 
         // Runs in Start, so TutPracticeManager.Instance and its response must already exist.
-        TutPracticeManager.Instance.practiceResponse.Obstacles.Add(obs);
+        TutPracticeManager.Instance.practiceResponse.Obstacles.Add(obstacle);
     }
 
     private void OnTriggerEnter(Collider collision)
@@ -28,17 +28,17 @@ public class TutCoin : MonoBehaviour
 
             TutPlaygroundManager.Instance.InactiveCoin(this.gameObject);
 
-            TutTutorialManager tm;
-            tm = ((TutTutorialManager)GameObject.Find("TutorialManager").GetComponent(typeof(TutTutorialManager)));
+            TutTutorialManager tutorialManager;
+            tutorialManager = (TutTutorialManager)GameObject.Find("TutorialManager").GetComponent(typeof(TutTutorialManager));
 
-            tm.TriggerEvent("reachCoin");
+            tutorialManager.TriggerEvent("reachCoin");
 
-            Assets.WebServices.Models.Request.RobotCollision rc = new Assets.WebServices.Models.Request.RobotCollision();
-            rc.Position = transform.position.ToString();
-            rc.Obstacle = "Coin";
-            rc.Time = System.DateTime.UtcNow.ToString();
+            Assets.WebServices.Models.Request.RobotCollision robotCollision = new Assets.WebServices.Models.Request.RobotCollision();
+            robotCollision.Position = transform.position.ToString();
+            robotCollision.Obstacle = "Coin";
+            robotCollision.Time = System.DateTime.UtcNow.ToString();
 
-            TutPracticeManager.Instance.practiceResponse.RobotCollisions.Add(rc);
+            TutPracticeManager.Instance.practiceResponse.RobotCollisions.Add(robotCollision);
         }
     }
 }
