@@ -110,14 +110,14 @@ public class TutMainContent : MonoBehaviour
     public void SetLineNumbers(bool delete)
     {
         // find all code line texts
-        InputField[] texts = this.gameObject.GetComponentsInChildren<InputField>();
+        InputField[] inputFields = this.gameObject.GetComponentsInChildren<InputField>();
 
-        List<InputField> texts2 = new List<InputField>();
-        foreach (InputField txt in texts)
+        List<InputField> codeLines = new List<InputField>();
+        foreach (InputField txt in inputFields)
         {
             if (!delete)
             {
-                texts2.Add(txt);
+                codeLines.Add(txt);
             }
 
             // expand content field
@@ -133,7 +133,7 @@ public class TutMainContent : MonoBehaviour
         }
 
         // The intro message only shows when the code area has no lines.
-        if (texts2.Count > 0)
+        if (codeLines.Count > 0)
         {
             introMessage.SetActive(false);
         }
