@@ -42,7 +42,7 @@ public class TutPracticeManager : MonoBehaviour
         attemptsText.text = TutPlaygroundManager.Instance.attempts.ToString();
 
         //tutorial manager
-        TutTutorialManager TutTutorialManager = (TutTutorialManager)GameObject.Find("TutorialManager").GetComponent(typeof(TutTutorialManager));
+        TutTutorialManager tutorialManager = (TutTutorialManager)GameObject.Find("TutorialManager").GetComponent(typeof(TutTutorialManager));
 
 
         SetData();
@@ -136,13 +136,13 @@ public class TutPracticeManager : MonoBehaviour
 
     public void addEmptyCodeBlock()
     {
-        var mainTransform = GameObject.Find("MainContent");
+        var mainContent = GameObject.Find("MainContent");
 
         var tutDraggable = (TutDraggable)FindObjectOfType(typeof(TutDraggable));
         
         if (tutDraggable)
         {
-            tutDraggable.parentToReturnTo = mainTransform.transform;
+            tutDraggable.parentToReturnTo = mainContent.transform;
             tutDraggable.createCodeText("emptyLine");
         }
         else Debug.Log("Could not add empty codeblock");
