@@ -157,11 +157,11 @@ public class TutPlaygroundManager : MonoBehaviour
     public void PopulateFields()
     {
         
-        int number = 7;
+        int column = 7;
 
         // The box cell sits at [7, 10] while the object goes to world x 0, z -6: three rows of 2
         // units from the disk at [7, 7], z 0.
-        fieldType[number, 10] = FieldType.FieldTypes.Box;
+        fieldType[column, 10] = FieldType.FieldTypes.Box;
         GameObject boxClone = Instantiate(box);
         Vector3 pos = boxClone.transform.position;
         pos.x = 0;
@@ -221,20 +221,20 @@ public class TutPlaygroundManager : MonoBehaviour
     /// </summary>
     private int AdjustY()
     {
-        int number;
+        int row;
         if (TutPracticeManager.Instance.practiceTask.Difficulty < 50)
         {
-            number = UnityEngine.Random.Range(10, 14);
+            row = UnityEngine.Random.Range(10, 14);
         }
         else if (TutPracticeManager.Instance.practiceTask.Difficulty >= 50 && TutPracticeManager.Instance.practiceTask.Difficulty < 80)
         {
-            number = UnityEngine.Random.Range(5, 10);
+            row = UnityEngine.Random.Range(5, 10);
         }
         else
         {
-            number = UnityEngine.Random.Range(0, 5);
+            row = UnityEngine.Random.Range(0, 5);
         }
-        return number;
+        return row;
     }
 
 }
