@@ -147,15 +147,15 @@ public class TutTutorialManager : MonoBehaviour
         }
 
         //  abdunkeln
-        GameObject tutBG = GameObject.Find("TutorialBackground");
+        GameObject tutorialBackground = GameObject.Find("TutorialBackground");
         // Moving the dim background and then the box to last sibling draws the box above the
         // background and both above the rest of the UI.
-        tutBG.transform.SetAsLastSibling();        
-        Image img = tutBG.GetComponent<Image>();
+        tutorialBackground.transform.SetAsLastSibling();        
+        Image img = tutorialBackground.GetComponent<Image>();
         img.color = new Color(img.color.r, img.color.g, img.color.b, 0.8f);
 
-        GameObject tutB = GameObject.Find("TutorialBox");
-        tutB.transform.SetAsLastSibling();
+        GameObject tutorialBox = GameObject.Find("TutorialBox");
+        tutorialBox.transform.SetAsLastSibling();
 
         animator.SetBool("IsOpen", true);
 
@@ -314,11 +314,11 @@ public class TutTutorialManager : MonoBehaviour
         }
         else
         {
-            GameObject tutBG = GameObject.Find("TutorialBackground");
+            GameObject tutorialBackground = GameObject.Find("TutorialBackground");
             // Sends the dim overlay behind everything and makes it fully transparent so input
             // reaches the UI again.
-            tutBG.transform.SetAsFirstSibling();
-            Image img = tutBG.GetComponent<Image>();
+            tutorialBackground.transform.SetAsFirstSibling();
+            Image img = tutorialBackground.GetComponent<Image>();
             img.color = new Color(img.color.r, img.color.g, img.color.b, 0f); // this sets alpha to 0% -> abdunkelung verschwindet
             if (firstShow)
             {
@@ -366,37 +366,37 @@ public class TutTutorialManager : MonoBehaviour
             Vector3 objPos = obj.transform.position;
             tutorialArrow.transform.rotation = originalArrowRotation;
 
-            // World corners come in order bottom-left, top-left, top-right, bottom-right, so v[3]
-            // is bottom right.
-            Vector3[] v = new Vector3[4];
-            obj.GetComponent<RectTransform>().GetWorldCorners(v);
+            // World corners come in order bottom-left, top-left, top-right, bottom-right, so
+            // corners[3] is bottom right.
+            Vector3[] corners = new Vector3[4];
+            obj.GetComponent<RectTransform>().GetWorldCorners(corners);
 
             switch (arrowPos)
             {
                 case "bottomRight":
-                    objPos.x = v[3].x;
-                    objPos.y = v[3].y;
+                    objPos.x = corners[3].x;
+                    objPos.y = corners[3].y;
                     break;
                 case "bottomLeft":
                     // Rotations are relative to the restored original, so each pointing direction
                     // is a fixed turn from it.
                     tutorialArrow.transform.Rotate(0f, 0f, -90f, Space.Self);
-                    objPos.x = v[0].x;
-                    objPos.y = v[0].y;
+                    objPos.x = corners[0].x;
+                    objPos.y = corners[0].y;
                     break;
                 case "topRight":
                     tutorialArrow.transform.Rotate(0f, 0f, 90f, Space.Self);
-                    objPos.x = v[2].x;
-                    objPos.y = v[2].y;
+                    objPos.x = corners[2].x;
+                    objPos.y = corners[2].y;
                     break;
                 case "topLeft":
                     tutorialArrow.transform.Rotate(0f, 0f, 180f, Space.Self);
-                    objPos.x = v[1].x;
-                    objPos.y = v[1].y;
+                    objPos.x = corners[1].x;
+                    objPos.y = corners[1].y;
                     break;
                 default:
-                    objPos.x = v[3].x;
-                    objPos.y = v[3].y;
+                    objPos.x = corners[3].x;
+                    objPos.y = corners[3].y;
                     break;
             }
 
