@@ -44,9 +44,9 @@ public class Tabs : MonoBehaviour {
         }
 
         // Set the panels to disabled
-        foreach(var temp in Panels)
+        foreach(var panel in Panels)
         {
-            temp.SetActive(false);
+            panel.SetActive(false);
         }
         // Set the selected panel
         Panels[index].SetActive(true);
