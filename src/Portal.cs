@@ -47,15 +47,15 @@ public class Portal : MonoBehaviour
             Vector3 currentPos = transform.position;
             currentPos.y = pos.y = 0f;
 
-            Robot scriptObject = collidingObject.GetComponent<MultiplayerRobot>() ? collidingObject.GetComponent<MultiplayerRobot>() : collidingObject.GetComponent<Robot>();
+            Robot robot = collidingObject.GetComponent<MultiplayerRobot>() ? collidingObject.GetComponent<MultiplayerRobot>() : collidingObject.GetComponent<Robot>();
 
             otherPortal?.SetActivated(false);
 
             // Shift the planned destination by the same offset as the robot, so it keeps its place
             // relative to the portals. With portals at x=0 and x=10, an endPos x of 3 becomes 13.
-            scriptObject.endPos += pos - currentPos;
-            pos.y = scriptObject.transform.position.y;
-            scriptObject.transform.position = pos;
+            robot.endPos += pos - currentPos;
+            pos.y = robot.transform.position.y;
+            robot.transform.position = pos;
 
             // The receiving portal is switched off first so the arriving robot is not sent
             // straight back.
