@@ -68,15 +68,15 @@ public class DoorTrigger : ActivatableTrigger
     IEnumerator DrawPath()
     {
         pathDrawn = true;
-        Vector3 end = gameObject.transform.position;
+        Vector3 triggerPosition = gameObject.transform.position;
         Vector3 doorPosition = this.door.transform.position;
         // Not read in the shown code.
-        Vector3 pathBuilder = end - doorPosition;
-        Vector3 currentPosition = end;
+        Vector3 pathBuilder = triggerPosition - doorPosition;
+        Vector3 currentPosition = triggerPosition;
         float buildingBlockLength = 0.05f;
 
-        Vector3 moveX = new Vector3(doorPosition.x, end.y, end.z);
-        Vector3 moveZ = new Vector3(doorPosition.x, end.y, doorPosition.z);
+        Vector3 moveX = new Vector3(doorPosition.x, triggerPosition.y, triggerPosition.z);
+        Vector3 moveZ = new Vector3(doorPosition.x, triggerPosition.y, doorPosition.z);
 
         // Exact float comparison works because MoveTowards lands exactly on the target once within
         // a step.
