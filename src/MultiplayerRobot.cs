@@ -52,11 +52,11 @@ public class MultiplayerRobot : Robot
 			ShakeScreen.takeCameraPosition();
 			ShakeScreen.shakeTime = 1f;
 			// Each contact is logged with this robot's position and the UTC time as strings.
-			RobotCollision item = new RobotCollision();
-			item.Position = base.transform.position.ToString();
-			item.Obstacle = "MultiplayerRobot";
-			item.Time = System.DateTime.UtcNow.ToString();
-			PracticeManager.Instance.practiceResponse.RobotCollisions.Add(item);
+			RobotCollision robotCollision = new RobotCollision();
+			robotCollision.Position = transform.position.ToString();
+			robotCollision.Obstacle = "MultiplayerRobot";
+			robotCollision.Time = System.DateTime.UtcNow.ToString();
+			PracticeManager.Instance.practiceResponse.RobotCollisions.Add(robotCollision);
 		}
 	}
 }
