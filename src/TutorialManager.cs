@@ -105,8 +105,7 @@ public class TutorialManager : MonoBehaviour
 
     public string getFollowingElement(string tutorialIdx)
     {
-        TutorialEntry e = tutorial[tutorialIdx];
-        return e.followingEntry;
+        return tutorial[tutorialIdx].followingEntry;
     }
 
     public void AddPracticalTutorialShown(string tutorialIdx)
