@@ -128,7 +128,7 @@ public class PracticeManager : MonoBehaviour
     {
         // Reward scales with task difficulty, e.g. difficulty 3.5 gives 7 coins, plus 30 per coin
         // picked up on the map.
-        int coins = (int)(practiceTask.Difficulty * 2);
+        int coins = practiceTask.Difficulty * 2;
         GameController.storage.student.Coins += coins + (30 * PlaygroundManager.Instance.coinsCollected);
 
         practiceResponse.Result = result.ToString();
