@@ -126,7 +126,7 @@ public class PracticeManager : MonoBehaviour
 
     public void PrepareResponse(int result, int attempts)
     {
-        // Reward scales with task difficulty, e.g. difficulty 3.5 gives 7 coins, plus 30 per coin
+        // Reward scales with task difficulty, e.g. difficulty 3 gives 6 coins, plus 30 per coin
         // picked up on the map.
         int coins = practiceTask.Difficulty * 2;
         GameController.storage.student.Coins += coins + (30 * PlaygroundManager.Instance.coinsCollected);
